@@ -67,10 +67,12 @@ namespace Microsoft.Xna.Framework.Graphics
     }
 
     /// <summary>
-    /// Takes the values the code sets; nothing reads them back.
+    /// Takes the values the code sets; only a texture is kept, for GetValueTexture2D.
     /// </summary>
     public class EffectParameter
     {
+        private Texture texture;
+
         internal EffectParameter()
         {
         }
@@ -89,6 +91,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void SetValue(Texture value)
         {
+            texture = value;
+        }
+
+        public Texture2D GetValueTexture2D()
+        {
+            return texture as Texture2D;
         }
     }
 
@@ -209,6 +217,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool LightingEnabled { get; set; }
 
         public bool VertexColorEnabled { get; set; }
+
+        public Texture2D Texture { get; set; }
+
+        public bool TextureEnabled { get; set; }
 
         /// <summary>
         /// Turns lighting on, as XNA's does.

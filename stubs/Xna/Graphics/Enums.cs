@@ -79,7 +79,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum IndexElementSize
     {
-        SixteenBits = 0
+        SixteenBits = 0,
+        ThirtyTwoBits = 1
     }
 
     public enum VertexElementFormat

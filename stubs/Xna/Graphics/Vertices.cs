@@ -118,5 +118,12 @@ namespace Microsoft.Xna.Framework.Graphics
         /// 12 bytes of position, 12 of normal and 8 of texture coordinate.
         /// </summary>
         public static readonly int SizeInBytes = 32;
+
+        public static readonly VertexElement[] VertexElements = new VertexElement[]
+        {
+            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+            new VertexElement(0, 24, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0)
+        };
     }
 }

@@ -5,8 +5,6 @@ namespace Microsoft.Xna.Framework
 {
     /// <summary>
     /// The volume a view * projection matrix maps into clip space, as six planes facing inwards.
-    /// Boxes and spheres are tested plane by plane, so one near a frustum corner but outside it
-    /// may count as intersecting.
     /// </summary>
     public class BoundingFrustum
     {
@@ -23,64 +21,31 @@ namespace Microsoft.Xna.Framework
             planes[5] = Inward(value.M14 - value.M13, value.M24 - value.M23, value.M34 - value.M33, value.M44 - value.M43);
         }
 
-        public ContainmentType Contains(BoundingBox box)
+        /// <summary>
+        /// False only when the whole box lies behind one of the planes, so a box near a frustum
+        /// corner but outside it may still count as intersecting.
+        /// </summary>
+        public bool Intersects(BoundingBox box)
         {
-            ContainmentType result = ContainmentType.Contains;
             foreach (Plane plane in planes)
             {
-                // The corners furthest along and furthest against the inward normal.
+                // The corner furthest along the inward normal.
                 Vector3 inner = new Vector3(
                     plane.Normal.X >= 0 ? box.Max.X : box.Min.X,
                     plane.Normal.Y >= 0 ? box.Max.Y : box.Min.Y,
                     plane.Normal.Z >= 0 ? box.Max.Z : box.Min.Z);
-                Vector3 outer = new Vector3(
-                    plane.Normal.X >= 0 ? box.Min.X : box.Max.X,
-                    plane.Normal.Y >= 0 ? box.Min.Y : box.Max.Y,
-                    plane.Normal.Z >= 0 ? box.Min.Z : box.Max.Z);
                 if (Vector3.Dot(plane.Normal, inner) + plane.D < 0)
                 {
-                    return ContainmentType.Disjoint;
-                }
-                if (Vector3.Dot(plane.Normal, outer) + plane.D < 0)
-                {
-                    result = ContainmentType.Intersects;
+                    return false;
                 }
             }
-            return result;
-        }
-
-        public ContainmentType Contains(BoundingSphere sphere)
-        {
-            ContainmentType result = ContainmentType.Contains;
-            foreach (Plane plane in planes)
-            {
-                float distance = Vector3.Dot(plane.Normal, sphere.Center) + plane.D;
-                if (distance < -sphere.Radius)
-                {
-                    return ContainmentType.Disjoint;
-                }
-                if (distance < sphere.Radius)
-                {
-                    result = ContainmentType.Intersects;
-                }
-            }
-            return result;
-        }
-
-        public bool Intersects(BoundingBox box)
-        {
-            return Contains(box) != ContainmentType.Disjoint;
-        }
-
-        public bool Intersects(BoundingSphere sphere)
-        {
-            return Contains(sphere) != ContainmentType.Disjoint;
+            return true;
         }
 
         static Plane Inward(float a, float b, float c, float d)
         {
             float length = (float)Math.Sqrt(a * a + b * b + c * c);
-            return new Plane(new Vector3(a / length, b / length, c / length), d / length);
+            return new Plane(new Vector4(a / length, b / length, c / length, d / length));
         }
     }
 }

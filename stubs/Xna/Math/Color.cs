@@ -32,16 +32,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
 
-        public Vector3 ToVector3()
-        {
-            return new Vector3(R / 255f, G / 255f, B / 255f);
-        }
-
-        public Vector4 ToVector4()
-        {
-            return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f);
-        }
-
         public static bool operator ==(Color a, Color b)
         {
             return a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A;

@@ -6,12 +6,6 @@ namespace Microsoft.Xna.Framework
         public Vector3 Normal;
         public float D;
 
-        public Plane(Vector3 normal, float d)
-        {
-            Normal = normal;
-            D = d;
-        }
-
         public Plane(Vector4 value)
         {
             Normal = new Vector3(value.X, value.Y, value.Z);

@@ -3,10 +3,6 @@ using System;
 
 namespace Microsoft.Xna.Framework
 {
-    /// <summary>
-    /// Intersects gives the distance along Direction (in Direction lengths) to the first hit, 0 when the
-    /// ray starts inside, or null when it misses or the hit lies behind Position.
-    /// </summary>
     public struct Ray
     {
         public Vector3 Position;
@@ -18,7 +14,11 @@ namespace Microsoft.Xna.Framework
             Direction = direction;
         }
 
-        public float? Intersects(BoundingBox box)
+        /// <summary>
+        /// The distance along Direction (in Direction lengths) to where the ray enters the box, 0 when it
+        /// starts inside, or null when it misses or the box lies behind Position.
+        /// </summary>
+        public void Intersects(ref BoundingBox box, out float? result)
         {
             float near = float.NegativeInfinity;
             float far = float.PositiveInfinity;
@@ -27,52 +27,10 @@ namespace Microsoft.Xna.Framework
                 !Slab(Position.Z, Direction.Z, box.Min.Z, box.Max.Z, ref near, ref far) ||
                 far < 0)
             {
-                return null;
+                result = null;
+                return;
             }
-            return near < 0 ? 0 : near;
-        }
-
-        public void Intersects(ref BoundingBox box, out float? result)
-        {
-            result = Intersects(box);
-        }
-
-        public float? Intersects(BoundingSphere sphere)
-        {
-            Vector3 offset = Position - sphere.Center;
-            float c = Vector3.Dot(offset, offset) - sphere.Radius * sphere.Radius;
-            if (c <= 0)
-            {
-                return 0;
-            }
-            float a = Vector3.Dot(Direction, Direction);
-            float b = Vector3.Dot(offset, Direction);
-            float discriminant = b * b - a * c;
-            if (a == 0 || discriminant < 0)
-            {
-                return null;
-            }
-            float t = (-b - (float)Math.Sqrt(discriminant)) / a;
-            return t < 0 ? (float?)null : t;
-        }
-
-        public float? Intersects(Plane plane)
-        {
-            float along = Vector3.Dot(plane.Normal, Direction);
-            if (Math.Abs(along) < 1e-5f)
-            {
-                return null;
-            }
-            float t = -(Vector3.Dot(plane.Normal, Position) + plane.D) / along;
-            if (t < 0)
-            {
-                if (t < -1e-5f)
-                {
-                    return null;
-                }
-                t = 0;
-            }
-            return t;
+            result = near < 0 ? 0 : near;
         }
 
         /// <summary>

@@ -22,41 +22,6 @@ namespace Microsoft.Xna.Framework
             return new Vector2(a.X + b.X, a.Y + b.Y);
         }
 
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.X - b.X, a.Y - b.Y);
-        }
-
-        public static Vector2 operator -(Vector2 v)
-        {
-            return new Vector2(-v.X, -v.Y);
-        }
-
-        public static Vector2 operator *(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.X * b.X, a.Y * b.Y);
-        }
-
-        public static Vector2 operator *(Vector2 v, float scale)
-        {
-            return new Vector2(v.X * scale, v.Y * scale);
-        }
-
-        public static Vector2 operator *(float scale, Vector2 v)
-        {
-            return new Vector2(v.X * scale, v.Y * scale);
-        }
-
-        public static Vector2 operator /(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.X / b.X, a.Y / b.Y);
-        }
-
-        public static Vector2 operator /(Vector2 v, float divider)
-        {
-            return new Vector2(v.X / divider, v.Y / divider);
-        }
-
         public static bool operator ==(Vector2 a, Vector2 b)
         {
             return a.X == b.X && a.Y == b.Y;

@@ -16,6 +16,13 @@ namespace Microsoft.Xna.Framework
             Z = z;
         }
 
+        public Vector3(float value)
+        {
+            X = value;
+            Y = value;
+            Z = value;
+        }
+
         public static Vector3 Zero
         {
             get { return new Vector3(); }
@@ -83,16 +90,6 @@ namespace Microsoft.Xna.Framework
             return new Vector3(a.X + (b.X - a.X) * amount, a.Y + (b.Y - a.Y) * amount, a.Z + (b.Z - a.Z) * amount);
         }
 
-        public static Vector3 Min(Vector3 a, Vector3 b)
-        {
-            return new Vector3(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z));
-        }
-
-        public static Vector3 Max(Vector3 a, Vector3 b)
-        {
-            return new Vector3(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
-        }
-
         /// <summary>
         /// The point as a row vector with w = 1, times the matrix (w of the result dropped).
         /// </summary>
@@ -114,16 +111,6 @@ namespace Microsoft.Xna.Framework
             return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         }
 
-        public static Vector3 operator -(Vector3 v)
-        {
-            return new Vector3(-v.X, -v.Y, -v.Z);
-        }
-
-        public static Vector3 operator *(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z);
-        }
-
         public static Vector3 operator *(Vector3 v, float scale)
         {
             return new Vector3(v.X * scale, v.Y * scale, v.Z * scale);
@@ -132,11 +119,6 @@ namespace Microsoft.Xna.Framework
         public static Vector3 operator *(float scale, Vector3 v)
         {
             return new Vector3(v.X * scale, v.Y * scale, v.Z * scale);
-        }
-
-        public static Vector3 operator /(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.X / b.X, a.Y / b.Y, a.Z / b.Z);
         }
 
         public static Vector3 operator /(Vector3 v, float divider)
