@@ -6,7 +6,7 @@ using ValdaLor;
 /// <summary>
 /// Counts frames in Draw and publishes the count once per second in Update.
 /// </summary>
-public class FrameRateCounter : Component
+public class FrameRateCounter : FpsCounter
 {
     SpriteBatch spriteBatch;
     SpriteFont spriteFont;

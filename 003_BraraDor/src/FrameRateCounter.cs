@@ -7,7 +7,7 @@ using ValdaLor;
 /// <summary>
 /// Counts frames in Draw and publishes the count once per game-time second from Update.
 /// </summary>
-public class FrameRateCounter : ValdaLor.Component
+public class FrameRateCounter : ValdaLor.FpsCounter
 {
     
 

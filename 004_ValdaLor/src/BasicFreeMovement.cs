@@ -8,7 +8,7 @@ namespace ValdaLor
     /// <summary>
     /// Free movement component for moving objects
     /// </summary>
-    public class BasicFreeMovement:Component
+    public class BasicFreeMovement:BasicMovement
     {
         #region Properties/Variables
         /// <summary>
@@ -37,7 +37,7 @@ namespace ValdaLor
             set { targetObject = value; }
         }
 
-        public GameObject SceneObject
+        public override GameObject SceneObject
         {
             get { return sceneObject; }
             set { sceneObject = value; }
@@ -285,8 +285,9 @@ namespace ValdaLor
             // Get the axis to face in
             float x = faceThis.X - position.X;
             float z = faceThis.Z - position.Z;
-            // In 3D the facing angle is measured in the X/Z plane, and Y is ignored.
-            float desiredAngle = (float)Math.Atan2(z, x);
+            // In 3D the facing angle is a yaw in the X/Z plane (0 along +X, Pi/2 along -Z, as the
+            // heading built from it), and Y is ignored.
+            float desiredAngle = (float)Math.Atan2(-z, x);
             float dif = Util.WrapAngle(desiredAngle - currentAngle);
             dif = MathHelper.Clamp(dif, -turnSpeed, turnSpeed);
             return Util.WrapAngle(currentAngle + dif);
@@ -498,6 +499,15 @@ namespace ValdaLor
             // the target's current position and rotation.
             fireFlag = true;
             awayFlag = true;
+        }
+
+        /// <summary>
+        /// Turns the heading back to angle 0 (+X), as at construction.
+        /// </summary>
+        public override void SetDefaultRotation()
+        {
+            zRotationIncr = 0;
+            yRotationIncr = 0;
         }
         #endregion
 

@@ -11,11 +11,11 @@ namespace ValdaLor
     /// needs its own on flag, or an active target for MoveOut and MoveInPath, before anything
     /// moves.
     /// </summary>
-    public class BasicSelfMovement : Component
+    public class BasicSelfMovement : BasicMovement
     {
         private GameObject sceneObject;
         /// <summary>
-        /// Used only by Circling, and set only through the constructors.
+        /// Used only by Circling.
         /// </summary>
         RotationAxis rotateAroundAxis = RotationAxis.AxisY;
 
@@ -55,7 +55,7 @@ namespace ValdaLor
 
         private Vector3 tempPosition;
 
-        public GameObject SceneObject
+        public override GameObject SceneObject
         {
             get { return sceneObject; }
             set { sceneObject = value; }
@@ -142,6 +142,20 @@ namespace ValdaLor
         public bool MoveOutActive
         {
             get { return moveOutActive; }
+        }
+
+        /// <summary>
+        /// True from MoveInPathReset until the last point of the path is reached.
+        /// </summary>
+        public bool MoveInPathActive
+        {
+            get { return moveInPathActive; }
+        }
+
+        public RotationAxis RotateAroundAxis
+        {
+            get { return rotateAroundAxis; }
+            set { rotateAroundAxis = value; }
         }
 
         public bool RotationOn
@@ -245,6 +259,14 @@ namespace ValdaLor
             moveOutPosition = moveInPathPositions[moveInPathIndex];
             moveOutActive = true;
             moveInPathActive = true;
+        }
+
+        /// <summary>
+        /// Circling starts again from angle 0.
+        /// </summary>
+        public override void SetDefaultRotation()
+        {
+            rotationAngle = 0;
         }
 
         public void SetMoveInPositions(params Vector3[] positions)
@@ -358,14 +380,15 @@ namespace ValdaLor
                         else
                         {
                             // This branch runs on the update after arrival, so the object pauses
-                            // for one update at every point. After the last point the index keeps
-                            // rising and the object stays where it is.
+                            // for one update at every point. After the last point the path ends
+                            // and the object stays where it is.
                             moveInPathIndex +=1;
                             if (moveInPathIndex < moveInPathPositions.Length)
                             {
                                 moveOutPosition = moveInPathPositions[moveInPathIndex];
                                 MoveOutReset();
                             }
+                            else moveInPathActive = false;
 
                         }
                     }

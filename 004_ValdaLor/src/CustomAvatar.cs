@@ -836,10 +836,11 @@ namespace ValdaLor
         private void LoadAvatar()
         {
             userLoaded = TryToLoadUserAvatar();
-            // A random avatar is created here only if no gamer is signed in on that index, more
-            // than 3 seconds of game time have passed, and this is not meant to be the user's
-            // avatar. Otherwise avatarRenderer stays null and nothing draws.
-            if(!userLoaded && Engine.GameTime.TotalGameTime.TotalSeconds>3 && !IsUserAvatar)
+            // A random avatar is created here only if no gamer is signed in on that index and more
+            // than 3 seconds of game time have passed; it also stands in for the user's avatar, so
+            // the games' hits (avatarDescription) and animations (run only with a renderer) work
+            // without a profile. Otherwise avatarRenderer stays null and nothing draws.
+            if(!userLoaded && Engine.GameTime.TotalGameTime.TotalSeconds>3)
             {
                 LoadRandomAvatar();
             }
@@ -912,7 +913,7 @@ namespace ValdaLor
         /// <summary>
         /// Draw Prop attached to Avatar
         /// </summary>
-        public void DrawProp(GameObject g, int boneNumber, Vector3 posOffset)
+        public void DrawProp(GameObject g, int boneNumber, Vector3 posOffset = default(Vector3))
         {
             // Blending is switched off and set to One/Zero so the prop draws opaque. These render
             // states persist after this call and affect whatever is drawn next.

@@ -847,6 +847,8 @@ namespace ValdaLor
 				if (profileState == ProfileState.None && profileDecisionState == ProfileDecisionState.Pending)
 				{
 					ShowSignIn();
+					// A sign-in that completes at once is seen in this same call.
+					CheckProfileState();
 				}  
 
 				//Op: If profile is signed in then we need to show the confimation that the profile is

@@ -1,0 +1,130 @@
+namespace ValdaLor
+{
+    /// <summary>
+    /// The animation a CustomAvatar plays. Values 0 to 3 are the idle slots: they have no case in
+    /// CustomAvatar.PlayAnimation, which plays idleAnimations[value] for them, and PlayRandomIdle
+    /// picks 0 to 2. Every other value has a case. The games' own names share the value of the
+    /// CustomAvatar animation of the same role.
+    /// </summary>
+    public enum AnimationType
+    {
+        Idle = 0,
+        Breathing = 1,
+        FightingStance = 2,
+        Idle03 = 3,
+
+        // Custom clips, customAnimations[0] to [40].
+        Walk,
+        Jump,
+        Aim,
+        RoundKick,
+        SitIdle,
+        SitWave,
+        SitPunch,
+        SitDefend,
+        SitHeadTiltLess,
+        SitHeadTiltMore,
+        StandHeadTiltLess,
+        NormalKick,
+        Die,
+        StandHeadTiltMore,
+        Flying,
+        SkateIdle,
+        SkatePunch,
+        SkateTilt,
+        SkateFall,
+        GondolaIdle,
+        GondolaPunch,
+        GondolaMoveBack,
+        GondolaKick,
+        GondolaSqueeze,
+        FallDown,
+        HitBack,
+        HitBack1,
+        Thinking,
+        GandolaFall,
+        Punch,
+        CustomIdle1,
+        CustomWalk1,
+        ChoppingDown,
+        ChoppingUp,
+        GetHitBat,
+        GetHitSwingBall,
+        MineBlastDie,
+        GetHitSide,
+        SpiderKill,
+        Throw,
+        HitBack2,
+
+        // Presets, otherAnimations[0] to [22].
+        Celebrate,
+        Clap,
+        FemaleAngry,
+        FemaleConfused,
+        FemaleCry,
+        FemaleIdleCheckNails,
+        FemaleIdleFixShoe,
+        FemaleIdleLookAround,
+        FemaleIdleShiftWeight,
+        FemaleLaugh,
+        FemaleShocked,
+        FemaleYawn,
+        MaleAngry,
+        MaleConfused,
+        MaleCry,
+        MaleIdleCheckHand,
+        MaleIdleLookAround,
+        MaleIdleShiftWeight,
+        MaleIdleStretch,
+        MaleLaugh,
+        MaleSurprised,
+        MaleYawn,
+        Wave,
+
+        // Crazy Ride With Zombies (001 Game2 and Player; 002 plays the Player's names too).
+        // Attack is the knife attack: Player throws its knife at the middle of the clip.
+        Attack = Throw,
+        HitObject = HitBack,
+        BreakPots = HitBack1,
+        Dizzy = Die,
+        Gethit2 = HitBack2,
+        Freestyle_joy = Celebrate,
+        Casual = Idle,
+
+        // Crazy Ride With Zombies, 002 Game2.
+        standingUpIdle = Idle,
+        walkingForward = Walk,
+        downLyingDeadForward = Die,
+        standingUpVictoryDance = Celebrate,
+        heavyCarrying = Idle03,
+        dance1 = Celebrate,
+
+        // BraraDor (003 Game2 and Player). The poses a scene returns to after an attack or a hit
+        // (FlyingKick, Breathing, Pain, FightingStance) and the intro's resting pose (Death_3,
+        // where 001 plays Idle03) are idles.
+        Walking = Walk,
+        Run = Walk,
+        Turn = Idle,
+        Bow = Celebrate,
+        Death_1 = Die,
+        Death_3 = Idle03,
+        FlyingKick = Idle,
+        Pain = FightingStance,
+        Kick = NormalKick,
+        SteppingOnTheAss = RoundKick,
+        Kicked = HitBack,
+        BlockingKick = SitDefend,
+        HardPunch = Punch,
+        FrontKick = NormalKick,
+        GettingReadyForKick = HitBack1,
+        BeingHitRising = HitBack2,
+        AttackStandingWithPeanut = GondolaPunch,
+        AttackStandingWithoutPeanut = GondolaKick,
+        BeingHitStandingWithPeanut = GetHitSide,
+        BeingHitStandingWithoutPeanut = GetHitBat,
+        StompingOnTheBack = SkatePunch,
+        SideKick = RoundKick,
+        KnockedOutInFront = FallDown,
+        Falling = FallDown
+    }
+}
