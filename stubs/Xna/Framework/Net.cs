@@ -70,7 +70,33 @@ namespace Microsoft.Xna.Framework.Net
             RemoteGamers = new GamerCollection<NetworkGamer>(remoteGamers);
         }
 
-        public event EventHandler<GamerJoinedEventArgs> GamerJoined;
+        private EventHandler<GamerJoinedEventArgs> gamerJoined;
+
+        /// <summary>
+        /// As in XNA, a handler added hears at once of every gamer already in the session; the joins
+        /// queued for them are dropped, so none is announced twice.
+        /// </summary>
+        public event EventHandler<GamerJoinedEventArgs> GamerJoined
+        {
+            add
+            {
+                NetworkGamer[] present;
+                lock (sync)
+                {
+                    gamerJoined += value;
+                    pendingEvents.RemoveAll(e => e is GamerJoinedEventArgs);
+                    present = allGamers.ToArray();
+                }
+                foreach (NetworkGamer gamer in present)
+                {
+                    value(this, new GamerJoinedEventArgs(gamer));
+                }
+            }
+            remove
+            {
+                gamerJoined -= value;
+            }
+        }
 
         public event EventHandler<GamerLeftEventArgs> GamerLeft;
 
@@ -148,9 +174,9 @@ namespace Microsoft.Xna.Framework.Net
             }
             foreach (EventArgs e in events)
             {
-                if (e is GamerJoinedEventArgs && GamerJoined != null)
+                if (e is GamerJoinedEventArgs && gamerJoined != null)
                 {
-                    GamerJoined(this, (GamerJoinedEventArgs)e);
+                    gamerJoined(this, (GamerJoinedEventArgs)e);
                 }
                 else if (e is GamerLeftEventArgs && GamerLeft != null)
                 {
