@@ -391,6 +391,8 @@ namespace CrazyRideWithZombies
             introTextTexture = Engine.Content.Load<Texture2D>("Content/Textures/crazy_ride");
             ArrowTexture = Engine.Content.Load<Texture2D>("Content/Textures/right_arrow");
             nightEffectTex = Engine.Content.Load<Texture2D>("Content/Textures/night_effect1");
+            Model oldspiceModel = Engine.Content.Load<Model>("Content/Models/oldspice");
+            oldspiceObject = new GameObject(ref oldspiceModel, Vector3.Zero, BoundingBoxTypes.None);
 
             #region Coaster Creataion
             
