@@ -211,6 +211,17 @@ namespace BraraDor
             buttonTexture_B = ValdaLor.Engine.Content.Load<Texture2D>("Content/Buttons/B");
             buttonTexture_X = ValdaLor.Engine.Content.Load<Texture2D>("Content/Buttons/X");
             buttonTexture_Y = ValdaLor.Engine.Content.Load<Texture2D>("Content/Buttons/Y");
+            /*Audio Setting*/
+            gameAudio = new Sound("GameAudio", Engine.BackgroundScreen);
+
+            gameAudio.Name = "GameAudio";
+            gameAudio.BackGroundSound = "BackgroundMusic/rcBG2";
+            gameAudio.PlayBackgroundInLoop = true;
+            gameAudio.PlaySimultaniously = true;
+            gameAudio.IsDisposable = false;
+            // The engine-wide sound object. Pause and back-to-menu code reaches it through
+            // Engine.GameSound, and so do the menus (selection sound, settings) before the first ride.
+            Engine.GameSound = gameAudio;
             // From here on, every LeftVibration or RightVibration assignment drives the pad
             // motors.
             this.VibrationChanged += new EventHandler(Game2_VibrationChanged);
@@ -735,7 +746,7 @@ namespace BraraDor
                 this.Exit();
             // Y on the keyboard or pad toggles LanvaVik at any time, including outside the offer
             // screen.
-            if (keyboardDevice.WasKeyReleased(Keys.Y)||Engine.GamePadDevice.WasButtonReleased(Buttons.Y))
+            if (player != null && (keyboardDevice.WasKeyReleased(Keys.Y)||Engine.GamePadDevice.WasButtonReleased(Buttons.Y)))
             {
                 player.HasLanvaVik = !player.HasLanvaVik;
             }
@@ -1484,17 +1495,6 @@ namespace BraraDor
             lstJunctionPoints.Add(228 * rollerCoaster.CoasterParts[0].Details);
             lstJunctionPoints.Add(1139 * rollerCoaster.CoasterParts[0].Details);
             lstJunctionPoints.Add(1449 * rollerCoaster.CoasterParts[0].Details);
-            /*Audio Setting*/
-            gameAudio = new Sound("GameAudio", mainScene.Screen);
-
-            gameAudio.Name = "GameAudio";
-            gameAudio.BackGroundSound = "BackgroundMusic/rcBG2";
-            gameAudio.PlayBackgroundInLoop = true;
-            gameAudio.PlaySimultaniously = true;
-            gameAudio.IsDisposable = false;
-            // The engine-wide sound object. Pause and back-to-menu code reaches it through
-            // Engine.GameSound.
-            Engine.GameSound = gameAudio;
             #region SCREEN 2
             Scene2 = new Scene(new GameScreen("Screen2"));
             Scene2.index = 2;
@@ -3293,6 +3293,8 @@ namespace BraraDor
             {
                 helpWindow.Draw();
             }
+            if (levelManager.levelManagerState == LevelManagerState.MenuState)
+                levelManager.MenuSystem.Draw();
             if(LevelManager.confirmExit)
             {
                 levelManager.Draw();

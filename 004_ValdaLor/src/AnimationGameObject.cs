@@ -12,9 +12,10 @@ namespace ValdaLor
     {
         /// <summary>
         /// The length every clip is given: the model content carries no skinning data to read
-        /// real clip lengths from.
+        /// real clip lengths from. Longer than an avatar clip (1 s), so 003's hit reaction to the
+        /// troll's blow ends before the next blow and the player can punch back.
         /// </summary>
-        static readonly TimeSpan clipLength = TimeSpan.FromSeconds(1);
+        static readonly TimeSpan clipLength = TimeSpan.FromSeconds(2);
 
         string action;
         string nextAction;

@@ -269,7 +269,7 @@ namespace ValdaLor.Tests
             Frames(30);
             Assert.True(troll.IsPlaying);
             Assert.Equal("attack", troll.Action);
-            Frames(31);
+            Frames(91);
             Assert.False(troll.IsPlaying);
             Assert.Equal("idle0", troll.Action);
         }

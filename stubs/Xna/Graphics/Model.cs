@@ -13,7 +13,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         /// <summary>
         /// The placeholder ContentManager loads: a root bone "Root" and one mesh "Mesh" on it, with
-        /// one part drawn by a BasicEffect.
+        /// two parts (003's track gives part 1 its own effect), each drawn by a BasicEffect.
         /// </summary>
         internal Model()
         {
@@ -21,7 +21,9 @@ namespace Microsoft.Xna.Framework.Graphics
             bones = new ModelBoneCollection(new ModelBone[] { root });
             ModelMeshPart part = new ModelMeshPart();
             part.Effect = new BasicEffect(null, null);
-            ModelMesh mesh = new ModelMesh("Mesh", root, new ModelMeshPart[] { part });
+            ModelMeshPart part1 = new ModelMeshPart();
+            part1.Effect = new BasicEffect(null, null);
+            ModelMesh mesh = new ModelMesh("Mesh", root, new ModelMeshPart[] { part, part1 });
             meshes = new ModelMeshCollection(new ModelMesh[] { mesh });
         }
 
