@@ -26,7 +26,7 @@ namespace Microsoft.Xna.Framework.Storage
         {
             Assembly program = Assembly.GetEntryAssembly();
             string title = program != null ? program.GetName().Name : "Xna";
-            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), title, titleName);
+            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), title, titleName);
             Directory.CreateDirectory(path);
             return new StorageContainer(path);
         }
