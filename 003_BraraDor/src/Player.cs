@@ -100,14 +100,8 @@ namespace BraraDor
             bakRect.Height = 10;
         }
 
-        /// <summary>
-        /// Moves the avatar to the scene's screen. Each screen updates its components, so the avatar
-        /// is taken off the others; updated twice a frame it would never report endOfAnimation.
-        /// </summary>
         public void AssignParent(GameScreen gameScreen)
         {
-            foreach (GameScreen screen in Engine.GameScreens)
-                screen.components.Remove(playerAvatar);
             playerAvatar.AssignParent(gameScreen);
         }
 

@@ -329,8 +329,14 @@ namespace ValdaLor
             // and would otherwise stay at their end.
             idleAnimations[(int)currentAnimationType].CurrentPosition = TimeSpan.Zero;
         }
+        TimeSpan lastUpdateTime = TimeSpan.MinValue;
         public override void Update()
         {
+            // Its screens and the games both call Update: the animation advances once a frame, so
+            // the frame a clip ends is the one the game sees.
+            if (Engine.GameTime.TotalGameTime == lastUpdateTime)
+                return;
+            lastUpdateTime = Engine.GameTime.TotalGameTime;
             if (avatarRenderer != null)
             {
                 avatarRenderer.View = camera.ViewMatrix;

@@ -147,13 +147,14 @@ namespace CrazyRideWithZombies.Tests
         }
 
         /// <summary>
-        /// Presses A so that the attack's middle window holds when the chair meets the first zombie (1000).
+        /// Presses A so that the attack's middle window holds when the chair meets zombie number
+        /// <paramref name="n"/> (at track index <paramref name="at"/>).
         /// </summary>
-        void AttackFirstZombie()
+        void AttackZombie(int at = 1000, int n = 0)
         {
-            RunUntil(() => Part.index >= 1000 - 17 * Part.speed);
+            RunUntil(() => Part.index >= at - 45 * Part.speed);
             GamePad.Press(Buttons.A);
-            RunUntil(() => (int)this["currentZombieIndex"] == 1, 100);
+            RunUntil(() => (int)this["currentZombieIndex"] == n + 1, 100);
         }
 
         [Fact]
@@ -261,9 +262,11 @@ namespace CrazyRideWithZombies.Tests
         public void Ride_AttackKnocksZombie_HazardsCostHealth_JumpClearsBreak_UnattackedZombieKills()
         {
             ToRide();
-            AttackFirstZombie();
+            AttackZombie();
             Assert.True((bool)Get(this["zombie"], "isHited"));
             Assert.Equal(100f, Player.health);
+            AttackZombie(2240, 1);
+            Assert.True((bool)Get(this["zombie"], "isHited"));
             RunUntil(() => Player.health < 100f);
             Assert.Equal(95f, Player.health);
             Assert.Equal(2, (int)this["CurrentSnowBallIndex"]);
@@ -335,7 +338,7 @@ namespace CrazyRideWithZombies.Tests
         {
             Guide.SimulateTrialMode = false;
             ToRide();
-            AttackFirstZombie();
+            AttackZombie();
             Part.index = Part.extendedTrackPoints.Count - 700;
             RunUntil(() => State == "End", 1500);
             Assert.Equal(4, (int)this["currentMedal"]);
@@ -361,7 +364,7 @@ namespace CrazyRideWithZombies.Tests
             StringWriter printed = new StringWriter();
             TerminalScreen.Output = printed;
             ToRide();
-            AttackFirstZombie();
+            AttackZombie();
             Part.index = 30001;
             RunUntil(() => State == "Menu", 10);
             Assert.Contains("Trial period expired", printed.ToString());

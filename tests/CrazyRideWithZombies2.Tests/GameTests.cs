@@ -235,7 +235,7 @@ namespace CrazyRideWithZombies.Tests
         public void Ride_AttackKnocksZombie_HazardsCostHealth_JumpLifts()
         {
             ToRide();
-            RunUntil(() => Part.index >= 2190);
+            RunUntil(() => Part.index >= 2240 - 45 * Part.speed);
             GamePad.Press(Buttons.A);
             RunUntil(() => (bool)Get(this["zombie"], "isHited"), 100);
             Assert.Equal(100f, Player.health);

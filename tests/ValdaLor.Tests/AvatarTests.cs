@@ -58,9 +58,8 @@ namespace ValdaLor.Tests
             var gdm = new GraphicsDeviceManager(game);
             Engine.SetupEngine(gdm);
             Engine.Services.AddService(typeof(Camera), new Camera(new Vector3(-20, 40, 40), Vector3.Zero));
-            TimeSpan frame = TimeSpan.FromSeconds(1.0 / 60);
-            TimeSpan clock = TimeSpan.FromSeconds(4);
-            Engine.Update(new GameTime(clock, frame, clock, frame));
+            clock = TimeSpan.FromSeconds(4);
+            Frame();
             // As Player builds the rider, and as 003 Game2 binds it while no profile is signed in.
             var avatar = new CustomAvatar(true, new GameScreen("ride"));
             avatar.PlayerIndex = PlayerIndex.One;
@@ -73,7 +72,7 @@ namespace ValdaLor.Tests
             // Death (001 Player, loop off): the clip ends and holds its end, so Game2 hides the rider.
             avatar.loop = false;
             Assert.Equal((true, false), Play(avatar, AnimationType.Dizzy));
-            avatar.Update();
+            Frame();
             Assert.True(avatar.endOfAnimation);
             avatar.loop = true;
 
@@ -81,8 +80,18 @@ namespace ValdaLor.Tests
             foreach (AnimationType type in Enum.GetValues(typeof(AnimationType)))
             {
                 avatar.CurrentAnimationType = type;
-                avatar.Update();
+                Frame();
             }
+        }
+
+        static readonly TimeSpan frame = TimeSpan.FromSeconds(1.0 / 60);
+        static TimeSpan clock;
+
+        // One game frame: the rider's screen updates it once.
+        static void Frame()
+        {
+            clock += frame;
+            Engine.Update(new GameTime(clock, frame, clock, frame));
         }
 
         static (bool ended, bool middle) Play(CustomAvatar avatar, AnimationType type)
@@ -91,7 +100,7 @@ namespace ValdaLor.Tests
             bool middle = false;
             for (int i = 0; i < 120 && !avatar.endOfAnimation; i++)
             {
-                avatar.Update();
+                Frame();
                 middle |= avatar.animationAtMiddle;
             }
             return (avatar.endOfAnimation, middle);
