@@ -9,58 +9,21 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using ValdaLor;
 using Xunit;
+using GameTesting;
 
 namespace BraraDor.Tests
 {
     /// <summary>
-    /// The jobs of BraraDor, each played on a new Game2 through Tick() with the stand-in's input.
+    /// The jobs of BraraDor, each played on a new Game2 through Run() with the stand-in's input.
     /// </summary>
-    public class GameTests : IDisposable
+    public class GameTests : GameDriver<Game2>
     {
-        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-        Game2 game;
         bool exited;
 
-        public GameTests()
+        public override void Dispose()
         {
-            TerminalScreen.Output = TextWriter.Null;
-        }
-
-        public void Dispose()
-        {
-            if (game != null)
-                game.Dispose();
-            InputQueue.Reset();
-            Engine.GameScreens.Clear();
-            Engine.TriggerState = TriggerStates.None;
-            Engine.TriggerJob = TriggerJob.Off;
-            Engine.StateOfGame = StateOfGame.None;
-            Engine.LockGamePaddevice = false;
-            Engine.IsPaused = false;
-            LevelManager.confirmExit = false;
-            LevelManager.IsBacktoMenuCalled = false;
-            LevelManager.LockTriggerStateOnce = false;
-            ((Dictionary<string, object>)typeof(GlobalVariablePool).GetField("globalVarPool", All).GetValue(null)).Clear();
+            base.Dispose();
             RollerCoaster.takeDiversion = false;
-            MediaPlayer.IsMuted = false;
-            MediaPlayer.Volume = 1f;
-            TerminalScreen.Reset();
-            TerminalScreen.Output = null;
-        }
-
-        static object Get(object o, string name)
-        {
-            return o.GetType().GetField(name, All).GetValue(o);
-        }
-
-        object this[string name]
-        {
-            get { return Get(game, name); }
-        }
-
-        string State
-        {
-            get { return this["gameState"].ToString(); }
         }
 
         Player Player
@@ -71,12 +34,6 @@ namespace BraraDor.Tests
         List<CoasterPart> Parts
         {
             get { return ((RollerCoaster)this["rollerCoaster"]).CoasterParts; }
-        }
-
-        void Tick(int frames)
-        {
-            for (int i = 0; i < frames; i++)
-                game.Tick();
         }
 
         /// <summary>
@@ -98,20 +55,20 @@ namespace BraraDor.Tests
         void Key(Keys key, int frames = 130)
         {
             Keyboard.Press(key);
-            Tick(frames);
+            Run(frames);
         }
 
         void Pad(Buttons button, int frames = 130)
         {
             GamePad.Press(button);
-            Tick(frames);
+            Run(frames);
         }
 
         void ToMainMenu()
         {
             game = new Game2();
             game.Exiting += (s, e) => exited = true;
-            Tick(70);
+            Run(70);
             Assert.Contains("Matterhorn Ride\n[Content/Buttons/Start]\nStart\n[Content/Buttons/Back]\nExit", TerminalScreen.Text);
             Key(Keys.Enter);
             Assert.Contains("Main Menu", TerminalScreen.Text);
@@ -127,7 +84,7 @@ namespace BraraDor.Tests
             TickUntil(() => TerminalScreen.Text.Contains("intro_screen_v003"));
             GamePad.Press(Buttons.DPadRight, 170);
             TickUntil(() => State == "AskForLanvaVik");
-            Tick(120);
+            Run(120);
             Key(answer, 5);
             Assert.Equal("Run", State);
         }
@@ -298,7 +255,7 @@ namespace BraraDor.Tests
             });
             GamePad.Press(Buttons.DPadRight, 170);
             TickUntil(() => State == "AskForLanvaVik");
-            Tick(120);
+            Run(120);
             Key(Keys.Y, 5);
             Assert.Equal(100f, Player.health);
             Parts[0].index = Parts[0].extendedTrackPoints.Count - 700;

@@ -9,72 +9,33 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using ValdaLor;
 using Xunit;
+using GameTesting;
 
 namespace CrazyRideWithZombies.Tests
 {
     /// <summary>
     /// The jobs of Crazy Ride With Zombies (001), each played on a new Game2 through Tick() with the stand-in's input.
     /// </summary>
-    public class GameTests : IDisposable
+    public class GameTests : GameDriver<Game2>
     {
-        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         // Storage containers go under XDG_DATA_HOME: each test gets its own, empty.
         readonly string data = Directory.CreateTempSubdirectory().FullName;
         readonly string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-        Game2 game;
 
         public GameTests()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
-            TerminalScreen.Output = TextWriter.Null;
             game = new Game2();
         }
 
         /// <summary>
         /// Engine and stand-in state is static and outlives a game: put back what a game changes.
         /// </summary>
-        public void Dispose()
+        public override void Dispose()
         {
-            EndGame();
-            TerminalScreen.Output = null;
+            base.Dispose();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
             Directory.Delete(data, true);
-        }
-
-        void EndGame()
-        {
-            game.Dispose();
-            InputQueue.Reset();
-            Engine.GameScreens.Clear();
-            Engine.TriggerState = TriggerStates.None;
-            Engine.TriggerJob = TriggerJob.Off;
-            Engine.StateOfGame = StateOfGame.None;
-            Engine.LockGamePaddevice = false;
-            Engine.IsPaused = false;
-            LevelManager.confirmExit = false;
-            LevelManager.IsBacktoMenuCalled = false;
-            LevelManager.LockTriggerStateOnce = false;
-            LevelManager.decisionState = default(DecisionState);
-            ((Dictionary<string, object>)typeof(GlobalVariablePool).GetField("globalVarPool", All).GetValue(null)).Clear();
-            MediaPlayer.IsMuted = false;
-            MediaPlayer.Volume = 1f;
-            Guide.SimulateTrialMode = true;
-            TerminalScreen.Reset();
-        }
-
-        static object Get(object o, string name)
-        {
-            return o.GetType().GetField(name, All).GetValue(o);
-        }
-
-        object this[string name]
-        {
-            get { return Get(game, name); }
-        }
-
-        string State
-        {
-            get { return this["gameState"].ToString(); }
         }
 
         Player Player
@@ -90,24 +51,6 @@ namespace CrazyRideWithZombies.Tests
         MenuSystem Menus
         {
             get { return ((LevelManager)this["levelManager"]).MenuSystem; }
-        }
-
-        static bool Shows(string text)
-        {
-            return TerminalScreen.Text.Contains(text);
-        }
-
-        void Run(int frames)
-        {
-            for (int i = 0; i < frames; i++)
-                game.Tick();
-        }
-
-        void RunUntil(Func<bool> done, int max = 3000)
-        {
-            for (int i = 0; i < max && !done(); i++)
-                game.Tick();
-            Assert.True(done());
         }
 
         /// <summary>

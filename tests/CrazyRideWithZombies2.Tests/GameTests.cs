@@ -9,57 +9,18 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using ValdaLor;
 using Xunit;
+using GameTesting;
 
 namespace CrazyRideWithZombies.Tests
 {
     /// <summary>
     /// The jobs of the 002 Crazy Ride With Zombies, each played on a new Game2 through Tick() with the stand-in's input.
     /// </summary>
-    public class GameTests : IDisposable
+    public class GameTests : GameDriver<Game2>
     {
-        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-        readonly Game2 game;
-
         public GameTests()
         {
-            TerminalScreen.Output = TextWriter.Null;
             game = new Game2();
-        }
-
-        public void Dispose()
-        {
-            game.Dispose();
-            InputQueue.Reset();
-            Engine.GameScreens.Clear();
-            Engine.TriggerState = TriggerStates.None;
-            Engine.TriggerJob = TriggerJob.Off;
-            Engine.StateOfGame = StateOfGame.None;
-            Engine.LockGamePaddevice = false;
-            Engine.IsPaused = false;
-            LevelManager.confirmExit = false;
-            LevelManager.IsBacktoMenuCalled = false;
-            LevelManager.LockTriggerStateOnce = false;
-            ((Dictionary<string, object>)typeof(GlobalVariablePool).GetField("globalVarPool", All).GetValue(null)).Clear();
-            MediaPlayer.IsMuted = false;
-            MediaPlayer.Volume = 1f;
-            Guide.SimulateTrialMode = true;
-            TerminalScreen.Reset();
-            TerminalScreen.Output = null;
-        }
-
-        static object Get(object o, string name)
-        {
-            return o.GetType().GetField(name, All).GetValue(o);
-        }
-
-        object this[string name]
-        {
-            get { return Get(game, name); }
-        }
-
-        string State
-        {
-            get { return this["gameState"].ToString(); }
         }
 
         Player Player
@@ -70,24 +31,6 @@ namespace CrazyRideWithZombies.Tests
         static CoasterPart Part
         {
             get { return RollerCoaster.CurrentCoasterPart; }
-        }
-
-        static bool Shows(string text)
-        {
-            return TerminalScreen.Text.Contains(text);
-        }
-
-        void Run(int frames)
-        {
-            for (int i = 0; i < frames; i++)
-                game.Tick();
-        }
-
-        void RunUntil(Func<bool> done, int max = 3000)
-        {
-            for (int i = 0; i < max && !done(); i++)
-                game.Tick();
-            Assert.True(done());
         }
 
         /// <summary>
