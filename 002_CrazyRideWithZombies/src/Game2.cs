@@ -1484,7 +1484,8 @@ namespace CrazyRideWithZombies
                 // help window, vibration, timers and music. Health goes back to moveScale (100).
                 if (LevelManager.IsBacktoMenuCalled)
                 {
-                    CurrentScene.Screen.Visible = false;
+                    if (CurrentScene != null)
+                        CurrentScene.Screen.Visible = false;
                     level1[1] = introScreen;
                     introScreen.Visible = false;
 
@@ -2506,7 +2507,7 @@ namespace CrazyRideWithZombies
                 }
                 // The menu is hidden while loading, so the loading screen is not covered.
                 if (!threadFlag && ((gameState == GamePlayState.Menu && levelManager.levelManagerState == LevelManagerState.Menu)
-                    || (gameState == GamePlayState.Run && levelManager.levelManagerState == LevelManagerState.Menu)))
+                    || ((gameState == GamePlayState.Run || gameState == GamePlayState.IntroScreen) && levelManager.levelManagerState == LevelManagerState.Menu)))
                 {
                     levelManager.MenuSystem.Draw();
                 }

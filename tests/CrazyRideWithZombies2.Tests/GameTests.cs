@@ -230,6 +230,26 @@ namespace CrazyRideWithZombies.Tests
         }
 
         [Fact]
+        public void PauseOnFirstIntro_ShowsMenu_BackToMenuThenRides()
+        {
+            ToIntro();
+            Run(10);
+            Key(Keys.P);
+            Assert.Contains("Resume\nOptions\nBack To Menu", TerminalScreen.Text);
+            Key(Keys.Down);
+            Key(Keys.Down);
+            Key(Keys.Enter);
+            Assert.Contains("Main Menu", TerminalScreen.Text);
+            Assert.Equal("Menu", State);
+            Key(Keys.Enter);
+            Key(Keys.Enter);
+            Keyboard.Press(Keys.Enter);
+            RunUntil(() => State == "IntroScreen");
+            Keyboard.Press(Keys.R);
+            RunUntil(() => State == "Run");
+        }
+
+        [Fact]
         public void Trial_PastIndex30000OpensMarketplaceOnce_RideCarriesOn()
         {
             ToRide();
