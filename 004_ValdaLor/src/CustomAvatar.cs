@@ -842,11 +842,10 @@ namespace ValdaLor
         private void LoadAvatar()
         {
             userLoaded = TryToLoadUserAvatar();
-            // A random avatar is created here only if no gamer is signed in on that index and more
-            // than 3 seconds of game time have passed; it also stands in for the user's avatar, so
-            // the games' hits (avatarDescription) and animations (run only with a renderer) work
-            // without a profile. Otherwise avatarRenderer stays null and nothing draws.
-            if(!userLoaded && Engine.GameTime.TotalGameTime.TotalSeconds>3)
+            // A random avatar is created here only if no gamer is signed in on that index, more
+            // than 3 seconds of game time have passed, and this is not meant to be the user's
+            // avatar. Otherwise avatarRenderer stays null and nothing draws.
+            if(!userLoaded && Engine.GameTime.TotalGameTime.TotalSeconds>3 && !IsUserAvatar)
             {
                 LoadRandomAvatar();
             }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -174,6 +175,7 @@ namespace BraraDor.Tests
             ToMainMenu();
             StartRide(Keys.N);
             Assert.False(Player.HasLanvaVik);
+            Assert.Equal(Gamer.SignedInGamers[PlayerIndex.One].Gamertag, Player.PlayerAvatar.Name);
             TickUntil(() => TerminalScreen.Text.Contains("Press (A) to Punch"));
             TickUntil(() => Player.health < 100);
             Assert.Equal(90f, Player.health);

@@ -313,5 +313,18 @@ namespace CrazyRideWithZombies.Tests
             Assert.Contains("Trial period expired", printed.ToString());
             Assert.Equal(0, Part.index);
         }
+
+        [Fact]
+        public void UnlockFullGame_ShowsMarketplace_StaysTrial()
+        {
+            StringWriter printed = new StringWriter();
+            TerminalScreen.Output = printed;
+            ToMenu();
+            Key(Keys.Up);
+            Key(Keys.Enter);
+            Assert.Contains("+-- Marketplace", printed.ToString());
+            Assert.True(Guide.IsTrialMode);
+            Assert.Contains("Main Menu", TerminalScreen.Text);
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -252,6 +253,8 @@ namespace CrazyRideWithZombies.Tests
         [Fact]
         public void Trial_PastIndex30000OpensMarketplaceOnce_RideCarriesOn()
         {
+            StringWriter printed = new StringWriter();
+            TerminalScreen.Output = printed;
             ToRide();
             Attack();
             Part.index = 29000;
@@ -260,6 +263,7 @@ namespace CrazyRideWithZombies.Tests
             Part.index = 30001;
             Run(5);
             Assert.True((bool)this["trailOnce"]);
+            Assert.Single(Regex.Matches(printed.ToString(), "Marketplace"));
             Assert.Equal("Run", State);
             Assert.True(Part.index > 30001);
             Assert.True(Guide.IsTrialMode);

@@ -103,11 +103,6 @@ namespace Microsoft.Xna.Framework.Audio
             return new Cue(name);
         }
 
-        public void PlayCue(string name)
-        {
-            new Cue(name).Play();
-        }
-
         public void Dispose()
         {
             IsDisposed = true;
@@ -121,9 +116,7 @@ namespace Microsoft.Xna.Framework.Audio
     {
         private static readonly TimeSpan playTime = TimeSpan.FromSeconds(1);
         private static readonly List<Cue> playing = new List<Cue>();
-        private readonly Dictionary<string, float> variables = new Dictionary<string, float>();
         private TimeSpan played;
-        private bool started;
 
         internal Cue(string name)
         {
@@ -132,25 +125,14 @@ namespace Microsoft.Xna.Framework.Audio
 
         public string Name { get; private set; }
 
-        public bool IsPrepared
-        {
-            get { return !started && !IsDisposed; }
-        }
-
         public bool IsPlaying { get; private set; }
 
         public bool IsPaused { get; private set; }
-
-        public bool IsStopped
-        {
-            get { return started && !IsPlaying; }
-        }
 
         public bool IsDisposed { get; private set; }
 
         public void Play()
         {
-            started = true;
             played = TimeSpan.Zero;
             IsPlaying = true;
             IsPaused = false;
@@ -184,18 +166,6 @@ namespace Microsoft.Xna.Framework.Audio
             {
                 playing.Remove(this);
             }
-        }
-
-        public void SetVariable(string name, float value)
-        {
-            variables[name] = value;
-        }
-
-        public float GetVariable(string name)
-        {
-            float value;
-            variables.TryGetValue(name, out value);
-            return value;
         }
 
         public void Dispose()

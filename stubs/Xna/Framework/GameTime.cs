@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1 (Microsoft.Xna.Framework): the time of one game step (fixed steps, never running slowly).
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework): the time of one game step.
 using System;
 
 namespace Microsoft.Xna.Framework
@@ -20,10 +20,5 @@ namespace Microsoft.Xna.Framework
         public TimeSpan TotalGameTime { get; private set; }
 
         public TimeSpan ElapsedGameTime { get; private set; }
-
-        public bool IsRunningSlowly
-        {
-            get { return false; }
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1 (Microsoft.Xna.Framework): the game window, a title and the 1280x720 bounds, no window shown.
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework): the game window, its title; no window shown.
 namespace Microsoft.Xna.Framework
 {
     public class GameWindow
@@ -9,10 +9,5 @@ namespace Microsoft.Xna.Framework
         }
 
         public string Title { get; set; }
-
-        public Rectangle ClientBounds
-        {
-            get { return new Rectangle(0, 0, 1280, 720); }
-        }
     }
 }

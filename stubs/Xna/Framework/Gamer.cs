@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.GamerServices): gamers, a service; one local offline profile once Guide.ShowSignIn is called.
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.GamerServices): gamers, a service; the console's local offline profile, signed in from the start.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,7 +16,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Empty until Guide.ShowSignIn.
+        /// Holds the local gamer (named after the OS user) at PlayerIndex.One from the start.
         /// </summary>
         public static SignedInGamerCollection SignedInGamers
         {
@@ -43,14 +43,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static event EventHandler<SignedOutEventArgs> SignedOut;
 
         public PlayerIndex PlayerIndex { get; private set; }
-
-        /// <summary>
-        /// An offline profile.
-        /// </summary>
-        public bool IsSignedInToLive
-        {
-            get { return false; }
-        }
 
         public AvatarDescription Avatar { get; private set; }
 
@@ -88,7 +80,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     public class SignedInGamerCollection : GamerCollection<SignedInGamer>
     {
         internal SignedInGamerCollection()
-            : base(new List<SignedInGamer>())
+            : base(new List<SignedInGamer> { new SignedInGamer(Environment.UserName, PlayerIndex.One) })
         {
         }
 

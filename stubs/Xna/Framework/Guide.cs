@@ -29,7 +29,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static bool SimulateTrialMode { get; set; } = true;
 
         /// <summary>
-        /// Signs in one local gamer at PlayerIndex.One, named after the OS user, and raises SignedInGamer.SignedIn.
+        /// When no gamer is signed in at PlayerIndex.One, signs in the local gamer, named after the OS user, and raises SignedInGamer.SignedIn.
         /// </summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
@@ -40,10 +40,12 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Buys nothing: a trial stays a trial.
+        /// Prints the marketplace pane to TerminalScreen.Output as it opens and buys nothing: a trial stays a trial.
         /// </summary>
         public static void ShowMarketplace(PlayerIndex player)
         {
+            TerminalScreen.Output.WriteLine("+-- Marketplace (" + player + ") --");
+            TerminalScreen.Output.WriteLine("| Full version: not bought; the game stays in trial mode.");
         }
 
         /// <summary>

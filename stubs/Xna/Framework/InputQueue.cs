@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Input): presses read from standard input ("key NAME [frames]", "pad NAME [frames]").
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Input): presses read from standard input ("key NAME [frames]", "pad NAME [frames]", "mouse NAME [frames]", "mouse X Y").
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -6,8 +6,9 @@ using System.Threading;
 namespace Microsoft.Xna.Framework.Input
 {
     /// <summary>
-    /// The keyboard and GamePad One of this stand-in. A press is queued (from a line of standard input or from
-    /// Keyboard.Press / GamePad.Press), held from the next frame on for its number of frames, then released.
+    /// The keyboard, GamePad One and mouse buttons of this stand-in. A press is queued (from a line of standard input
+    /// or from Keyboard.Press / GamePad.Press / Mouse.Press), held from the next frame on for its number of frames,
+    /// then released.
     /// </summary>
     public static class InputQueue
     {
@@ -72,19 +73,29 @@ namespace Microsoft.Xna.Framework.Input
 
         internal static List<Keys> HeldKeys()
         {
+            return Held<Keys>();
+        }
+
+        internal static List<MouseButton> HeldMouseButtons()
+        {
+            return Held<MouseButton>();
+        }
+
+        private static List<T> Held<T>()
+        {
             Start();
-            List<Keys> keys = new List<Keys>();
+            List<T> values = new List<T>();
             lock (sync)
             {
                 foreach (object pressed in held.Keys)
                 {
-                    if (pressed is Keys)
+                    if (pressed is T)
                     {
-                        keys.Add((Keys)pressed);
+                        values.Add((T)pressed);
                     }
                 }
             }
-            return keys;
+            return values;
         }
 
         /// <summary>
@@ -144,7 +155,18 @@ namespace Microsoft.Xna.Framework.Input
                 bool valid = (words.Length == 2 || (words.Length == 3 && int.TryParse(words[2], out frames) && frames > 0));
                 Keys key;
                 Buttons button;
-                if (valid && words[0].Equals("key", StringComparison.OrdinalIgnoreCase) && TryName(words[1], out key))
+                MouseButton mouseButton;
+                int x, y;
+                bool mouse = words[0].Equals("mouse", StringComparison.OrdinalIgnoreCase);
+                if (mouse && words.Length == 3 && int.TryParse(words[1], out x) && int.TryParse(words[2], out y))
+                {
+                    Mouse.SetPosition(x, y);
+                }
+                else if (valid && mouse && TryName(words[1], out mouseButton))
+                {
+                    Press(mouseButton, frames);
+                }
+                else if (valid && words[0].Equals("key", StringComparison.OrdinalIgnoreCase) && TryName(words[1], out key))
                 {
                     Press(key, frames);
                 }
@@ -154,12 +176,12 @@ namespace Microsoft.Xna.Framework.Input
                 }
                 else
                 {
-                    Console.Error.WriteLine("input: 'key NAME [frames]' (NAME a Keys value, e.g. Enter, Up, A) or 'pad NAME [frames]' (NAME a Buttons value, e.g. A, Start, DPadDown, LeftThumbstickUp)");
+                    Console.Error.WriteLine("input: 'key NAME [frames]' (NAME a Keys value, e.g. Enter, Up, A), 'pad NAME [frames]' (NAME a Buttons value, e.g. A, Start, DPadDown, LeftThumbstickUp), 'mouse NAME [frames]' (Left, Right, Middle, XButton1, XButton2) or 'mouse X Y'");
                 }
             }
         }
 
-        private static bool TryName<T>(string name, out T value) where T : struct, Enum
+        internal static bool TryName<T>(string name, out T value) where T : struct, Enum
         {
             return Enum.TryParse(name, true, out value) && !char.IsDigit(name[0]) && Enum.IsDefined(typeof(T), value);
         }

@@ -37,11 +37,6 @@ namespace Microsoft.Xna.Framework.Input
         {
             return !IsKeyDown(key);
         }
-
-        public Keys[] GetPressedKeys()
-        {
-            return pressed != null ? (Keys[])pressed.Clone() : new Keys[0];
-        }
     }
 
     public enum Keys

@@ -1,4 +1,7 @@
-// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Input): the mouse, a device with a position and no buttons pressed.
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Input): the mouse, a device fed by InputQueue ("mouse NAME [frames]" presses a button, "mouse X Y" moves the cursor).
+using System;
+using System.Collections.Generic;
+
 namespace Microsoft.Xna.Framework.Input
 {
     public static class Mouse
@@ -8,7 +11,7 @@ namespace Microsoft.Xna.Framework.Input
 
         public static MouseState GetState()
         {
-            return new MouseState(x, y);
+            return new MouseState(x, y, InputQueue.HeldMouseButtons());
         }
 
         public static void SetPosition(int x, int y)
@@ -16,15 +19,41 @@ namespace Microsoft.Xna.Framework.Input
             Mouse.x = x;
             Mouse.y = y;
         }
+
+        /// <summary>
+        /// Holds the button (Left, Right, Middle, XButton1 or XButton2) down for the given number of frames from the
+        /// next frame on (the stand-in's own call, for tests).
+        /// </summary>
+        public static void Press(string button, int frames = 3)
+        {
+            MouseButton value;
+            if (!InputQueue.TryName(button, out value))
+            {
+                throw new ArgumentException("Not a mouse button: " + button, "button");
+            }
+            InputQueue.Press(value, frames);
+        }
+    }
+
+    internal enum MouseButton
+    {
+        Left,
+        Right,
+        Middle,
+        XButton1,
+        XButton2,
     }
 
     public struct MouseState
     {
-        internal MouseState(int x, int y)
+        private readonly List<MouseButton> held;
+
+        internal MouseState(int x, int y, List<MouseButton> held)
             : this()
         {
             X = x;
             Y = y;
+            this.held = held;
         }
 
         public int X { get; private set; }
@@ -38,27 +67,32 @@ namespace Microsoft.Xna.Framework.Input
 
         public ButtonState LeftButton
         {
-            get { return ButtonState.Released; }
+            get { return State(MouseButton.Left); }
         }
 
         public ButtonState MiddleButton
         {
-            get { return ButtonState.Released; }
+            get { return State(MouseButton.Middle); }
         }
 
         public ButtonState RightButton
         {
-            get { return ButtonState.Released; }
+            get { return State(MouseButton.Right); }
         }
 
         public ButtonState XButton1
         {
-            get { return ButtonState.Released; }
+            get { return State(MouseButton.XButton1); }
         }
 
         public ButtonState XButton2
         {
-            get { return ButtonState.Released; }
+            get { return State(MouseButton.XButton2); }
+        }
+
+        private ButtonState State(MouseButton button)
+        {
+            return held != null && held.Contains(button) ? ButtonState.Pressed : ButtonState.Released;
         }
     }
 }

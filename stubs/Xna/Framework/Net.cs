@@ -10,34 +10,18 @@ namespace Microsoft.Xna.Framework.Net
 {
     public enum NetworkSessionType
     {
-        Local = 0,
         SystemLink = 1,
-        PlayerMatch = 2,
-        Ranked = 3,
-    }
-
-    public enum NetworkSessionState
-    {
-        Lobby = 0,
-        Playing = 1,
-        Ended = 2,
     }
 
     public enum NetworkSessionEndReason
     {
-        ClientSignedOut = 0,
         HostEndedSession = 1,
-        RemovedByHost = 2,
-        Disconnected = 3,
     }
 
     [Flags]
     public enum SendDataOptions
     {
-        None = 0,
-        Reliable = 1,
         InOrder = 2,
-        ReliableInOrder = 3,
     }
 
     /// <summary>
@@ -58,7 +42,6 @@ namespace Microsoft.Xna.Framework.Net
         private readonly NetworkSessionCore core;
         private readonly List<NetworkGamer> allGamers = new List<NetworkGamer>();
         private readonly List<LocalNetworkGamer> localGamers = new List<LocalNetworkGamer>();
-        private readonly List<NetworkGamer> remoteGamers = new List<NetworkGamer>();
         private readonly List<EventArgs> pendingEvents = new List<EventArgs>();
 
         private NetworkSession(NetworkSessionCore core, bool isHost)
@@ -67,7 +50,6 @@ namespace Microsoft.Xna.Framework.Net
             IsHost = isHost;
             AllGamers = new GamerCollection<NetworkGamer>(allGamers);
             LocalGamers = new GamerCollection<LocalNetworkGamer>(localGamers);
-            RemoteGamers = new GamerCollection<NetworkGamer>(remoteGamers);
         }
 
         private EventHandler<GamerJoinedEventArgs> gamerJoined;
@@ -98,22 +80,13 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
-        public event EventHandler<GamerLeftEventArgs> GamerLeft;
-
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
 
         public GamerCollection<NetworkGamer> AllGamers { get; private set; }
 
         public GamerCollection<LocalNetworkGamer> LocalGamers { get; private set; }
 
-        public GamerCollection<NetworkGamer> RemoteGamers { get; private set; }
-
         public bool IsHost { get; private set; }
-
-        public NetworkSessionState SessionState
-        {
-            get { return core.Ended ? NetworkSessionState.Ended : NetworkSessionState.Lobby; }
-        }
 
         public bool IsDisposed { get; private set; }
 
@@ -178,10 +151,6 @@ namespace Microsoft.Xna.Framework.Net
                 {
                     gamerJoined(this, (GamerJoinedEventArgs)e);
                 }
-                else if (e is GamerLeftEventArgs && GamerLeft != null)
-                {
-                    GamerLeft(this, (GamerLeftEventArgs)e);
-                }
                 else if (e is NetworkSessionEndedEventArgs && SessionEnded != null)
                 {
                     SessionEnded(this, (NetworkSessionEndedEventArgs)e);
@@ -207,7 +176,7 @@ namespace Microsoft.Xna.Framework.Net
                     core.Members.Remove(gamer.Member);
                     foreach (NetworkSession view in core.Views)
                     {
-                        view.RemoveMember(gamer.Member);
+                        view.allGamers.Remove(view.FindGamer(gamer.Member));
                     }
                 }
                 if (IsHost && !core.Ended)
@@ -257,21 +226,9 @@ namespace Microsoft.Xna.Framework.Net
             else
             {
                 gamer = new NetworkGamer(member);
-                remoteGamers.Add(gamer);
             }
             allGamers.Add(gamer);
             pendingEvents.Add(new GamerJoinedEventArgs(gamer));
-        }
-
-        private void RemoveMember(NetworkMember member)
-        {
-            NetworkGamer gamer = FindGamer(member);
-            if (gamer != null)
-            {
-                allGamers.Remove(gamer);
-                remoteGamers.Remove(gamer);
-                pendingEvents.Add(new GamerLeftEventArgs(gamer));
-            }
         }
 
         private NetworkGamer FindGamer(NetworkMember member)
@@ -451,11 +408,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
         public void Write(Vector3 value)
         {
             Write(value.X);
@@ -479,17 +431,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
-        public int Position
-        {
-            get { return (int)BaseStream.Position; }
-            set { BaseStream.Position = value; }
-        }
-
         public Vector3 ReadVector3()
         {
             float x = ReadSingle();
@@ -510,16 +451,6 @@ namespace Microsoft.Xna.Framework.Net
     public class GamerJoinedEventArgs : EventArgs
     {
         internal GamerJoinedEventArgs(NetworkGamer gamer)
-        {
-            Gamer = gamer;
-        }
-
-        public NetworkGamer Gamer { get; private set; }
-    }
-
-    public class GamerLeftEventArgs : EventArgs
-    {
-        internal GamerLeftEventArgs(NetworkGamer gamer)
         {
             Gamer = gamer;
         }

@@ -1,5 +1,6 @@
-// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): graphics resources and textures, sizes only, no pixels or rendering.
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): graphics resources and textures, sizes and a texture's pixels, no rendering.
 using System;
+using System.Runtime.InteropServices;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -46,6 +47,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private int width;
         private int height;
+        private byte[] pixels;
 
         /// <summary>
         /// The blank 64x64 placeholder ContentManager loads.
@@ -78,12 +80,26 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         /// <summary>
-        /// Pixels are not kept: nothing is ever rendered.
+        /// Keeps a copy of the pixels for GetData.
         /// </summary>
         public void SetData<T>(T[] data) where T : struct
         {
             if (data == null)
                 throw new ArgumentNullException("data");
+            pixels = MemoryMarshal.AsBytes(data.AsSpan()).ToArray();
+        }
+
+        /// <summary>
+        /// Fills data with the pixels last set; a texture never set (a blank placeholder) reads as zeros.
+        /// </summary>
+        public void GetData<T>(T[] data) where T : struct
+        {
+            if (data == null)
+                throw new ArgumentNullException("data");
+            Span<byte> target = MemoryMarshal.AsBytes(data.AsSpan());
+            target.Clear();
+            if (pixels != null)
+                pixels.AsSpan(0, Math.Min(pixels.Length, target.Length)).CopyTo(target);
         }
     }
 

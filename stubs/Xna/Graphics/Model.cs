@@ -8,7 +8,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public class Model
     {
         private ModelBone root;
-        private ModelBoneCollection bones;
         private ModelMeshCollection meshes;
 
         /// <summary>
@@ -18,7 +17,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal Model()
         {
             root = new ModelBone("Root", 0, null);
-            bones = new ModelBoneCollection(new ModelBone[] { root });
             ModelMeshPart part = new ModelMeshPart();
             part.Effect = new BasicEffect(null, null);
             ModelMeshPart part1 = new ModelMeshPart();
@@ -32,33 +30,9 @@ namespace Microsoft.Xna.Framework.Graphics
             get { return root; }
         }
 
-        public ModelBoneCollection Bones
-        {
-            get { return bones; }
-        }
-
         public ModelMeshCollection Meshes
         {
             get { return meshes; }
-        }
-
-        /// <summary>
-        /// Each bone's transform composed with its parents' (bone first, then parent).
-        /// </summary>
-        public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms)
-        {
-            if (destinationBoneTransforms == null)
-                throw new ArgumentNullException("destinationBoneTransforms");
-            if (destinationBoneTransforms.Length < bones.Count)
-                throw new ArgumentOutOfRangeException("destinationBoneTransforms");
-            for (int i = 0; i < bones.Count; i++)
-            {
-                ModelBone bone = bones[i];
-                if (bone.Parent == null)
-                    destinationBoneTransforms[i] = bone.Transform;
-                else
-                    destinationBoneTransforms[i] = bone.Transform * destinationBoneTransforms[bone.Parent.Index];
-            }
         }
     }
 
@@ -79,14 +53,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public ModelBone Parent { get; private set; }
 
         public Matrix Transform { get; set; }
-    }
-
-    public class ModelBoneCollection : ReadOnlyCollection<ModelBone>
-    {
-        internal ModelBoneCollection(IList<ModelBone> bones)
-            : base(bones)
-        {
-        }
     }
 
     public class ModelMesh
