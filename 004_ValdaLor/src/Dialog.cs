@@ -285,6 +285,10 @@ namespace ValdaLor
                 // Without UseTimeCounter the help stays up.
                 if (showHelp && useTimeCounter)
                 {
+                    if (!Util.TimeFlagStart)
+                    {
+                        Util.TimeFlagStart = true;
+                    }
                     if (Util.CheckTimeCounter(localSeconds))
                     {
                         showHelp = false;

@@ -5,9 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace ValdaLor
 {
     /// <summary>
-    /// A grid of one vertex per height-map pixel: pixel (x, y) stands at (x, height, -y), drawn as
-    /// one triangle strip that snakes row by row. The stand-in's height map holds no pixels, so
-    /// every vertex stands at height 0.
+    /// A grid of one vertex per height-map pixel: pixel (x, y) stands at (x, height, -y), its height
+    /// the pixel's red value times HeightScale, drawn as one triangle strip that snakes row by row.
     /// </summary>
     public class Terrain : Component, I3DComponent
     {
@@ -18,6 +17,7 @@ namespace ValdaLor
         IndexBuffer indexBuffer;
         VertexDeclaration myVertexDeclaration;
         BasicEffect effect;
+        const float HeightScale = 0.1f;
 
         public Terrain(Texture2D heightMap, Texture2D texture, GameScreen parent)
             : base(parent)
@@ -27,12 +27,14 @@ namespace ValdaLor
             int width = heightMap.Width;
             int height = heightMap.Height;
 
+            Color[] pixels = new Color[width * height];
+            heightMap.GetData(pixels);
             vertices = new VertexPositionNormalTexture[width * height];
             for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
-                    vertices[x + y * width].Position = new Vector3(x, 0, -y);
+                    vertices[x + y * width].Position = new Vector3(x, pixels[x + y * width].R * HeightScale, -y);
                     vertices[x + y * width].Normal = Vector3.Up;
                     vertices[x + y * width].TextureCoordinate = new Vector2((float)x / width, (float)y / height);
                 }

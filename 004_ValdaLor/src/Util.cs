@@ -15,7 +15,14 @@ namespace ValdaLor
         public static bool TimeFlagStart
         {
             get { return timer.TimeFlagStart; }
-            set { timer.TimeFlagStart = value; }
+            set
+            {
+                // Set true, it starts the shared interval now, as the timer's first check does.
+                if (value && !timer.TimeFlagStart)
+                    timer.CheckTimeCounterValue(0);
+                else
+                    timer.TimeFlagStart = value;
+            }
         }
 
         public static bool CheckTimeCounter(float timeRequired)

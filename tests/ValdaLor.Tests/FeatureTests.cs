@@ -107,8 +107,11 @@ namespace ValdaLor.Tests
         [Fact]
         public void ChaserClosesInEvaderBacksOffAndWalkerKeepsToTheTerrain()
         {
-            Texture2D map = Engine.Content.Load<Texture2D>("Content/heightmap");
+            // A ramp: each column's red value is ten times its x, so the height is x.
+            Texture2D map = new Texture2D(Engine.GraphicsDevice, 16, 8);
+            map.SetData(Enumerable.Range(0, 16 * 8).Select(i => new Color((byte)(i % 16 * 10), 0, 0)).ToArray());
             Utilities.TerrainInfo = new Terrain(map, map, screen);
+            Assert.Equal(new[] { 0f, 3f, 15f }, new[] { 0, 3, 15 }.Select(x => (float)Math.Round(Utilities.TerrainInfo.GetHeightAt(x, -5), 3)));
             GameObject target = Ball(new Vector3(10, 0, 0), screen);
             GameObject chaser = Ball(Vector3.Zero, screen);
             GameObject evader = Ball(new Vector3(10, 0, -3), screen);
@@ -116,12 +119,15 @@ namespace ValdaLor.Tests
             walker.MoveOnTerrain = true;
             new BasicFreeMovement(chaser, target, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
             new BasicFreeMovement(evader, target, BehaviourState.Evade).SetParameters(1, MathHelper.Pi, BoundaryConditionState.None);
-            new BasicFreeMovement(walker);
+            new BasicFreeMovement(walker, target, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
 
             Frames(1);
             Near(new Vector3(1, 0, 0), chaser.Position);
             Near(new Vector3(10, 0, -4), evader.Position);
-            Near(new Vector3(3, 2, -3), walker.Position);
+            // Snapped to the ramp each frame, the walker climbs as it closes in.
+            float height = walker.Position.Y;
+            Frames(4);
+            Assert.True(walker.Position.Y > height + 1);
         }
 
         [Fact]
@@ -196,26 +202,40 @@ namespace ValdaLor.Tests
         }
 
         [Fact]
-        public void MouseGivesItsMoveFromTheCentreAndIsCentredAgain()
+        public void MouseGivesItsMoveFromTheCentreAndRaisesItsButtonEvents()
         {
             MouseDevice mouse = new MouseDevice();
+            string events = "";
+            mouse.ButtonPressed += (sender, e) => events += "pressed " + e.Object + ";";
+            mouse.ButtonHeld += (sender, e) => events += "held " + e.Object + ";";
+            mouse.ButtonReleased += (sender, e) => events += "released " + e.Object + ";";
             Mouse.SetPosition(700, 400);
+            Mouse.Press("Right", 2);
             Frames(1);
             Assert.Equal(new Vector2(60, 40), mouse.Delta);
             Assert.Equal(640, Mouse.GetState().X);
-            Frames(1);
+            Frames(2);
             Assert.Equal(Vector2.Zero, mouse.Delta);
+            Assert.Equal("pressed Right;held Right;released Right;", events);
         }
 
         [Fact]
-        public void PickingFindsTheObjectUnderTheMouse()
+        public void PickingPicksTheObjectUnderTheCursorWhenAClickEnds()
         {
             GameObject ball = Ball(Vector3.Zero, screen);
             Picking picking = new Picking(game, screen);
             Mouse.SetPosition(640, 360);
-            Assert.Same(ball, picking.PickObject(Mouse.GetState(), ButtonState.Pressed));
+            Mouse.Press("Left", 1);
+            Frames(1);
+            Assert.Null(picking.GetSelectedObject());
+            Frames(1);
+            Assert.Same(ball, picking.GetSelectedObject());
             Mouse.SetPosition(100, 100);
-            Assert.Null(picking.PickObject(Mouse.GetState(), ButtonState.Pressed));
+            Mouse.Press("Left", 1);
+            Frames(1);
+            picking.GetSelectedObject();
+            Frames(1);
+            Assert.Null(picking.GetSelectedObject());
         }
 
         [Fact]
