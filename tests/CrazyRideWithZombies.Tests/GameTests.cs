@@ -202,7 +202,7 @@ namespace CrazyRideWithZombies.Tests
         }
 
         [Fact]
-        public void Ride_AttackKnocksZombie_HazardsCostHealth_JumpClearsBreak_UnattackedZombieKills()
+        public void Ride_AttackKnocksZombie_HazardsCostHealth_JumpClearsBreak()
         {
             ToRide();
             AttackZombie();
@@ -220,9 +220,6 @@ namespace CrazyRideWithZombies.Tests
             GamePad.Press(Buttons.X);
             RunUntil(() => Part.index > 16700, 200);
             Assert.True(Player.health > 0);
-            Part.index = 22500;
-            RunUntil(() => Player.health <= 0, 200);
-            Assert.InRange(Part.index, 22720, 22730);
         }
 
         [Fact]

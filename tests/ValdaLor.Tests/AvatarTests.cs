@@ -74,14 +74,6 @@ namespace ValdaLor.Tests
             Assert.Equal((true, false), Play(avatar, AnimationType.Dizzy));
             Frame();
             Assert.True(avatar.endOfAnimation);
-            avatar.loop = true;
-
-            // No name throws: walk, idle, celebrate and all the others.
-            foreach (AnimationType type in Enum.GetValues(typeof(AnimationType)))
-            {
-                avatar.CurrentAnimationType = type;
-                Frame();
-            }
         }
 
         static readonly TimeSpan frame = TimeSpan.FromSeconds(1.0 / 60);

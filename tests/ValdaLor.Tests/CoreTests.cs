@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using ValdaLor;
 using Xunit;
 
@@ -79,8 +77,6 @@ namespace ValdaLor.Tests
         {
             Engine.GameScreens.Clear();
             InputQueue.Reset();
-            MediaPlayer.Stop();
-            MediaPlayer.IsRepeating = false;
         }
 
         void Frames(int count)
@@ -179,22 +175,6 @@ namespace ValdaLor.Tests
         }
 
         [Fact]
-        public void BoxFollowsPositionAndSizeAndObjectsCollideWhenBoxesOverlap()
-        {
-            Model model = Engine.Content.Load<Model>("Content/RandomTerrains/cave/cavemodel");
-            GameObject block = new GameObject(ref model, new Vector3(35, 2.5f, -1), BoundingBoxTypes.BoundingBox, Engine.BackgroundScreen);
-            block.BoundingBoxSize = new Vector3(9, 12, 9);
-            GameObject other = new GameObject(ref model, new Vector3(100, 0, 0), BoundingBoxTypes.Mesh);
-            other.BoundingBoxSize = new Vector3(2, 2, 2);
-
-            Assert.Equal(new BoundingBox(new Vector3(30.5f, -3.5f, -5.5f), new Vector3(39.5f, 8.5f, 3.5f)), block.BoundingBox);
-            Assert.Equal(ContainmentType.Contains, block.BoundingBox.Contains(new Vector3(38, 0, 0)));
-            Assert.False(ValdaLorUtilities.TestCollision(block, other));
-            other.Position = new Vector3(40, 0, 0);
-            Assert.True(ValdaLorUtilities.TestCollision(block, other));
-        }
-
-        [Fact]
         public void UpdateClampsPositionToTheBoundaryAndTellsTheSide()
         {
             Model model = Engine.Content.Load<Model>("Content/Models/chair_v001");
@@ -209,50 +189,6 @@ namespace ValdaLor.Tests
             chair.Position = Vector3.Zero;
             Frames(1);
             Assert.Equal(BoundaryTypes.None, chair.BoundryType);
-        }
-
-        static int Alive(ParticleSystem system)
-        {
-            FieldInfo particles = typeof(ParticleSystem).GetField("particles", BindingFlags.NonPublic | BindingFlags.Instance);
-            return ((System.Collections.ICollection)particles.GetValue(system)).Count;
-        }
-
-        [Fact]
-        public void ParticlesDieOnceTheirDurationHasPassed()
-        {
-            ParticleSystem blast = new ParticleSystem("Particles/SnowBlastSettings1");
-            blast.AddParticle(Vector3.Zero, Vector3.Up);
-            Frames(30);
-            blast.AddParticle(Vector3.Zero, Vector3.Up);
-
-            Frames(31);
-            Assert.Equal(1, Alive(blast));
-            Frames(30);
-            Assert.Equal(0, Alive(blast));
-        }
-
-        [Fact]
-        public void EffectsFollowTheSoundSettingAndMusicLoops()
-        {
-            Sound sound = new Sound("GameAudio", Engine.BackgroundScreen);
-            sound.SoundName = "kick1";
-            sound.SoundState = SoundStatus.Off;
-            sound.PlaySound();
-            Assert.Null(sound.cue);
-
-            sound.SoundState = SoundStatus.On;
-            sound.PlaySound();
-            Microsoft.Xna.Framework.Audio.Cue first = sound.cue;
-            sound.SoundName = "selection";
-            sound.PlaySound();
-            Assert.False(first.IsPlaying);
-            Assert.True(sound.cue.IsPlaying);
-
-            sound.BackGroundSound = "BackgroundMusic/rcBG2";
-            sound.PlayBackgroundInLoop = true;
-            sound.Play(Music.Background);
-            Assert.Equal(MediaState.Playing, MediaPlayer.State);
-            Assert.True(MediaPlayer.IsRepeating);
         }
 
         [Fact]

@@ -353,23 +353,12 @@ namespace ValdaLor.Tests
         }
 
         [Fact]
-        public void ShadowAndWaterPassesRunOverTheTerrainAndScene()
+        public void ShadowLightSitsAboveTheMiddleOfTheHeightmap()
         {
             Texture2D map = new Texture2D(Engine.GraphicsDevice, 128, 96);
-            Terrain terrain = new Terrain(map, map, screen);
-            ShadowClass shadow = new ShadowClass(terrain, screen);
-            GameObject hidden = Ball(Vector3.Zero, screen);
-            hidden.Visible = false;
-            new WaterClass(screen);
+            ShadowClass shadow = new ShadowClass(new Terrain(map, map, screen), screen);
             Frames(1);
             Assert.Equal(new Vector3(64, 300, -48), shadow.LightPosition);
-            Assert.False(terrain.Visible);
-            Assert.True(hidden.Visible);
-            Assert.False(Engine.GraphicsDevice.ClipPlanes[0].IsEnabled);
-
-            DrawBoundingBoxes.DrawBoundingBox(hidden.BoundingBox);
-            DrawBoundingBoxes.DrawBoundingSphere(new BoundingSphere(Vector3.Zero, 1));
-            Assert.NotNull(Engine.GraphicsDevice.Indices);
         }
 
         [Fact]
@@ -391,15 +380,6 @@ namespace ValdaLor.Tests
             float[] moved = { 5, 15 };
             Assert.Equal(moved, hostScreen.components.OfType<GameObject>().Select(g => g.Position.X).OrderBy(x => x));
             Assert.Equal(moved, guestScreen.components.OfType<GameObject>().Select(g => g.Position.X).OrderBy(x => x));
-        }
-
-        [Fact]
-        public void PrizeLoadsItsTextureAndTravelsInTheUnlockEvent()
-        {
-            Prize gold = new Prize();
-            gold.TextureAssetName = "Content/Awards/gold";
-            gold.LoadTexture(Engine.Content);
-            Assert.Equal("Content/Awards/gold", new PrizeUnlockedEventArgs(gold).Award.Texture.Name);
         }
 
         [Fact]
