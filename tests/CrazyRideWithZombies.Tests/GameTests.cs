@@ -117,6 +117,8 @@ namespace CrazyRideWithZombies.Tests
         {
             bool exited = false;
             game.Exiting += delegate { exited = true; };
+            StringWriter printed = new StringWriter();
+            TerminalScreen.Output = printed;
             ToTitle();
             Key(Keys.Escape);
             Assert.Contains("Do You Want to Quit?", TerminalScreen.Text);
@@ -125,6 +127,8 @@ namespace CrazyRideWithZombies.Tests
             Key(Keys.Enter);
             Assert.Equal("Menu", State);
             Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
+            Assert.NotNull(LevelManager.device);
+            Assert.DoesNotContain("No profile selected", printed.ToString());
             Assert.Contains("Main Menu\n[Content/Buttons/A]\nSelect\n[Content/Buttons/B]\nBack\nPlay Game\nOptions\nCredits\nHall of Fame\nUnlock FullGame\nTrial mode doesn't save your game data", TerminalScreen.Text);
             Key(Keys.Escape);
             Key(Keys.Escape);

@@ -47,6 +47,8 @@ namespace GameTesting
             LevelManager.IsBacktoMenuCalled = false;
             LevelManager.LockTriggerStateOnce = false;
             LevelManager.decisionState = default(DecisionState);
+            LevelManager.storageState = StorageState.None;
+            LevelManager.device = null;
             ((Dictionary<string, object>)typeof(GlobalVariablePool).GetField("globalVarPool", All).GetValue(null)).Clear();
             MediaPlayer.IsMuted = false;
             MediaPlayer.Volume = 1f;
