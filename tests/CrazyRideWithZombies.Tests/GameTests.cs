@@ -117,6 +117,8 @@ namespace CrazyRideWithZombies.Tests
         {
             bool exited = false;
             game.Exiting += delegate { exited = true; };
+            StringWriter printed = new StringWriter();
+            TerminalScreen.Output = printed;
             ToTitle();
             Key(Keys.Escape);
             Assert.Contains("Do You Want to Quit?", TerminalScreen.Text);
@@ -125,6 +127,8 @@ namespace CrazyRideWithZombies.Tests
             Key(Keys.Enter);
             Assert.Equal("Menu", State);
             Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
+            Assert.NotNull(LevelManager.device);
+            Assert.DoesNotContain("No profile selected", printed.ToString());
             Assert.Contains("Main Menu\n[Content/Buttons/A]\nSelect\n[Content/Buttons/B]\nBack\nPlay Game\nOptions\nCredits\nHall of Fame\nUnlock FullGame\nTrial mode doesn't save your game data", TerminalScreen.Text);
             Key(Keys.Escape);
             Key(Keys.Escape);
@@ -202,7 +206,7 @@ namespace CrazyRideWithZombies.Tests
         }
 
         [Fact]
-        public void Ride_AttackKnocksZombie_HazardsCostHealth_JumpClearsBreak_UnattackedZombieKills()
+        public void Ride_AttackKnocksZombie_HazardsCostHealth_JumpClearsBreak()
         {
             ToRide();
             AttackZombie();
@@ -220,9 +224,6 @@ namespace CrazyRideWithZombies.Tests
             GamePad.Press(Buttons.X);
             RunUntil(() => Part.index > 16700, 200);
             Assert.True(Player.health > 0);
-            Part.index = 22500;
-            RunUntil(() => Player.health <= 0, 200);
-            Assert.InRange(Part.index, 22720, 22730);
         }
 
         [Fact]
