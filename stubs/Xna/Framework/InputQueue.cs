@@ -108,17 +108,10 @@ namespace Microsoft.Xna.Framework.Input
 
         internal static Buttons HeldButtons()
         {
-            Start();
             Buttons buttons = 0;
-            lock (sync)
+            foreach (Buttons pressed in Held<Buttons>())
             {
-                foreach (object pressed in held.Keys)
-                {
-                    if (pressed is Buttons)
-                    {
-                        buttons |= (Buttons)pressed;
-                    }
-                }
+                buttons |= pressed;
             }
             return buttons;
         }
