@@ -152,16 +152,16 @@ namespace CrazyRideWithZombies
             if (index < extendedTrackPoints.Count)
             {
                 RollerCoaster.CurrentPosition = extendedTrackPoints[index];
-                // Near the end nextPos keeps its previous value, so the car holds its last heading
-                // instead of reading past the list.
+                // Near the end nextPos and the rotation keep their previous values, so the car
+                // holds its last heading instead of reading past the list.
                 if (index > extendedTrackPoints.Count - speed - 1)
                 {}
                 else
                 {
                     nextPos = extendedTrackPoints[index + speed];
+                    RollerCoaster.CurrentRotation = AngleTo(RollerCoaster.CurrentPosition, nextPos);
                 }
 
-                RollerCoaster.CurrentRotation = AngleTo(RollerCoaster.CurrentPosition, nextPos);
                 Rotation = MathUtil.Vector3ToMatrix(RollerCoaster.CurrentRotation);
 
                 RollerCoaster.CurrentCameraLookAt = RollerCoaster.CurrentPosition;
