@@ -2132,12 +2132,11 @@ namespace CrazyRideWithZombies
             }
             if (currentTrackBreakIndex < lstTrackBreakingStartPoints.Count)
             {
-                // The break index advances once the coaster reaches a break's start point. It
-                // stops at the last entry, so the lists are never read past their end.
+                // The break index advances once the coaster reaches a break's start point. Past
+                // the last break it equals Count, so index - 1 still covers the final span.
                 if (!(lstTrackBreakingStartPoints[currentTrackBreakIndex] - RollerCoaster.CurrentCoasterPart.index > 0))
                 {
-                    if (currentTrackBreakIndex < lstTrackBreakingStartPoints.Count - 1)
-                        currentTrackBreakIndex++;
+                    currentTrackBreakIndex++;
 
                     soundPlaying = false;
                 }
@@ -2170,12 +2169,12 @@ namespace CrazyRideWithZombies
                 // At night the spotlight sits over the upcoming break from 300 points before its
                 // start to 200 points after. lstSpotLightPoints entries line up with
                 // lstTrackBreakingStartPoints.
-                if (RollerCoaster.CurrentCoasterPart.index > lstTrackBreakingStartPoints[currentTrackBreakIndex] - 300 && RollerCoaster.CurrentCoasterPart.index < lstTrackBreakingStartPoints[currentTrackBreakIndex] + 200)
+                if (currentTrackBreakIndex < lstTrackBreakingStartPoints.Count && RollerCoaster.CurrentCoasterPart.index > lstTrackBreakingStartPoints[currentTrackBreakIndex] - 300 && RollerCoaster.CurrentCoasterPart.index < lstTrackBreakingStartPoints[currentTrackBreakIndex] + 200)
                 {
                     rig.LightGroups[0].Lights[6].World = Matrix.CreateTranslation(lstSpotLightPoints[currentTrackBreakIndex]);
                 }
-                // The final break is handled separately because the break index stops advancing at
-                // the last entry. This uses the twelfth spotlight point.
+                // The final break is handled separately because the break index moves past the
+                // last entry once its start is reached. This uses the twelfth spotlight point.
                 if (RollerCoaster.CurrentCoasterPart.index > lstTrackBreakingStartPoints[lstTrackBreakingStartPoints.Count -1] - 300 && RollerCoaster.CurrentCoasterPart.index < lstTrackBreakingStartPoints[lstTrackBreakingStartPoints.Count - 1] + 200)
                 {
                     rig.LightGroups[0].Lights[6].World = Matrix.CreateTranslation(lstSpotLightPoints[lstSpotLightPoints.Count-1]);

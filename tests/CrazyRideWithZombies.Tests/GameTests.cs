@@ -224,6 +224,10 @@ namespace CrazyRideWithZombies.Tests
             GamePad.Press(Buttons.X);
             RunUntil(() => Part.index > 16700, 200);
             Assert.True(Player.health > 0);
+            Guide.SimulateTrialMode = false;
+            Part.index = 51900;
+            RunUntil(() => Player.health <= 0, 400);
+            Assert.InRange(Part.index, 52021, 52200);
         }
 
         [Fact]
