@@ -1344,7 +1344,10 @@ namespace CrazyRideWithZombies
 
         protected override void Update(GameTime gameTime)
         {
-            sceneInterface.Update(gameTime);
+            // Like Engine.Update below, the scene is not updated while the loading thread submits
+            // to it.
+            if (!threadFlag)
+                sceneInterface.Update(gameTime);
 
             if (levelManager.levelManagerState == LevelManagerState.Menu)
             {
