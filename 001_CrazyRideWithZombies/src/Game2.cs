@@ -1339,6 +1339,7 @@ namespace CrazyRideWithZombies
                 rig.LightGroups[0].Lights[3].Intensity = 0.4f;
                 rig.LightGroups[0].Lights[4].Intensity = 0.2f;
                 rig.LightGroups[0].Lights[5].Enabled = false;
+                rig.LightGroups[0].Lights[6].Enabled = false;
             }
         }
 
@@ -1609,6 +1610,7 @@ namespace CrazyRideWithZombies
                             {
                                 gameState = GamePlayState.Run;
                                 player.health = 100;
+                                currentMedal = 0;
                                 RollerCoaster.CurrentCoasterPart.index = 0;
                                 player.AssignParent(mainScene.Screen);
                                 player.scene = mainScene;
@@ -1960,7 +1962,7 @@ namespace CrazyRideWithZombies
                     #region [ Assign medals to player ]
                     // Medal thresholds by remaining health: 70 or more gives 4, 40 to 69 gives 3,
                     // 1 to 39 gives 2. At 0 health none of these branches run, so currentMedal
-                    // keeps its value from BackTMenuReset, which is 0.
+                    // keeps its value from BackTMenuReset or Try Again, which is 0.
                     if (player.health >= 70)
                     {
                         currentMedal = 4;

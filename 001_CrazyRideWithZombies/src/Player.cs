@@ -203,8 +203,8 @@ rect.Width = (int)health / 2;
             }
             if (isPlaying)
             {
-               // The attack only counts as a hit during the middle of the animation.
-               isAttacking = playerAvatar.animationAtMiddle;
+               // The attack only counts as a hit during the middle of the attack animation.
+               isAttacking = playerAvatar.animationAtMiddle && playerAvatar.CurrentAnimationType == AnimationType.Attack;
             }
             
             // The hit reaction is skipped mid-attack, but the hit flags are still cleared and
