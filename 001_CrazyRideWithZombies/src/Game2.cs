@@ -2660,11 +2660,13 @@ namespace CrazyRideWithZombies
                 trunk.isActive = false;
                 trunk.isHited = false;
                 trunk.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
+                trunk.speed = 0.005f;
             }
 
             snowBall.isActive = false;
             highestReached = false;
             bgLayerDepth = 0.0f;
+            scale = 0.15f;
             
             steadySnowBall.isActive = false;
             
