@@ -1921,7 +1921,7 @@ namespace CrazyRideWithZombies
                             // In these index ranges, which lie inside the cave, the rig lights are
                             // stepped by 0.02 each time a rock is placed, and the rock is made
                             // smaller and dropped with a dust burst. Outside them the saved
-                            // intensities are restored.
+                            // intensities are restored, or Night's 0.2 for the first four.
                             if ((RollerCoaster.CurrentCoasterPart.index > 20570
                             && RollerCoaster.CurrentCoasterPart.index < 22662)
                             ||
@@ -1954,10 +1954,10 @@ namespace CrazyRideWithZombies
                             }
                             else
                             {
-                                rig.LightGroups[0].Lights[0].Intensity = lIntensity0;
-                                rig.LightGroups[0].Lights[1].Intensity = lIntensity1;
-                                rig.LightGroups[0].Lights[2].Intensity = lIntensity2;
-                                rig.LightGroups[0].Lights[3].Intensity = lIntensity3;
+                                rig.LightGroups[0].Lights[0].Intensity = gameEnvironmentTheme == EnvironmentTheme.Night ? 0.2f : lIntensity0;
+                                rig.LightGroups[0].Lights[1].Intensity = gameEnvironmentTheme == EnvironmentTheme.Night ? 0.2f : lIntensity1;
+                                rig.LightGroups[0].Lights[2].Intensity = gameEnvironmentTheme == EnvironmentTheme.Night ? 0.2f : lIntensity2;
+                                rig.LightGroups[0].Lights[3].Intensity = gameEnvironmentTheme == EnvironmentTheme.Night ? 0.2f : lIntensity3;
                                 rig.LightGroups[0].Lights[4].Intensity = lIntensity4;
                             }
                             #endregion

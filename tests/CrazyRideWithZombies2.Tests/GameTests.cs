@@ -158,6 +158,23 @@ namespace CrazyRideWithZombies.Tests
             Run(30);
             Assert.True(Part.index > 0);
             Assert.DoesNotContain("[Content/Textures/intro_screen_v003]", TerminalScreen.Text);
+
+            // The full game rides Night: the first rock, outside the caves, keeps the night's lights.
+            Key(Keys.P);
+            Key(Keys.Down);
+            Key(Keys.Down);
+            Key(Keys.Enter);
+            Guide.SimulateTrialMode = false;
+            Key(Keys.Enter);
+            Key(Keys.Down);
+            Keyboard.Press(Keys.Enter);
+            RunUntil(() => State == "IntroScreen");
+            Keyboard.Press(Keys.R);
+            RunUntil(() => State == "Run");
+            Attack();
+            Part.index = Part.lstSteadySnowBall[0] - 200;
+            RunUntil(() => (bool)Get(this["steadySnowBall"], "isActive"), 10);
+            Assert.Equal(0.2f, ((SynapseGaming.LightingSystem.Lights.LightRig)this["rig"]).LightGroups[0].Lights[0].Intensity);
         }
 
         [Fact]
