@@ -1656,6 +1656,7 @@ namespace CrazyRideWithZombies
                     camera.LookAt = Vector3.Zero;
 
                     gameState = GamePlayState.End;
+                    scale = 0.15f;
                     ResetVibrationConditions();
                     if (player.health > 0f)
                     {
@@ -1931,7 +1932,7 @@ namespace CrazyRideWithZombies
                             (RollerCoaster.CurrentCoasterPart.index > 53107
                             && RollerCoaster.CurrentCoasterPart.index < 55048))
                             {
-                                if (RollerCoaster.CurrentCoasterPart.index < 21616 || RollerCoaster.CurrentCoasterPart.index < 42378 || RollerCoaster.CurrentCoasterPart.index < 54077)
+                                if (RollerCoaster.CurrentCoasterPart.index < 21616 || (RollerCoaster.CurrentCoasterPart.index > 41300 && RollerCoaster.CurrentCoasterPart.index < 42378) || (RollerCoaster.CurrentCoasterPart.index > 53107 && RollerCoaster.CurrentCoasterPart.index < 54077))
                                 {
                                     rig.LightGroups[0].Lights[0].Intensity -= 0.02f;
                                     rig.LightGroups[0].Lights[1].Intensity -= 0.02f;
@@ -2103,6 +2104,7 @@ namespace CrazyRideWithZombies
                 tt.sceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;
                 tt.isActive = false;
                 tt.isHited = false;
+                tt.speed = 0.005f;
                 tt.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
             }
 
@@ -2124,7 +2126,12 @@ namespace CrazyRideWithZombies
             checkDeathTime.Reset();
             player.PlayerAvatar.loop = true;
 
-            // Night dims only the first four rig lights to 0.2. The fifth keeps its level.
+            // Night dims only the first four rig lights to 0.2. The fifth keeps its level. Day and
+            // Fog get the saved levels back after a Night ride.
+            rig.LightGroups[0].Lights[0].Intensity = lIntensity0;
+            rig.LightGroups[0].Lights[1].Intensity = lIntensity1;
+            rig.LightGroups[0].Lights[2].Intensity = lIntensity2;
+            rig.LightGroups[0].Lights[3].Intensity = lIntensity3;
             if (gameEnvironmentTheme == EnvironmentTheme.Fog)
             {
                 environment.FogEnabled = true;
