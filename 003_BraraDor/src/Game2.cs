@@ -3135,6 +3135,7 @@ namespace BraraDor
             RollerCoaster.CurrentCoasterPart.maxSpeed = 3;
             RollerCoaster.CurrentCoasterPart.speedVariation = true;
             IceScluptureindex = 0;
+            skingSnowBallIndex = 0;
             lockIceSculpture = false;
             foreach (IceSculpture iceSculpture in lstIceSculptures)
             {

@@ -240,6 +240,19 @@ namespace BraraDor.Tests
             // Alive in the cave, the rider leaves it past X = 540.
             Assert.True(scene != "Scene1" || Player.health <= 0 || Player.Position.X > 540);
             TickUntil(() => State == "End" && TerminalScreen.Text.Contains("Continue"));
+            if (scene == "Scene3")
+            {
+                // A second ride to the ski field meets its snowballs from the first one again.
+                TickUntil(() => State == "End" && Player.Position.X < -9 && (float)this["scale"] >= 0.2f);
+                Key(Keys.Enter);
+                Assert.Contains("Main Menu", TerminalScreen.Text);
+                StartRide(Keys.Y);
+                Parts[0].index = ((List<int>)this["lstJunctionPoints"])[junction] - 590;
+                TickUntil(() => TerminalScreen.Text.Contains("Press (X) to take Diversion"));
+                Pad(Buttons.X, 1);
+                TickUntil(() => this["CurrentScene"] == this[scene] && State == "Run");
+                Assert.Equal(0, (int)this["skingSnowBallIndex"]);
+            }
         }
 
         [Fact]
