@@ -53,7 +53,7 @@ namespace BraraDor
         #endregion
 
         /// <summary>
-        /// firstPosition and firstRotation are never assigned here, so Reset sets rotation to 0.
+        /// firstPosition is never assigned here; Reset puts back the rotation given here.
         /// </summary>
         public Enemy(Game game, Vector3 position, float rotation, Player target, string modelName, Scene scene)
         {
@@ -68,6 +68,7 @@ namespace BraraDor
             body.SetBoundaryPoints(TerrainBlocks.minPos, TerrainBlocks.maxPos);
             body.playAnimationInLoops("walk");
             body.Euler_Rotation = rotation;
+            firstRotation = rotation;
             body.Visible = false;
             body.IsDisposable = false;
             body.Scale = new Vector3(1.2f);
@@ -97,6 +98,9 @@ namespace BraraDor
                         health = 100f;
                         // Spawns on the block's X with Y and Z at zero.
                         body.Position = new Vector3(TerrainBlocks.Blocks[lstEnemyBlock[currentEnemyBlock]].Position.X, 0, 0);
+                        currentBlock = TerrainBlocks.Blocks[lstEnemyBlock[currentEnemyBlock]];
+                        index1 = currentBlock.Index - 1;
+                        index2 = currentBlock.Index + 1;
                     }
                     break;
                 case EnemyState.Walk:

@@ -226,6 +226,8 @@ namespace BraraDor.Tests
                     Keyboard.Press(Keys.Right, 30);
                     Pad(Buttons.A, 30);
                 }
+                // The troll revived on its first spawn block and keeps track of it.
+                Assert.Same(TerrainBlocks.Blocks[2], Get(troll, "currentBlock"));
                 if (State == "Run")
                 {
                     Player.Position.X = 530;
