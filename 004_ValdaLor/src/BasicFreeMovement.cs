@@ -371,9 +371,11 @@ namespace ValdaLor
                     else
                     {
                         // The 3D chase moves straight along the normalized offset and does not
-                        // change yRotationIncr.
-                        Vector3 dir = targetObject.Position - sceneObject.Position;
-                        sceneObject.Position += Vector3.Normalize(dir) * speed;
+                        // change yRotationIncr. At the chase point there is no offset to
+                        // normalize, so the object stays.
+                        Vector3 dir = chasingDirection - sceneObject.Position;
+                        if (dir != Vector3.Zero)
+                            sceneObject.Position += Vector3.Normalize(dir) * speed;
                     }
                 }
                 #endregion

@@ -120,9 +120,13 @@ namespace ValdaLor.Tests
             new BasicFreeMovement(chaser, target, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
             new BasicFreeMovement(evader, target, BehaviourState.Evade).SetParameters(1, MathHelper.Pi, BoundaryConditionState.None);
             new BasicFreeMovement(walker, target, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
+            // With no target the chaser heads for its last chase point, the origin at first.
+            GameObject homing = Ball(new Vector3(0, 0, 5), screen);
+            new BasicFreeMovement(homing, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
 
             Frames(1);
             Near(new Vector3(1, 0, 0), chaser.Position);
+            Near(new Vector3(0, 0, 4), homing.Position);
             Near(new Vector3(10, 0, -4), evader.Position);
             // Snapped to the ramp each frame, the walker climbs as it closes in.
             float height = walker.Position.Y;
