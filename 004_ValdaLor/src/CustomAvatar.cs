@@ -321,10 +321,9 @@ namespace ValdaLor
         }
         private void PlayRandomIdle()
         {
-            // random.Next(3) yields 0, 1 or 2, so the fourth idle slot is never chosen here. The
-            // field is set directly, so CurrentAnimationType's reset of endOfAnimation is
-            // bypassed.
-            currentAnimationType = (AnimationType)random.Next(3);
+            // random.Next(3) yields 0, 1 or 2, so the fourth idle slot is never chosen here. Set
+            // through CurrentAnimationType, which clears endOfAnimation, so the new idle plays.
+            CurrentAnimationType = (AnimationType)random.Next(3);
             // Restarts the chosen idle from the start, because idles are updated without looping
             // and would otherwise stay at their end.
             idleAnimations[(int)currentAnimationType].CurrentPosition = TimeSpan.Zero;
@@ -372,9 +371,11 @@ namespace ValdaLor
         /// </summary>
         private void PlayAnimation(AnimationType currentType, bool loop)
         {
-            // endOfAnimation is cleared every call, so the if below is always taken and the else
-            // branch never runs here. The flag reflects only this frame's Update result.
-            endOfAnimation = false;
+            // endOfAnimation is cleared every call, so for a clip the flag reflects only this
+            // frame's Update result. An idle (values 0 to 3) that reached its end keeps it, so the
+            // else branch picks the next random idle.
+            if ((int)currentType >= idleAnimations.Length)
+                endOfAnimation = false;
         if(!endOfAnimation)
         {
             switch(currentType)

@@ -74,6 +74,14 @@ namespace ValdaLor.Tests
             Assert.Equal((true, false), Play(avatar, AnimationType.Dizzy));
             Frame();
             Assert.True(avatar.endOfAnimation);
+
+            // An idle that reaches its end gives way to a new random idle.
+            avatar.CurrentAnimationType = AnimationType.Idle;
+            for (int i = 0; i < 200 && !avatar.endOfAnimation; i++)
+                Frame();
+            Assert.True(avatar.endOfAnimation);
+            Frame();
+            Assert.False(avatar.endOfAnimation);
         }
 
         static readonly TimeSpan frame = TimeSpan.FromSeconds(1.0 / 60);
