@@ -183,8 +183,8 @@ namespace ValdaLor
         /// </summary>
         public virtual Rectangle Rectangle
         {
-            get { return bounds; }
-            set { bounds = value; }
+            get { return rectangle; }
+            set { rectangle = value; }
         }
         #endregion
 
@@ -192,6 +192,7 @@ namespace ValdaLor
 
         public DrawMenu()
         {
+            SetUp(spriteTexture);
         }
 
         public DrawMenu(GameScreen parent)
@@ -455,7 +456,15 @@ namespace ValdaLor
             // Removes the highlight from the current entry, then gives it to the next one,
             // wrapping around. With 3 entries, index 2 moves to index 0.
             tempItem = menuItems.Find(m => m.DisplayColor == m.SelectionColor);
-            
+            // With no entry highlighted (an empty menu, or the highlighted one removed) the first
+            // entry, if any, takes the highlight.
+            if (tempItem == null)
+            {
+                if (menuItems.Count != 0)
+                    menuItems[0].DisplayColor = menuItems[0].SelectionColor;
+                return;
+            }
+
             tempItem.DisplayColor = tempItem.Color;
 
             int currentIndex = menuItems.IndexOf(tempItem);
@@ -473,6 +482,14 @@ namespace ValdaLor
             // Removes the highlight from the current entry, then gives it to the previous one,
             // wrapping around. With 3 entries, index 0 moves to index 2.
             tempItem = menuItems.Find(m => m.DisplayColor == m.SelectionColor);
+            // With no entry highlighted (an empty menu, or the highlighted one removed) the last
+            // entry, if any, takes the highlight.
+            if (tempItem == null)
+            {
+                if (menuItems.Count != 0)
+                    menuItems[menuItems.Count - 1].DisplayColor = menuItems[menuItems.Count - 1].SelectionColor;
+                return;
+            }
 
             tempItem.DisplayColor = tempItem.Color;
 
@@ -500,8 +517,9 @@ namespace ValdaLor
             {
                 if (disposing)
                 {
-                    // Only the references are dropped. The texture came from the caller and is not
-                    // disposed here.
+                    // The texture came from the caller and is not disposed here; the menu's own
+                    // sprite batch is.
+                    menuSpriteBatch.Dispose();
                     spriteFont = null;
                     menuItems = null;
                     spriteTexture = null;

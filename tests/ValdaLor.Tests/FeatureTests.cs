@@ -272,6 +272,22 @@ namespace ValdaLor.Tests
             Assert.Equal("Options", menu.SelectedItem());
             Frames(1);
             Assert.Equal(new[] { "Play", "Options", "Quit" }, TerminalScreen.Lines);
+
+            // With the highlighted entry removed, Next highlights the first and Previous the last.
+            menu.Remove("Options");
+            menu.SelectNext();
+            Assert.Equal("Play", menu.SelectedItem());
+            menu.Remove("Play");
+            menu.SelectPrevious();
+            Assert.Equal("Quit", menu.SelectedItem());
+            menu.Remove("Quit");
+            menu.SelectNext();
+            menu.SelectPrevious();
+            Assert.Equal(string.Empty, menu.SelectedItem());
+
+            DrawMenu plain = new DrawMenu();
+            plain.Add("Back");
+            Assert.Equal("Back", plain.SelectedItem());
         }
 
         [Fact]
