@@ -162,8 +162,8 @@ namespace ValdaLor
         {
             this.footer = footerText;
 
-            // The footer is measured with the heading font, and footer, footerButtonRect and
-            // footerTextPos are all overwritten in Draw when a prompt is enabled.
+            // The footer is measured with the heading font and drawn with it. The prompts in Draw
+            // are placed on copies of footerButtonRect and footerTextPos, so these keep their values.
             footerPos = (int)headingFont.MeasureString(footer).X;
             footerButtonRect = new Rectangle((Engine.GraphicsDevice.Viewport.Width / 2) - (footerPos / 2) + 130, 600, 50, 50);
             footerTextPos = new Vector2((Engine.GraphicsDevice.Viewport.Width / 2) - (footerPos / 2), 600);
@@ -186,6 +186,12 @@ namespace ValdaLor
                 {
                     Engine.SpriteBatch.DrawString(bodyFont, text, textPos, bodyColor);
                 }
+                if (footer != null)
+                {
+                    Engine.SpriteBatch.DrawString(headingFont, footer, this.footerTextPos, Color.White);
+                }
+                Rectangle footerButtonRect = this.footerButtonRect;
+                Vector2 footerTextPos = this.footerTextPos;
 
                 if (SelectionEnabled)
                 {

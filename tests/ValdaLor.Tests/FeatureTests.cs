@@ -297,6 +297,7 @@ namespace ValdaLor.Tests
             DrawingScreen credits = new DrawingScreen(ref page, screen);
             credits.AddHeading("Credits");
             credits.AddText("Made by the team");
+            credits.AddFooter("Thanks for playing");
             credits.BackEnabled = true;
             DrawingSprites debug = new DrawingSprites(screen);
             debug.Add("Speed: ", "12", false);
@@ -306,7 +307,7 @@ namespace ValdaLor.Tests
             game.drawn = debug.DrawScreen;
 
             Frames(1);
-            Assert.Equal(new[] { "[Content/page]", "Credits", "Made by the team", "[Content/Buttons/B]", "Back", "Speed: 14", "2/3" }, TerminalScreen.Lines);
+            Assert.Equal(new[] { "[Content/page]", "Credits", "Made by the team", "Thanks for playing", "[Content/Buttons/B]", "Back", "Speed: 14", "2/3" }, TerminalScreen.Lines);
         }
 
         [Fact]
