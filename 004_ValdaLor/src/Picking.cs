@@ -17,7 +17,7 @@ using Microsoft.Xna.Framework.Input;
 namespace ValdaLor
 {
     /// <summary>
-    /// Turns a left click into a ray from the mouse through the camera. It returns the first
+    /// Turns a left click into a ray from the mouse through the camera. It returns the nearest
     /// GameObject on the screen whose bounding box that ray hits.
     /// </summary>
     public class Picking
@@ -73,9 +73,8 @@ namespace ValdaLor
             device = Engine.GraphicsDevice;
             lScreen = levelScreen;
             localGame = game;
-            // The cursor is shown from construction, while the MouseVisible getter reads false
-            // until it is set.
-            localGame.IsMouseVisible = true;
+            // The cursor is shown from construction.
+            MouseVisible = true;
         }
 
         Ray myRay;
@@ -156,11 +155,13 @@ namespace ValdaLor
         public object PickObject(MouseState mState, ButtonState state)
         {
             myRay = GetRay(mState, state);
+            GameObject nearest = null;
+            dist = null;
 
             if (lScreen != null)
             {
-                // The first hit in component order is returned, not the nearest. dist holds only
-                // the distance to that box.
+                // The nearest hit along the ray is returned, whatever the component order. dist
+                // holds the distance to its box.
                 for (int i = 0; i < lScreen.components.Count; i++)
                 {
                     tempGameObj = lScreen.components[i] as GameObject;
@@ -168,15 +169,17 @@ namespace ValdaLor
                     {
                         BoundingBox boundingBox = tempGameObj.BoundingBox;
 
-                        myRay.Intersects(ref boundingBox, out dist);
-                        if (dist != null)
+                        float? hit;
+                        myRay.Intersects(ref boundingBox, out hit);
+                        if (hit != null && (dist == null || hit < dist))
                         {
-                            return tempGameObj;
+                            dist = hit;
+                            nearest = tempGameObj;
                         }
                     }
                 }
             }
-            return null;
+            return nearest;
         }
 
     }

@@ -240,6 +240,15 @@ namespace ValdaLor.Tests
             picking.GetSelectedObject();
             Frames(1);
             Assert.Null(picking.GetSelectedObject());
+
+            // A ball nearer the camera, later in the list, hides the first one and is picked.
+            GameObject nearer = Ball(new Vector3(0, 0, 10), screen);
+            Mouse.SetPosition(640, 360);
+            Mouse.Press("Left", 1);
+            Frames(1);
+            picking.GetSelectedObject();
+            Frames(1);
+            Assert.Same(nearer, picking.GetSelectedObject());
         }
 
         [Fact]
