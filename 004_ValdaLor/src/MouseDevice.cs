@@ -164,6 +164,8 @@ namespace ValdaLor
             float lastScroll = last.ScrollWheelValue;
 
             current = Mouse.GetState();
+            // Position follows the cursor; with centring on it is set to the centre below.
+            position = new Vector2(current.X, current.Y);
 
             pressed.Clear();
 

@@ -221,6 +221,12 @@ namespace ValdaLor.Tests
             Frames(2);
             Assert.Equal(Vector2.Zero, mouse.Delta);
             Assert.Equal("pressed Right;held Right;released Right;", events);
+
+            // Without centring, Position follows the cursor.
+            mouse.ResetMouseAfterUpdate = false;
+            Mouse.SetPosition(100, 50);
+            Frames(1);
+            Assert.Equal(new Vector2(100, 50), mouse.Position);
         }
 
         [Fact]
