@@ -238,9 +238,11 @@ namespace ValdaLor
                 }
                 else
                 {
-                    // Without sliding, the text sits at its resting point at once. State still
-                    // decides whether anything is drawn.
+                    // Without sliding, the text sits at its resting point at once, and a window
+                    // turned off hides at once. State still decides whether anything is drawn.
                     currentPos = textPos;
+                    if (state == WindowState.End)
+                        state = WindowState.None;
                 }
             }
         }

@@ -3,12 +3,12 @@ namespace ValdaLor
     public class YTimer
     {
         /// <summary>
-        /// These fields are static, so every YTimer instance shares one interval. Starting or
-        /// finishing it in one instance affects all of them.
+        /// Each YTimer instance times its own interval. Callers that share one interval (Util's
+        /// timer members) share one instance.
         /// </summary>
-        static bool timeFlagStart;
-        static float startTime;
-        static float endTime;
+        bool timeFlagStart;
+        float startTime;
+        float endTime;
 
         public bool TimeFlagStart
         {

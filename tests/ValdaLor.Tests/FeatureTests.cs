@@ -449,6 +449,29 @@ namespace ValdaLor.Tests
             Frames(31);
             Assert.True(timer.CheckTimeCounter(1));
             Assert.False(timer.CheckTimeCounter(1));
+
+            // A second timer keeps its own interval while the first fires and starts again.
+            YTimer other = new YTimer();
+            Assert.False(other.CheckTimeCounter(2));
+            Frames(61);
+            Assert.True(timer.CheckTimeCounter(1));
+            Frames(61);
+            Assert.True(other.CheckTimeCounter(2));
+        }
+
+        [Fact]
+        public void HelpWindowShowsItsTextAndHidesWhenTurnedOff()
+        {
+            SpriteFont font = Engine.Content.Load<SpriteFont>("Fonts/Default");
+            HelpWindow help = new HelpWindow("Content/help", ref font, screen);
+            help.WindowSize = new Rectangle(100, 100, 200, 50);
+            help.WindowText = "Jump with X";
+            help.DisplayHelpWindow = true;
+            Frames(1);
+            Assert.Equal(new[] { "[Content/help]", "Jump with X" }, TerminalScreen.Lines);
+            help.DisplayHelpWindow = false;
+            Frames(1);
+            Assert.Empty(TerminalScreen.Lines);
         }
     }
 }
