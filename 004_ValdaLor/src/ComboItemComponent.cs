@@ -16,7 +16,12 @@ namespace ValdaLor
         public MenuScreen.MenuItem SelectedComboItem
         {
             get { return selectedComboItem; }
-            set { selectedComboItem = value; }
+            set
+            {
+                selectedComboItem = value;
+                // Cycling goes on from the item set here.
+                selectedComboItemIndex = comboItems.IndexOf(value);
+            }
         }
 
         public List<MenuScreen.MenuItem> ComboItems
@@ -33,7 +38,7 @@ namespace ValdaLor
             ComboItems.Add(newComboItem);
             // Every add points the selection back at the first item, so after setup the first
             // added entry is the one selected.
-            selectedComboItem = ComboItems[0];
+            SelectedComboItem = ComboItems[0];
         }
 
         public void AddMenuItem(
@@ -43,7 +48,7 @@ namespace ValdaLor
               new MenuScreen.MenuItem(itemText, itemLink, menuState);
 
             ComboItems.Add(newComboItem);
-            selectedComboItem = ComboItems[0];
+            SelectedComboItem = ComboItems[0];
         }
 
         public void AddMenuItem(string itemText,
@@ -54,7 +59,7 @@ namespace ValdaLor
               itemLink, menuState, triggerStates);
 
             ComboItems.Add(newComboItem);
-            selectedComboItem = ComboItems[0];
+            SelectedComboItem = ComboItems[0];
         }
 
         public void AddMenuItem(string itemText,
@@ -65,7 +70,7 @@ namespace ValdaLor
               itemLink, menuState, gameState);
 
             ComboItems.Add(newComboItem);
-            selectedComboItem = ComboItems[0];
+            SelectedComboItem = ComboItems[0];
         }
 
         public void AddMenuItem(string itemText, MenuScreen itemLink,
@@ -76,7 +81,7 @@ namespace ValdaLor
               menuState, triggerStates, gameState);
 
             ComboItems.Add(newComboItem);
-            selectedComboItem = ComboItems[0];
+            SelectedComboItem = ComboItems[0];
         }
 
         /// <summary>

@@ -254,7 +254,7 @@ namespace ValdaLor
                         newLineAdded = false;
                         size = fnt.MeasureString(lines[i]);
                         if (size.X > result.Width)
-                            tempMaxLength = size.X;
+                            result.Width = (int)size.X;
                         result.Height += fnt.LineSpacing;
                         i++;
                     }
@@ -333,8 +333,10 @@ namespace ValdaLor
             {
                 if (disposing)
                 {
-                    // Only drops references. The texture and font came from outside and are not
-                    // disposed here.
+                    // The texture and font came from outside and are not disposed here. A sprite
+                    // batch of its own (the parentless constructor's) is.
+                    if (spriteBatch != Engine.SpriteBatch)
+                        spriteBatch.Dispose();
                     localtex = null;
                     localText = null;
                     fnt = null;

@@ -45,7 +45,7 @@ namespace ValdaLor
         /// Returns a Random Color
         /// </summary>
         public static Microsoft.Xna.Framework.Graphics.Color GetRandomColor()
-        { byte red = (byte)r.Next(0, 255); byte blu = (byte)r.Next(0, 255); byte gre = (byte)r.Next(0, 255); return new Microsoft.Xna.Framework.Graphics.Color(red, blu, gre); }
+        { byte red = (byte)r.Next(0, 256); byte blu = (byte)r.Next(0, 256); byte gre = (byte)r.Next(0, 256); return new Microsoft.Xna.Framework.Graphics.Color(red, blu, gre); }
 
         /// <summary>
         /// Builds a name from GUID hash codes, so a repeated name is unlikely but not ruled out.
