@@ -120,9 +120,13 @@ namespace ValdaLor.Tests
             new BasicFreeMovement(chaser, target, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
             new BasicFreeMovement(evader, target, BehaviourState.Evade).SetParameters(1, MathHelper.Pi, BoundaryConditionState.None);
             new BasicFreeMovement(walker, target, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
+            // With no target the chaser heads for its last chase point, the origin at first.
+            GameObject homing = Ball(new Vector3(0, 0, 5), screen);
+            new BasicFreeMovement(homing, BehaviourState.Chasing).SetParameters(1, 0.1f, BoundaryConditionState.None);
 
             Frames(1);
             Near(new Vector3(1, 0, 0), chaser.Position);
+            Near(new Vector3(0, 0, 4), homing.Position);
             Near(new Vector3(10, 0, -4), evader.Position);
             // Snapped to the ramp each frame, the walker climbs as it closes in.
             float height = walker.Position.Y;
@@ -217,6 +221,12 @@ namespace ValdaLor.Tests
             Frames(2);
             Assert.Equal(Vector2.Zero, mouse.Delta);
             Assert.Equal("pressed Right;held Right;released Right;", events);
+
+            // Without centring, Position follows the cursor.
+            mouse.ResetMouseAfterUpdate = false;
+            Mouse.SetPosition(100, 50);
+            Frames(1);
+            Assert.Equal(new Vector2(100, 50), mouse.Position);
         }
 
         [Fact]
@@ -236,6 +246,15 @@ namespace ValdaLor.Tests
             picking.GetSelectedObject();
             Frames(1);
             Assert.Null(picking.GetSelectedObject());
+
+            // A ball nearer the camera, later in the list, hides the first one and is picked.
+            GameObject nearer = Ball(new Vector3(0, 0, 10), screen);
+            Mouse.SetPosition(640, 360);
+            Mouse.Press("Left", 1);
+            Frames(1);
+            picking.GetSelectedObject();
+            Frames(1);
+            Assert.Same(nearer, picking.GetSelectedObject());
         }
 
         [Fact]
@@ -268,6 +287,22 @@ namespace ValdaLor.Tests
             Assert.Equal("Options", menu.SelectedItem());
             Frames(1);
             Assert.Equal(new[] { "Play", "Options", "Quit" }, TerminalScreen.Lines);
+
+            // With the highlighted entry removed, Next highlights the first and Previous the last.
+            menu.Remove("Options");
+            menu.SelectNext();
+            Assert.Equal("Play", menu.SelectedItem());
+            menu.Remove("Play");
+            menu.SelectPrevious();
+            Assert.Equal("Quit", menu.SelectedItem());
+            menu.Remove("Quit");
+            menu.SelectNext();
+            menu.SelectPrevious();
+            Assert.Equal(string.Empty, menu.SelectedItem());
+
+            DrawMenu plain = new DrawMenu();
+            plain.Add("Back");
+            Assert.Equal("Back", plain.SelectedItem());
         }
 
         [Fact]
@@ -277,6 +312,7 @@ namespace ValdaLor.Tests
             DrawingScreen credits = new DrawingScreen(ref page, screen);
             credits.AddHeading("Credits");
             credits.AddText("Made by the team");
+            credits.AddFooter("Thanks for playing");
             credits.BackEnabled = true;
             DrawingSprites debug = new DrawingSprites(screen);
             debug.Add("Speed: ", "12", false);
@@ -286,7 +322,7 @@ namespace ValdaLor.Tests
             game.drawn = debug.DrawScreen;
 
             Frames(1);
-            Assert.Equal(new[] { "[Content/page]", "Credits", "Made by the team", "[Content/Buttons/B]", "Back", "Speed: 14", "2/3" }, TerminalScreen.Lines);
+            Assert.Equal(new[] { "[Content/page]", "Credits", "Made by the team", "Thanks for playing", "[Content/Buttons/B]", "Back", "Speed: 14", "2/3" }, TerminalScreen.Lines);
         }
 
         [Fact]
@@ -413,6 +449,29 @@ namespace ValdaLor.Tests
             Frames(31);
             Assert.True(timer.CheckTimeCounter(1));
             Assert.False(timer.CheckTimeCounter(1));
+
+            // A second timer keeps its own interval while the first fires and starts again.
+            YTimer other = new YTimer();
+            Assert.False(other.CheckTimeCounter(2));
+            Frames(61);
+            Assert.True(timer.CheckTimeCounter(1));
+            Frames(61);
+            Assert.True(other.CheckTimeCounter(2));
+        }
+
+        [Fact]
+        public void HelpWindowShowsItsTextAndHidesWhenTurnedOff()
+        {
+            SpriteFont font = Engine.Content.Load<SpriteFont>("Fonts/Default");
+            HelpWindow help = new HelpWindow("Content/help", ref font, screen);
+            help.WindowSize = new Rectangle(100, 100, 200, 50);
+            help.WindowText = "Jump with X";
+            help.DisplayHelpWindow = true;
+            Frames(1);
+            Assert.Equal(new[] { "[Content/help]", "Jump with X" }, TerminalScreen.Lines);
+            help.DisplayHelpWindow = false;
+            Frames(1);
+            Assert.Empty(TerminalScreen.Lines);
         }
     }
 }
