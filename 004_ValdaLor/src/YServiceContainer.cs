@@ -38,10 +38,8 @@ namespace ValdaLor
             foreach (Type type in services.Keys)
                 if (type == Service) return services[type];
             // Lookup is by exact type, so a provider is found only under the type it was added
-            // with. A missing type throws instead of returning null, so GetService<T> returns
-            // default only when null itself was registered.
-            throw new Exception(
-            "The service container does not containservice provider of type " + Service.Name);
+            // with. A missing type gives null, as IServiceProvider requires.
+            return null;
         }
 
         /// <summary>
