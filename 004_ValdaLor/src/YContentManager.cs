@@ -39,10 +39,8 @@ namespace ValdaLor
 
         private void RecordIDisposable(IDisposable asset)
         {
-            // With preserveAssets false nothing is recorded, so neither Unload overload will
-            // dispose those assets.
-            if (preserveAssets)
-                disposable.Add(asset);
+            // Recorded whatever preserveAssets says, so Unload disposes every loaded asset.
+            disposable.Add(asset);
         }
 
         int count;
@@ -98,6 +96,7 @@ namespace ValdaLor
             {
                 if (disposing)
                 {
+                    Unload();
                 }
             }
         }

@@ -209,5 +209,23 @@ namespace ValdaLor.Tests
             Assert.False(troll.IsPlaying);
             Assert.Equal("idle0", troll.Action);
         }
+
+        [Fact]
+        public void ServicesGiveNullForATypeNeverAdded()
+        {
+            Assert.Null(Engine.Services.GetService(typeof(KeyboardDevice)));
+            Assert.Null(Engine.Services.GetService<FontManager>());
+        }
+
+        [Fact]
+        public void ContentDisposesWhatItLoadedOnUnloadAndOnDispose()
+        {
+            Texture2D first = Engine.Content.Load<Texture2D>("Content/page");
+            Engine.Content.Unload();
+            Assert.True(first.IsDisposed);
+            Texture2D second = Engine.Content.Load<Texture2D>("Content/page");
+            Engine.Content.Dispose();
+            Assert.True(second.IsDisposed);
+        }
     }
 }
