@@ -144,7 +144,9 @@ namespace ValdaLor
                      VertexPositionColor(thePoint, Color.Red);
             }
 
-            // Post the data to our Vertex Buffer
+            // Post the data to our Vertex Buffer, disposing the one of the previous call
+            if (vertexBuffer != null)
+                vertexBuffer.Dispose();
             vertexBuffer = new VertexBuffer(Engine.GraphicsDevice,
                 VertexPositionColor.SizeInBytes * sphereVertices.Length,
                 BufferUsage.None);
@@ -163,7 +165,9 @@ namespace ValdaLor
             //Close the circle in.
             sphereIndices[CIRCLE_NUM_POINTS] = 1;
 
-            // Post the data to our Index Buffer
+            // Post the data to our Index Buffer, disposing the one of the previous call
+            if (indexBuffer != null)
+                indexBuffer.Dispose();
             indexBuffer = new IndexBuffer(Engine.GraphicsDevice,
                 sizeof(short) * sphereIndices.Length,
                 BufferUsage.None, IndexElementSize.SixteenBits);

@@ -227,5 +227,15 @@ namespace ValdaLor.Tests
             Engine.Content.Dispose();
             Assert.True(second.IsDisposed);
         }
+
+        [Fact]
+        public void SphereDrawnAgainReleasesTheBuffersOfTheDrawBefore()
+        {
+            DrawBoundingBoxes.DrawBoundingSphere(new BoundingSphere(Vector3.Zero, 2));
+            IndexBuffer first = Engine.GraphicsDevice.Indices;
+            DrawBoundingBoxes.DrawBoundingSphere(new BoundingSphere(Vector3.Zero, 2));
+            Assert.True(first.IsDisposed);
+            Assert.False(Engine.GraphicsDevice.Indices.IsDisposed);
+        }
     }
 }
