@@ -143,7 +143,9 @@ namespace ValdaLor
             waterVertices[5] = new VertexPositionTexture(new Vector3(waterWidth, waterHeight, 0), new Vector2(1, 1));
             waterVertices[4] = new VertexPositionTexture(new Vector3(waterWidth, waterHeight, -waterLength), new Vector2(1, 0));
 
-            // Every rebuild creates a new buffer that replaces the previous one.
+            // Every rebuild creates a new buffer that replaces the previous one, which is disposed.
+            if (waterVertexBuffer != null)
+                waterVertexBuffer.Dispose();
             waterVertexBuffer = new VertexBuffer(device, waterVertices.Length *
             VertexPositionTexture.SizeInBytes, BufferUsage.WriteOnly);
 
@@ -177,11 +179,11 @@ namespace ValdaLor
             Vector3 reflectionTargetPosition = cameraLookat;
             reflectionTargetPosition.Y = -cameraLookat.Y + waterHeight * 2;
 
-            Vector3 transformedReferenceUp = Vector3.Transform(new Vector3(1, 0, 0),
-                                                             cameraRotation);
+            // The camera's own right vector: its view direction crossed with its up vector.
+            Vector3 transformedReferenceUp = Vector3.Cross(cameraLookat - camPosition, cameraUpvector);
 
-            // Crossing the rotated X axis with the mirrored view direction gives an up vector
-            // perpendicular to that direction.
+            // Crossing the camera's right vector with the mirrored view direction gives an up
+            // vector perpendicular to that direction.
             Vector3 reflectionCamUpVector = Vector3.Cross(transformedReferenceUp, reflectionTargetPosition - reflectionCamPosition);
 
             reflectionViewMatrix = Matrix.CreateLookAt(reflectionCamPosition,
@@ -196,8 +198,9 @@ namespace ValdaLor
                 {
                     skyboxModel.Meshes[i].MeshParts[j].Effect = skyboxEffect;
                     // waterWidth / 2 is integer division. A width of 128 places the box at x = 64
-                    // with scale 128; a width of 127 places it at x = 63.
-                    skyboxModel.Meshes[i].MeshParts[j].Effect.Parameters["World"].SetValue(Matrix.CreateScale(waterWidth) * Matrix.CreateTranslation(waterWidth / 2, -2, -waterHeight / 2));
+                    // with scale 128; a width of 127 places it at x = 63. The same goes for z and
+                    // waterLength.
+                    skyboxModel.Meshes[i].MeshParts[j].Effect.Parameters["World"].SetValue(Matrix.CreateScale(waterWidth) * Matrix.CreateTranslation(waterWidth / 2, -2, -waterLength / 2));
                     skyboxModel.Meshes[i].MeshParts[j].Effect.Parameters["View"].SetValue(currentViewMatrix);
                     skyboxModel.Meshes[i].MeshParts[j].Effect.Parameters["Projection"].SetValue(cameraProjectionMatrix);
                     skyboxModel.Meshes[i].MeshParts[j].Effect.Parameters["SkyBoxTexture"].SetValue(cube);
@@ -249,7 +252,7 @@ namespace ValdaLor
             // passed to the water effect.
             if (refraction)
             {
-                DrawSkyBox(reflectionViewMatrix);
+                DrawSkyBox(cameraViewMatrix);
                 DrawObjects();
             }
             // The clip plane must be off before the final frame, or it would also cut the visible

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -236,6 +237,21 @@ namespace ValdaLor.Tests
             DrawBoundingBoxes.DrawBoundingSphere(new BoundingSphere(Vector3.Zero, 2));
             Assert.True(first.IsDisposed);
             Assert.False(Engine.GraphicsDevice.Indices.IsDisposed);
+        }
+
+        [Fact]
+        public void WaterReflectionStaysUprightWhicheverWayTheCameraLooks()
+        {
+            Camera camera = Engine.Services.GetService<Camera>();
+            WaterClass water = new WaterClass(new GameScreen("lake"));
+            FieldInfo reflection = typeof(WaterClass).GetField("reflectionViewMatrix", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (Vector3 direction in new[] { Vector3.Right, new Vector3(0, 0, 1) })
+            {
+                camera.LookAt = camera.Position + direction;
+                Frames(1);
+                // The reflection camera's up axis is the world's up.
+                Assert.Equal(1, ((Matrix)reflection.GetValue(water)).M22, 3);
+            }
         }
     }
 }
