@@ -33,17 +33,16 @@ namespace ValdaLor
             }
 
             /// <summary>
-            /// Position (12 bytes) + point size (4) + color (4) gives offset 20, but the Normal
-            /// element below sits at sizeof(float) * 8 = 32, so the declared stride of 44 bytes (12
-            /// + 4 + 16 + 12) matches the element offsets rather than the packed field sizes.
+            /// Position (12 bytes) + point size (4) + color (4) puts the Normal at offset 20, so the
+            /// stride is 32 bytes (12 + 4 + 4 + 12), the size of the struct.
             /// </summary>
-            public static int SizeInBytes = (3 * 4) + 4 + (4 * 4) + (3 * 4);
+            public static int SizeInBytes = (3 * 4) + 4 + 4 + (3 * 4);
             public static VertexElement[] VertexElements = new VertexElement[]
             {
                     new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
                     new VertexElement(0, sizeof(float) * 3, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.PointSize, 0),
                     new VertexElement(0, sizeof(float) * 4, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
-                    new VertexElement(0, sizeof(float) * 8, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+                    new VertexElement(0, sizeof(float) * 5, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
             };
         }
 
@@ -712,9 +711,10 @@ namespace ValdaLor
 
             effect.End();
 
-            // Restores the usual alpha blend settings, but AlphaBlendEnable is left true for
-            // whatever draws next.
+            // Restores the usual alpha blend settings and turns alpha blending off for whatever
+            // draws next.
             Engine.GraphicsDevice.RenderState.PointSpriteEnable = false;
+            Engine.GraphicsDevice.RenderState.AlphaBlendEnable = false;
             Engine.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
             Engine.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
             Engine.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
@@ -741,8 +741,10 @@ namespace ValdaLor
             {
                 if (disposing)
                 {
+                    vertexDeclaration.Dispose();
                 }
             }
+            base.Dispose(disposing);
         }
         #endregion
     }

@@ -368,6 +368,8 @@ namespace ValdaLor.Tests
             Frames(2);
             Assert.Equal(20, ring.TotalNumberOfLivePoints);
             Assert.All(ring.drawVertices, v => Assert.InRange(v.Position.Length(), 9.99f, 10.01f));
+            // The declared stride is the vertex's own size.
+            Assert.Equal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(ParticleRing.VertexPointSprite)), ParticleRing.VertexPointSprite.SizeInBytes);
             Frames(700);
             Assert.Equal(0, ring.TotalNumberOfLivePoints);
         }
