@@ -130,9 +130,9 @@ namespace ValdaLor
                                           Matrix.CreateTranslation(go.Position);
 
                         SetEffects(objWorld, technique, null);
-                        // Every game object is forced visible before it is drawn in both passes.
-                        go.Visible = true;
-                        go.Draw();
+                        // Only visible game objects are drawn, in both passes.
+                        if (go.Visible)
+                            go.Draw();
                     }
                 }
             }

@@ -379,8 +379,12 @@ namespace ValdaLor.Tests
         {
             Texture2D map = new Texture2D(Engine.GraphicsDevice, 128, 96);
             ShadowClass shadow = new ShadowClass(new Terrain(map, map, screen), screen);
+            GameObject hidden = Ball(Vector3.Zero, screen);
+            hidden.Visible = false;
             Frames(1);
             Assert.Equal(new Vector3(64, 300, -48), shadow.LightPosition);
+            // The shadow passes leave a hidden object hidden.
+            Assert.False(hidden.Visible);
         }
 
         [Fact]
