@@ -60,7 +60,8 @@ namespace ValdaLor
         public void UpdateLevel(GameScreen gameScreen)
         {
             levelScreen = gameScreen;
-            HookSessionEvents();
+            if (networkSession != null)
+                HookSessionEvents();
         }
 
         public void UpdateGamers()
@@ -162,6 +163,9 @@ namespace ValdaLor
 
         void HookSessionEvents()
         {
+            // Unhooked first, so hooking the same session again leaves each handler on it once.
+            networkSession.GamerJoined -= GamerJoinedEventHandler;
+            networkSession.SessionEnded -= SessionEndedEventHandler;
             // This event is fired when a user joins the networksession
             networkSession.GamerJoined +=
                     new EventHandler<GamerJoinedEventArgs>(
@@ -396,6 +400,13 @@ namespace ValdaLor
             {
                 if (disposing)
                 {
+                    if (networkSession != null)
+                    {
+                        networkSession.GamerJoined -= GamerJoinedEventHandler;
+                        networkSession.SessionEnded -= SessionEndedEventHandler;
+                        networkSession.Dispose();
+                        networkSession = null;
+                    }
                 }
             }
         }

@@ -393,11 +393,13 @@ namespace ValdaLor.Tests
             Guide.ShowSignIn(1, false);
             Model arrow = Engine.Content.Load<Model>("Content/arrow");
             GameScreen hostScreen = new GameScreen("host");
-            new PeertoPeerNetwork(arrow, arrow, hostScreen);
+            PeertoPeerNetwork host = new PeertoPeerNetwork(arrow, arrow, hostScreen);
+            // Before any session there is nothing to hook yet.
+            host.UpdateLevel(hostScreen);
             Keyboard.Press(Keys.A, 1);
             Frames(2);
             GameScreen guestScreen = new GameScreen("guest");
-            new PeertoPeerNetwork(arrow, arrow, guestScreen);
+            PeertoPeerNetwork guest = new PeertoPeerNetwork(arrow, arrow, guestScreen);
             Keyboard.Press(Keys.B, 1);
             Frames(2);
 
@@ -406,6 +408,19 @@ namespace ValdaLor.Tests
             float[] moved = { 5, 15 };
             Assert.Equal(moved, hostScreen.components.OfType<GameObject>().Select(g => g.Position.X).OrderBy(x => x));
             Assert.Equal(moved, guestScreen.components.OfType<GameObject>().Select(g => g.Position.X).OrderBy(x => x));
+
+            // Hooked again through UpdateTag and UpdateLevel, a peer still makes one object per
+            // newcomer and hears once that the host ended the session.
+            host.UpdateTag(arrow, hostScreen);
+            guest.UpdateLevel(guestScreen);
+            int hostObjects = hostScreen.components.OfType<GameObject>().Count();
+            new PeertoPeerNetwork(arrow, arrow, new GameScreen("third"));
+            Keyboard.Press(Keys.B, 1);
+            Frames(2);
+            Assert.Equal(hostObjects + 1, hostScreen.components.OfType<GameObject>().Count());
+            host.Dispose();
+            Frames(1);
+            Assert.Contains("HostEndedSession", TerminalScreen.Lines);
         }
 
         [Fact]
