@@ -404,6 +404,8 @@ namespace ValdaLor.Tests
             Frames(2);
             Assert.Equal(20, ring.TotalNumberOfLivePoints);
             Assert.All(ring.drawVertices, v => Assert.InRange(v.Position.Length(), 9.99f, 10.01f));
+            // The declared stride is the vertex's own size.
+            Assert.Equal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(ParticleRing.VertexPointSprite)), ParticleRing.VertexPointSprite.SizeInBytes);
             Frames(700);
             Assert.Equal(0, ring.TotalNumberOfLivePoints);
         }
@@ -413,8 +415,12 @@ namespace ValdaLor.Tests
         {
             Texture2D map = new Texture2D(Engine.GraphicsDevice, 128, 96);
             ShadowClass shadow = new ShadowClass(new Terrain(map, map, screen), screen);
+            GameObject hidden = Ball(Vector3.Zero, screen);
+            hidden.Visible = false;
             Frames(1);
             Assert.Equal(new Vector3(64, 300, -48), shadow.LightPosition);
+            // The shadow passes leave a hidden object hidden.
+            Assert.False(hidden.Visible);
         }
 
         [Fact]
@@ -423,11 +429,13 @@ namespace ValdaLor.Tests
             Guide.ShowSignIn(1, false);
             Model arrow = Engine.Content.Load<Model>("Content/arrow");
             GameScreen hostScreen = new GameScreen("host");
-            new PeertoPeerNetwork(arrow, arrow, hostScreen);
+            PeertoPeerNetwork host = new PeertoPeerNetwork(arrow, arrow, hostScreen);
+            // Before any session there is nothing to hook yet.
+            host.UpdateLevel(hostScreen);
             Keyboard.Press(Keys.A, 1);
             Frames(2);
             GameScreen guestScreen = new GameScreen("guest");
-            new PeertoPeerNetwork(arrow, arrow, guestScreen);
+            PeertoPeerNetwork guest = new PeertoPeerNetwork(arrow, arrow, guestScreen);
             Keyboard.Press(Keys.B, 1);
             Frames(2);
 
@@ -436,6 +444,19 @@ namespace ValdaLor.Tests
             float[] moved = { 5, 15 };
             Assert.Equal(moved, hostScreen.components.OfType<GameObject>().Select(g => g.Position.X).OrderBy(x => x));
             Assert.Equal(moved, guestScreen.components.OfType<GameObject>().Select(g => g.Position.X).OrderBy(x => x));
+
+            // Hooked again through UpdateTag and UpdateLevel, a peer still makes one object per
+            // newcomer and hears once that the host ended the session.
+            host.UpdateTag(arrow, hostScreen);
+            guest.UpdateLevel(guestScreen);
+            int hostObjects = hostScreen.components.OfType<GameObject>().Count();
+            new PeertoPeerNetwork(arrow, arrow, new GameScreen("third"));
+            Keyboard.Press(Keys.B, 1);
+            Frames(2);
+            Assert.Equal(hostObjects + 1, hostScreen.components.OfType<GameObject>().Count());
+            host.Dispose();
+            Frames(1);
+            Assert.Contains("HostEndedSession", TerminalScreen.Lines);
         }
 
         [Fact]
