@@ -74,7 +74,7 @@ namespace ValdaLor
         /// <param name="newName">New name of the player</param>
         public static void EditProfile(string oldName, string newName)
         {
-            if (oldName != "Player1" || newName != "Player1")
+            if (oldName != "Player1" && newName != "Player1")
             {
                 ProfileData profileData = (ProfileData)GlobalVariablePool.GetValue("ProfileData");
                 HighScoreData highScoreData = (HighScoreData)GlobalVariablePool.GetValue("HighScoreData");
@@ -373,7 +373,7 @@ namespace ValdaLor
         string text = string.Empty;
         string displayedText = string.Empty;
 
-        static string profileFileName = string.Empty;
+        static string profileFileName = Path.Combine(StorageContainer.TitleLocation, "Profiles.lst");
         #endregion
 
         #region Properties

@@ -1,15 +1,18 @@
 using System;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
+using Microsoft.Xna.Framework.Storage;
 using ValdaLor;
 using Xunit;
 
 namespace ValdaLor.Tests
 {
     /// <summary>
-    /// The menu rule no game test reaches: the volume bars stop at their ends. The games' menus,
-    /// settings, pause menu and Hall of Fame are played in the game tests.
+    /// The menu rules no game test reaches: the volume bars stop at their ends; the default profile
+    /// keeps its name and the profiles are saved. The games' menus, settings, pause menu and Hall
+    /// of Fame are played in the game tests.
     /// </summary>
     public class MenuTests : IDisposable
     {
@@ -49,6 +52,26 @@ namespace ValdaLor.Tests
             Assert.Equal("<||||||||||>", Press(settings, TriggerStates.RightReleased));
             Assert.Equal(2f, Engine.GameSound.Volume);
             Assert.Equal("<|>", Press(settings, TriggerStates.LeftReleased));
+        }
+
+        [Fact]
+        public void TheDefaultProfileKeepsItsNameAndProfilesAreSaved()
+        {
+            string file = Path.Combine(StorageContainer.TitleLocation, "Profiles.lst");
+            GameScreen screen = new GameScreen("Profiles");
+            try
+            {
+                new ProfileScreen(screen);
+                HighScores.LoadDeafultPlayerData(5);
+                Assert.Throws<Exception>(() => ProfileScreen.EditProfile("Player1", "Ann"));
+                ProfileScreen.SaveProfile();
+                Assert.Contains("<string>Player1</string>", File.ReadAllText(file));
+            }
+            finally
+            {
+                Engine.GameScreens.Remove(screen);
+                File.Delete(file);
+            }
         }
 
         /// <summary>
