@@ -51,6 +51,7 @@ namespace ValdaLor
         /// <param name="profileTexture">Texture of the profile screen</param>
         private void SetUp(Texture2D profileTexture)
         {
+            texture = profileTexture;
             // The default profile is put in the pool only when no profile file exists. Otherwise
             // the pool entry must come from LoadProfile.
             if (!File.Exists(profileFileName))
@@ -240,16 +241,20 @@ namespace ValdaLor
                 // The container name and file name must match those used in LoadProfile.
                 StorageContainer container = device.OpenContainer("Crazy Ride With Zombies");
                 fullpath = Path.Combine(container.Path, "Profiles.lst");
-                FileStream file = File.Open(fullpath, FileMode.Create);
+                FileStream file = null;
                 try
                 {
+                    file = File.Open(fullpath, FileMode.Create);
                     new XmlSerializer(typeof(ProfileData)).Serialize(file, (ProfileData)GlobalVariablePool.GetValue("ProfileData"));
                 }
                 finally
                 {
                     // The file is closed before the container is disposed, since the file lives in
                     // the container's path.
-                    file.Close();
+                    if (file != null)
+                    {
+                        file.Close();
+                    }
                     container.Dispose();
                 }
             }
@@ -273,9 +278,10 @@ namespace ValdaLor
             fullpath = Path.Combine(container.Path, "Profiles.lst");
             if (File.Exists(fullpath))
             {
-                FileStream file = File.Open(fullpath, FileMode.Open);
+                FileStream file = null;
                 try
                 {
+                    file = File.Open(fullpath, FileMode.Open);
                     XmlSerializer serializer = new XmlSerializer(typeof(ProfileData));
                     XmlReaderSettings settings = new XmlReaderSettings();
                     // DTDs are refused and no external resource is resolved, so the file is read
@@ -292,7 +298,10 @@ namespace ValdaLor
                 }
                 finally
                 {
-                    file.Close();
+                    if (file != null)
+                    {
+                        file.Close();
+                    }
                     container.Dispose();
                 }
             }
@@ -302,10 +311,10 @@ namespace ValdaLor
                 // again.
                 container.Dispose();
                 SaveProfile(device);
+                data = (ProfileData)GlobalVariablePool.GetValue("ProfileData");
             }
             LevelManager.loadProfileRequest = false;
-            // When the file was missing, data is not reassigned, so this returns whatever an
-            // earlier load left.
+            // When the file was missing, this returns the profiles just saved.
             return data;
         }
 
