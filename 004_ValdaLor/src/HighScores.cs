@@ -240,16 +240,18 @@ namespace ValdaLor
                 fullpath = Path.Combine(container.Path, "highscores.lst");
 
                 // FileMode.Create replaces any earlier file in full.
-                FileStream fs = File.Open(fullpath, FileMode.Create);
+                FileStream fs = null;
                 try
                 {
+                    fs = File.Open(fullpath, FileMode.Create);
                     XmlSerializer xmldata = new XmlSerializer(typeof(HighScoreData));
 
                     xmldata.Serialize(fs, (HighScoreData)GlobalVariablePool.GetValue("HighScoreData"));
                 }
                 finally
                 {
-                    fs.Close();
+                    if (fs != null)
+                        fs.Close();
                     container.Dispose();
                 }
             }
@@ -269,10 +271,11 @@ namespace ValdaLor
             fullpath = Path.Combine(container.Path, "highscores.lst"); // set where to save/load high scores from.
             if (File.Exists(fullpath))
             {
-                // Open the file.
-                FileStream fs = File.Open(fullpath, FileMode.Open);
+                FileStream fs = null;
                 try
                 {
+                    // Open the file.
+                    fs = File.Open(fullpath, FileMode.Open);
                     XmlSerializer xmldata = new XmlSerializer(typeof(HighScoreData));
 
                     XmlReaderSettings settings = new XmlReaderSettings();
@@ -287,7 +290,8 @@ namespace ValdaLor
                 }
                 finally
                 {
-                    fs.Close();
+                    if (fs != null)
+                        fs.Close();
                     container.Dispose();
                 }
             }
