@@ -237,7 +237,7 @@ namespace ValdaLor
 
 			font = Engine.Services.GetService<FontManager>().GetFont(); 
 
-			// This handler is never unsubscribed, so the static event keeps this instance alive.
+			// Dispose unsubscribes this handler, or the static event would keep this instance alive.
 			SignedInGamer.SignedOut += SignedInGamer_SignedOut;
 		}
 		
@@ -1717,6 +1717,8 @@ namespace ValdaLor
 			{
 				if (disposing)
 				{
+					SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
+					lmSpriteBatch.Dispose();
 				}
 			}
 		}
