@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace ValdaLor
 {
     /// <summary>
-    /// Small helpers. The timer members are YTimer's: they share its single static interval.
+    /// Small helpers. The timer members are YTimer's: they share the one static YTimer below.
     /// </summary>
     public static class Util
     {
