@@ -66,6 +66,17 @@ namespace CrazyRideWithZombies.Tests
         }
 
         /// <summary>
+        /// Pause, then Back To Menu.
+        /// </summary>
+        void BackToMenu()
+        {
+            Key(Keys.P);
+            Key(Keys.Down);
+            Key(Keys.Down);
+            Key(Keys.Enter);
+        }
+
+        /// <summary>
         /// A rider attacks or meets the first zombie before any trunk falls; either plays a sound, which gives the
         /// game's Sound the cue CheckTrunkHit reads. An attack does that here before the index is moved ahead.
         /// </summary>
@@ -160,10 +171,7 @@ namespace CrazyRideWithZombies.Tests
             Assert.DoesNotContain("[Content/Textures/intro_screen_v003]", TerminalScreen.Text);
 
             // The full game rides Night: the first rock, outside the caves, keeps the night's lights.
-            Key(Keys.P);
-            Key(Keys.Down);
-            Key(Keys.Down);
-            Key(Keys.Enter);
+            BackToMenu();
             Guide.SimulateTrialMode = false;
             Key(Keys.Enter);
             Key(Keys.Down);
@@ -238,10 +246,7 @@ namespace CrazyRideWithZombies.Tests
             Key(Keys.Enter);
             Assert.Equal(StateOfGame.Gameplay, Engine.StateOfGame);
             Assert.True(Part.index > index);
-            Key(Keys.P);
-            Key(Keys.Down);
-            Key(Keys.Down);
-            Key(Keys.Enter);
+            BackToMenu();
             Assert.Contains("Main Menu", TerminalScreen.Text);
             Assert.Equal("Menu", State);
             Assert.Equal(0, Part.index);
