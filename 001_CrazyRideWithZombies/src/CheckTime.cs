@@ -52,7 +52,7 @@ namespace CrazyRideWithZombies
             {
                 startTime = (float)Engine.GameTime.TotalGameTime.TotalSeconds;
                 endTime = startTime;
-                timeFlagStart = !false;
+                timeFlagStart = true;
             }
             endTime = (float)Engine.GameTime.TotalGameTime.TotalSeconds;
             // Uses total game time, so the wait is measured in game seconds. With timeRequired of
