@@ -127,18 +127,18 @@ namespace CrazyRideWithZombies
         /// </summary>
         public void AddJunctionPoint(Vector3 firstpoint, Vector3 secondPoint)
         {
-            JunctionPoint j = new JunctionPoint();
-            j.firstPoint = firstpoint;
-            j.secondPoint = secondPoint;
-            dictJunctionPoints.Add(j, null);
+            JunctionPoint junction = new JunctionPoint();
+            junction.firstPoint = firstpoint;
+            junction.secondPoint = secondPoint;
+            dictJunctionPoints.Add(junction, null);
         }
 
         public void AddCoasterPart(CoasterPart coasterPart,int juncPoint)
         {
             // juncPoint is a position in the dictionary's key enumeration. An index out of range
             // throws.
-            JunctionPoint j = dictJunctionPoints.Keys.ToList()[juncPoint];
-            dictJunctionPoints[j] = coasterPart;
+            JunctionPoint junction = dictJunctionPoints.Keys.ToList()[juncPoint];
+            dictJunctionPoints[junction] = coasterPart;
         }
 
         Vector3 nextPos;
