@@ -269,8 +269,7 @@ namespace CrazyRideWithZombies
             // don't repeat their shared point.
             for (int i = 0; i < Details; i++)
             {
-                Vector3 newPoint = CR3D(v1, v2, v3, v4, (float)i / Details);
-                InterpolatedList.Add(newPoint);
+                InterpolatedList.Add(CR3D(v1, v2, v3, v4, (float)i / Details));
             }
 
             return InterpolatedList;
