@@ -56,7 +56,7 @@ namespace CrazyRideWithZombies
             }
             endTime = (float)Engine.GameTime.TotalGameTime.TotalSeconds;
             // Uses total game time, so the wait is measured in game seconds. With timeRequired of
-            // 2, the call true about two seconds after the first one.
+            // 2, the call returns true about two seconds after the first one.
             if (endTime - startTime >= timeRequired)
             {
                 // Returning true re-arms the timer, so the next call starts a new wait.
