@@ -45,7 +45,7 @@ namespace ValdaLor
         /// Returns a Random Color
         /// </summary>
         public static Microsoft.Xna.Framework.Graphics.Color GetRandomColor()
-        { byte red = (byte)r.Next(0, 256); byte blu = (byte)r.Next(0, 256); byte gre = (byte)r.Next(0, 256); return new Microsoft.Xna.Framework.Graphics.Color(red, blu, gre); }
+        { byte red = (byte)r.Next(0, 256); byte green = (byte)r.Next(0, 256); byte blue = (byte)r.Next(0, 256); return new Microsoft.Xna.Framework.Graphics.Color(red, green, blue); }
 
         /// <summary>
         /// Builds a name from GUID hash codes, so a repeated name is unlikely but not ruled out.
