@@ -50,10 +50,10 @@ namespace ValdaLor
         public T GetService<T>()
         {
             //Get the service
-            object temp = GetService(typeof(T));
+            object service = GetService(typeof(T));
 
             //If it exists, return it
-            if (temp != null) return (T)temp;
+            if (service != null) return (T)service;
 
             //Otherwise return null
             return default(T);
