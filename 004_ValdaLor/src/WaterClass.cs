@@ -161,8 +161,7 @@ namespace ValdaLor
             Vector3 lookatvector = Engine.Services.GetService<Camera>().LookAt;
             Vector3 upvector = Engine.Services.GetService<Camera>().UpVector;
 
-            Vector3 transformedReference = Vector3.Transform(lookatvector, cameraRotation);
-            Vector3 cameraLookat = transformedReference;
+            Vector3 cameraLookat = Vector3.Transform(lookatvector, cameraRotation);
             Vector3 cameraUpvector = Vector3.Transform(upvector, cameraRotation);
             Engine.Services.GetService<Camera>().Position = camPosition;
             Engine.Services.GetService<Camera>().LookAt = cameraLookat;
@@ -230,10 +229,7 @@ namespace ValdaLor
             inverseWorldViewProjection = Matrix.Transpose(inverseWorldViewProjection);
 
             planeCoeffs = Vector4.Transform(planeCoeffs, inverseWorldViewProjection);
-            Plane finalPlane = new Plane(planeCoeffs);
-
-
-            return finalPlane;
+            return new Plane(planeCoeffs);
         }
 
         private void DrawRefractionMap()
