@@ -179,11 +179,11 @@ namespace ValdaLor
             reflectionTargetPosition.Y = -cameraLookat.Y + waterHeight * 2;
 
             // The camera's own right vector: its view direction crossed with its up vector.
-            Vector3 transformedReferenceUp = Vector3.Cross(cameraLookat - camPosition, cameraUpvector);
+            Vector3 cameraRight = Vector3.Cross(cameraLookat - camPosition, cameraUpvector);
 
             // Crossing the camera's right vector with the mirrored view direction gives an up
             // vector perpendicular to that direction.
-            Vector3 reflectionCamUpVector = Vector3.Cross(transformedReferenceUp, reflectionTargetPosition - reflectionCamPosition);
+            Vector3 reflectionCamUpVector = Vector3.Cross(cameraRight, reflectionTargetPosition - reflectionCamPosition);
 
             reflectionViewMatrix = Matrix.CreateLookAt(reflectionCamPosition,
                                 reflectionTargetPosition, reflectionCamUpVector);
