@@ -435,7 +435,7 @@ namespace ValdaLor
         {
             if (selection == Selection.Next)
             {
-                // The combo value changes before the switch, so the index i already reflects the
+                // The combo value changes before the switch, so comboIndex already reflects the
                 // new selection.
                 item.ComboItem.SelectNext();
             }
@@ -454,13 +454,13 @@ namespace ValdaLor
             //
             // Handle change on the selected option
             //       
-            int i = item.ComboItem.comboItems.IndexOf(item.ComboItem.SelectedComboItem);
+            int comboIndex = item.ComboItem.comboItems.IndexOf(item.ComboItem.SelectedComboItem);
             switch (item.menuState)
             {
                 case MenuState.BackGroundMusicOnOff:
                     // Combo index 0 unmutes and any other index mutes, so on/off combos must list
                     // the "on" entry first.
-                    MediaPlayer.IsMuted = Convert.ToBoolean((int)(i == 0 ? 0 : 1));
+                    MediaPlayer.IsMuted = Convert.ToBoolean((int)(comboIndex == 0 ? 0 : 1));
                     if (MediaPlayer.IsMuted == true)
                     {
                         MediaPlayer.Pause();
@@ -508,7 +508,7 @@ namespace ValdaLor
                 case MenuState.AudioEffectOnOff:
                         // The combo index is cast straight to SoundStatus, so entries must follow
                         // that enum's order.
-                        Engine.GameSound.SoundState = (SoundStatus)i;
+                        Engine.GameSound.SoundState = (SoundStatus)comboIndex;
                     break;
                 case MenuState.AudioEffectVolume:
                         if (selection == Selection.Next)
@@ -589,13 +589,13 @@ namespace ValdaLor
                         // The value is negated, so index 0 turns vibration on. The hint switch
                         // below works the same way, while InvertY is not negated and needs index 1
                         // to turn on.
-                        Engine.VibrationOn = !Convert.ToBoolean(i);
+                        Engine.VibrationOn = !Convert.ToBoolean(comboIndex);
                         break;   
                 case MenuState.HintSystemOnOff:
-                        Engine.HintEnabled = !Convert.ToBoolean(i);
+                        Engine.HintEnabled = !Convert.ToBoolean(comboIndex);
                         break;    
                 case MenuState.InvertY:
-                        Engine.InvertY = Convert.ToBoolean(i);
+                        Engine.InvertY = Convert.ToBoolean(comboIndex);
                         break;   
             }
 
@@ -604,18 +604,18 @@ namespace ValdaLor
             // order.
             if (parentMenu.DifficultyInfoItem == item && parentMenu.DifficultyInfoItem != null)
             {
-                LevelManager.Difficulty = (DifficultyLevel)i;
+                LevelManager.Difficulty = (DifficultyLevel)comboIndex;
             }
         }        
 
         public void UpdateMenuDown()
         {
-            int i = itemList.Count;
+            int itemCount = itemList.Count;
             prevSelection = selectedItem;
-            if (i > 0)
+            if (itemCount > 0)
             {
                 selectedItem++;
-                if (selectedItem >= i)
+                if (selectedItem >= itemCount)
                     selectedItem = 0;
 
                 // This loops forever if no item is selectable. It stops on the current item when
@@ -623,7 +623,7 @@ namespace ValdaLor
                 while (itemList[selectedItem].isSelectable == false)	// Find next menu item for selection.
                 {
                     selectedItem++;
-                    if (selectedItem >= i)
+                    if (selectedItem >= itemCount)
                         selectedItem = 0;
                 }
                 //Selection sound
@@ -637,13 +637,13 @@ namespace ValdaLor
 
         public void UpdateMenuUp()
         {
-            int i = itemList.Count;
+            int itemCount = itemList.Count;
             prevSelection = selectedItem;
-            if (i > 0)
+            if (itemCount > 0)
             {
                 selectedItem--;
                 if (selectedItem < 0)
-                    selectedItem = i - 1;
+                    selectedItem = itemCount - 1;
 
                 // Moves up with the same wrap-around as moving down. It also never ends if every
                 // item is unselectable.
@@ -651,7 +651,7 @@ namespace ValdaLor
                 {
                     selectedItem--;
                     if (selectedItem < 0)
-                        selectedItem = i - 1;
+                        selectedItem = itemCount - 1;
                 }
 
                 //Selection sound
