@@ -460,7 +460,7 @@ namespace ValdaLor
                 case MenuState.BackGroundMusicOnOff:
                     // Combo index 0 unmutes and any other index mutes, so on/off combos must list
                     // the "on" entry first.
-                    MediaPlayer.IsMuted = Convert.ToBoolean((int)(comboIndex == 0 ? 0 : 1));
+                    MediaPlayer.IsMuted = Convert.ToBoolean(comboIndex == 0 ? 0 : 1);
                     if (MediaPlayer.IsMuted == true)
                     {
                         MediaPlayer.Pause();
@@ -686,7 +686,7 @@ namespace ValdaLor
 			case WindowState.Starting:
                 // When starting, items slide in from horiZontalOffsetValue (200 px) to the left.
                 // When ending they slide out to the right by the same amount.
-                horizPos -= horiZontalOffsetValue * (1.0f - (float)progress);
+                horizPos -= horiZontalOffsetValue * (1.0f - progress);
                 alpha = progress;
                 depth = 0.5f;
                 // Only the starting screen fades its background in. The ending screen keeps a
@@ -694,7 +694,7 @@ namespace ValdaLor
                 screenColor = new Color(new Vector4(1f, 1f, 1f, alpha));
 				break;
 			case WindowState.Ending:
-                horizPos += horiZontalOffsetValue * (float)progress;
+                horizPos += horiZontalOffsetValue * progress;
                 alpha = 1.0f - progress;
                 depth = 1.0f;
                 screenColor = Color.White;

@@ -455,7 +455,7 @@ namespace ValdaLor
 
                     // A negative lerp result moves the particle toward the center instead of
                     // outward.
-                    originalVertices[i].Position += MathHelper.Lerp(minParticleVelocity, maxParticleVelocity, (float)RandomVarClass.GetRandomFloat()) * particlesDirection;
+                    originalVertices[i].Position += MathHelper.Lerp(minParticleVelocity, maxParticleVelocity, RandomVarClass.GetRandomFloat()) * particlesDirection;
 
                     //  Set color only randomColorOn is true. Otherwise original color set by user is being used.
                     if (randomColorOn)

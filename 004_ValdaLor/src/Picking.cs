@@ -95,9 +95,9 @@ namespace ValdaLor
             {
                 // MinDepth and MaxDepth put the two points on the near and far planes.
                 // Unprojecting with an identity world gives them in world space.
-                Vector3 nearsource = new Vector3((float)currentMouseState.X, (float)currentMouseState.Y, device.Viewport.MinDepth);
+                Vector3 nearsource = new Vector3(currentMouseState.X, currentMouseState.Y, device.Viewport.MinDepth);
 
-                Vector3 farsource = new Vector3((float)currentMouseState.X, (float)currentMouseState.Y, device.Viewport.MaxDepth);
+                Vector3 farsource = new Vector3(currentMouseState.X, currentMouseState.Y, device.Viewport.MaxDepth);
 
                 Vector3 nearPoint = device.Viewport.Unproject(nearsource, Engine.Services.GetService<Camera>().ProjectionMatrix, Engine.Services.GetService<Camera>().ViewMatrix, Matrix.Identity);
 
