@@ -622,19 +622,19 @@ namespace ValdaLor
             {
                 if (points[i].alive)
                 {
-                    // Age holds the current game second, not a duration; tempLifeTime is the
+                    // Age holds the current game second, not a duration; deathTime is the
                     // absolute second the particle dies at.
                     points[i].age = elapsedTime;
                     // started is set only by ActivateParticles, so the death time is fixed on the
                     // first age update after activation.
                     if (points[i].started == true)
                     {
-                        points[i].tempLifeTime = points[i].age + points[i].lifeTime;
+                        points[i].deathTime = points[i].age + points[i].lifeTime;
                         points[i].started = false;
                     }
                     // Strictly greater, so a particle lasts lifeTime + 1 whole seconds: one
                     // activated at second 10 with lifetime 3 dies at second 14.
-                    if (points[i].age > points[i].tempLifeTime)
+                    if (points[i].age > points[i].deathTime)
                     {
                         points[i].alive = false;
 
@@ -659,7 +659,7 @@ namespace ValdaLor
             /// </summary>
             public bool alive, reAlive;
             public int age, lifeTime;
-            public int tempLifeTime;
+            public int deathTime;
             public bool started;
         }
 
