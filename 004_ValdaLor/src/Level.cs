@@ -172,9 +172,9 @@ namespace ValdaLor
 
         public bool IsActiveWithDrawingScreen(int index)
         {
-            for (int x = 0, y = this[index].components.Count; x < y; x++)
+            for (int i = 0, count = this[index].components.Count; i < count; i++)
             {
-                if (this[index].components[x] is DrawingScreen) return true;
+                if (this[index].components[i] is DrawingScreen) return true;
             }
             return false;
         }

@@ -117,11 +117,11 @@ namespace ValdaLor
         {
             if (gScreen != null)
             {
-                for (int j = 0, i = gScreen.components.Count; j < i; j++)
+                for (int i = 0, count = gScreen.components.Count; i < count; i++)
                 {
-                    if (gScreen.components[j] is GameObject)
+                    if (gScreen.components[i] is GameObject)
                     {
-                        GameObject go = (GameObject)gScreen.components[j];
+                        GameObject go = (GameObject)gScreen.components[i];
                         // Applied in order: Y, X and Z rotations, then scale, then translation.
                         Matrix objWorld = Matrix.CreateRotationY(go.EulerRotation.Y) *
                                           Matrix.CreateRotationX(go.EulerRotation.X) *
