@@ -385,11 +385,11 @@ namespace ValdaLor
 				}
 				currentLevelAgent.currentAgentState = LevelAgentStates.Inactive;
 			}
-			LevelAgent done = levelAgents.Find( l => l.level.Index == index );
-			if (done != null) 
+			LevelAgent targetAgent = levelAgents.Find( l => l.level.Index == index );
+			if (targetAgent != null) 
 			{
-				done.SetCurrentState(LevelAgentStates.StartScreen);
-				currentLevelAgent = done;
+				targetAgent.SetCurrentState(LevelAgentStates.StartScreen);
+				currentLevelAgent = targetAgent;
 				return true;
 			}
 			else
