@@ -526,14 +526,14 @@ namespace ValdaLor
 		/// </summary>
 		void UpdateProfileData()
 		{
-			MenuScreen m;
-			m = menuSystem.activeScreen.itemList[0].itemLink;			
+			MenuScreen itemLink;
+			itemLink = menuSystem.activeScreen.itemList[0].itemLink;			
 			menuSystem.activeScreen.itemList.Clear();
 			List<string> names = ((ProfileData)GlobalVariablePool.GetValue("ProfileData")).PlayerName;
 			
 			for(int i = 0; i < names.Count; i++)
 			{				
-				menuSystem.activeScreen.AddMenuItem(names[i],m);
+				menuSystem.activeScreen.AddMenuItem(names[i],itemLink);
 			}
 			names.Clear();
 		}
