@@ -199,7 +199,7 @@ namespace ValdaLor
 		
 	#region Constructors
 			
-		public LevelManager(Game g) 
+		public LevelManager(Game game) 
 		{
 			txtMessage = string.Empty;
 		    UpDateHighScorePage = true;			
@@ -213,7 +213,7 @@ namespace ValdaLor
 			endScreen = new GameScreen("LevelManagerEndScreen");
 			startScreen.Visible = false;
 			endScreen.Visible = false;
-			game = g;
+			this.game = game;
 			tex = Engine.Content.Load<Texture2D>("Content/LevelScreens/msgbackground");
 
 			keyBoard = Engine.Services.GetService<KeyboardDevice>();
@@ -223,10 +223,10 @@ namespace ValdaLor
 
             //for Exit Box
 			rectangle = new Rectangle(Engine.GraphicsDevice.Viewport.Width / 4 - 70, Engine.GraphicsDevice.Viewport.Height / 4 + 20,Engine.GraphicsDevice.Viewport.Width / 2 + 150, Engine.GraphicsDevice.Viewport.Height / 2);								
-			Vector2 tempvec = new Vector2(100, -50);
+			Vector2 textOffset = new Vector2(100, -50);
 			// Both coordinates use Width. Example: with a 1280 wide viewport, the position is
 			// (420, 270).
-			textPos = new Vector2(Engine.GraphicsDevice.Viewport.Width / 4 + tempvec.X, Engine.GraphicsDevice.Viewport.Width / 4 + tempvec.Y);
+			textPos = new Vector2(Engine.GraphicsDevice.Viewport.Width / 4 + textOffset.X, Engine.GraphicsDevice.Viewport.Width / 4 + textOffset.Y);
 			txtMessage = "Do You Want to Quit !!!";
 			saveProfileRequest = true;
 			loadProfileRequest = true;
