@@ -41,16 +41,16 @@ namespace ValdaLor
         private GameObject local, host;
 
 
-        public PeertoPeerNetwork(Model m1, Model m2, GameScreen parent):base(parent)
+        public PeertoPeerNetwork(Model hostModel, Model localModel, GameScreen parent):base(parent)
         {
-            hostModel = m1;
-            localModel = m2;
+            this.hostModel = hostModel;
+            this.localModel = localModel;
             levelScreen = parent;
         }
 
-        public void UpdateTag(Model m, GameScreen gameScreen)
+        public void UpdateTag(Model hostModel, GameScreen gameScreen)
         {
-            hostModel = m;
+            this.hostModel = hostModel;
             levelScreen = gameScreen;
 
             UpdateGamers();
