@@ -17,7 +17,7 @@ namespace ValdaLor
         GameScreen endLevelScreen;
         GameScreen levelIncompleteScreen;
         GameScreen gameplayScreen;
-        GameScreen tempScreen;
+        GameScreen foundScreen;
         HUD hud;
 
         int lives;
@@ -150,15 +150,15 @@ namespace ValdaLor
         public GameScreen GetScreen(string name)
         {
             // Returns null when no screen has that name.
-            tempScreen = gsList.Find(delegate(GameScreen g) { return (g.Name == name); });
-            return tempScreen;
+            foundScreen = gsList.Find(delegate(GameScreen g) { return (g.Name == name); });
+            return foundScreen;
         }
 
         public GameScreen GetCurrentScreen()
         {
             // Returns the first visible screen, or null when none is visible.
-            tempScreen = gsList.Find(delegate(GameScreen g) { return (g.Visible); });
-            return tempScreen;
+            foundScreen = gsList.Find(delegate(GameScreen g) { return (g.Visible); });
+            return foundScreen;
         }
 
         public void SetScreenActive(int index)

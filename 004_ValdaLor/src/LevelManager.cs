@@ -93,7 +93,7 @@ namespace ValdaLor
 
 		public static GameSelection gameSelection;
 		
-		Level tempLvl;	
+		Level foundLevel;	
 
 		public bool UpDateHighScorePage;
 		static int msgboxIndex;		
@@ -330,8 +330,8 @@ namespace ValdaLor
 		
 		private Level GetLevel(string levelName)
 		{
-			tempLvl = levels.Find( l => l.Name == levelName );
-			return tempLvl;
+			foundLevel = levels.Find( l => l.Name == levelName );
+			return foundLevel;
 		}
 		
 		

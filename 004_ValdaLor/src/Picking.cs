@@ -111,7 +111,7 @@ namespace ValdaLor
             return myRay;
         }
 
-        GameObject tempGameObj;
+        GameObject gameObject;
         /// <summary>
         /// Use this method to get back the object picked. If no object is picked
         /// it returns null. Don't forget to cast the returned object to an object 
@@ -131,10 +131,10 @@ namespace ValdaLor
                 // GetRay builds a ray.
                 pickedObject = PickObject(Mouse.GetState(), previousState);
 
-                tempGameObj = pickedObject as GameObject;
-                if (tempGameObj != null)
+                gameObject = pickedObject as GameObject;
+                if (gameObject != null)
                 {
-                    pickedObject = tempGameObj;
+                    pickedObject = gameObject;
                 }
                 else
                 {
@@ -164,17 +164,17 @@ namespace ValdaLor
                 // holds the distance to its box.
                 for (int i = 0; i < lScreen.components.Count; i++)
                 {
-                    tempGameObj = lScreen.components[i] as GameObject;
-                    if (tempGameObj != null)
+                    gameObject = lScreen.components[i] as GameObject;
+                    if (gameObject != null)
                     {
-                        BoundingBox boundingBox = tempGameObj.BoundingBox;
+                        BoundingBox boundingBox = gameObject.BoundingBox;
 
                         float? hit;
                         myRay.Intersects(ref boundingBox, out hit);
                         if (hit != null && (dist == null || hit < dist))
                         {
                             dist = hit;
-                            nearest = tempGameObj;
+                            nearest = gameObject;
                         }
                     }
                 }
