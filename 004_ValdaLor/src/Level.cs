@@ -17,7 +17,7 @@ namespace ValdaLor
         GameScreen endLevelScreen;
         GameScreen levelIncompleteScreen;
         GameScreen gameplayScreen;
-        GameScreen tempScreen;
+        GameScreen foundScreen;
         HUD hud;
 
         int lives;
@@ -150,15 +150,15 @@ namespace ValdaLor
         public GameScreen GetScreen(string name)
         {
             // Returns null when no screen has that name.
-            tempScreen = gsList.Find(delegate(GameScreen g) { return (g.Name == name); });
-            return tempScreen;
+            foundScreen = gsList.Find(delegate(GameScreen g) { return (g.Name == name); });
+            return foundScreen;
         }
 
         public GameScreen GetCurrentScreen()
         {
             // Returns the first visible screen, or null when none is visible.
-            tempScreen = gsList.Find(delegate(GameScreen g) { return (g.Visible); });
-            return tempScreen;
+            foundScreen = gsList.Find(delegate(GameScreen g) { return (g.Visible); });
+            return foundScreen;
         }
 
         public void SetScreenActive(int index)
@@ -172,9 +172,9 @@ namespace ValdaLor
 
         public bool IsActiveWithDrawingScreen(int index)
         {
-            for (int x = 0, y = this[index].components.Count; x < y; x++)
+            for (int i = 0, count = this[index].components.Count; i < count; i++)
             {
-                if (this[index].components[x] is DrawingScreen) return true;
+                if (this[index].components[i] is DrawingScreen) return true;
             }
             return false;
         }

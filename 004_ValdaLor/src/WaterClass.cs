@@ -161,8 +161,7 @@ namespace ValdaLor
             Vector3 lookatvector = Engine.Services.GetService<Camera>().LookAt;
             Vector3 upvector = Engine.Services.GetService<Camera>().UpVector;
 
-            Vector3 transformedReference = Vector3.Transform(lookatvector, cameraRotation);
-            Vector3 cameraLookat = transformedReference;
+            Vector3 cameraLookat = Vector3.Transform(lookatvector, cameraRotation);
             Vector3 cameraUpvector = Vector3.Transform(upvector, cameraRotation);
             Engine.Services.GetService<Camera>().Position = camPosition;
             Engine.Services.GetService<Camera>().LookAt = cameraLookat;
@@ -180,11 +179,11 @@ namespace ValdaLor
             reflectionTargetPosition.Y = -cameraLookat.Y + waterHeight * 2;
 
             // The camera's own right vector: its view direction crossed with its up vector.
-            Vector3 transformedReferenceUp = Vector3.Cross(cameraLookat - camPosition, cameraUpvector);
+            Vector3 cameraRight = Vector3.Cross(cameraLookat - camPosition, cameraUpvector);
 
             // Crossing the camera's right vector with the mirrored view direction gives an up
             // vector perpendicular to that direction.
-            Vector3 reflectionCamUpVector = Vector3.Cross(transformedReferenceUp, reflectionTargetPosition - reflectionCamPosition);
+            Vector3 reflectionCamUpVector = Vector3.Cross(cameraRight, reflectionTargetPosition - reflectionCamPosition);
 
             reflectionViewMatrix = Matrix.CreateLookAt(reflectionCamPosition,
                                 reflectionTargetPosition, reflectionCamUpVector);
@@ -230,10 +229,7 @@ namespace ValdaLor
             inverseWorldViewProjection = Matrix.Transpose(inverseWorldViewProjection);
 
             planeCoeffs = Vector4.Transform(planeCoeffs, inverseWorldViewProjection);
-            Plane finalPlane = new Plane(planeCoeffs);
-
-
-            return finalPlane;
+            return new Plane(planeCoeffs);
         }
 
         private void DrawRefractionMap()
