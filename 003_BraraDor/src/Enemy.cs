@@ -99,8 +99,8 @@ namespace BraraDor
                         // Spawns on the block's X with Y and Z at zero.
                         body.Position = new Vector3(TerrainBlocks.Blocks[lstEnemyBlock[currentEnemyBlock]].Position.X, 0, 0);
                         currentBlock = TerrainBlocks.Blocks[lstEnemyBlock[currentEnemyBlock]];
-                        index1 = currentBlock.Index - 1;
-                        index2 = currentBlock.Index + 1;
+                        previousBlockIndex = currentBlock.Index - 1;
+                        nextBlockIndex = currentBlock.Index + 1;
                     }
                     break;
                 case EnemyState.Walk:
@@ -159,21 +159,21 @@ namespace BraraDor
         }
 
         #region Move
-        internal int index1;
-        internal int index2;
+        internal int previousBlockIndex;
+        internal int nextBlockIndex;
         /// <summary>
         /// Checks only the blocks on either side of the current one, so the enemy must cross blocks
         /// one at a time. Type 2 and 4 blocks snap the enemy's height.
         /// </summary>
         private void CheckPosition()
         {
-            if (index1 >= 0)
+            if (previousBlockIndex >= 0)
             {
-                if (TerrainBlocks.Blocks[index1].boundingBox.Contains(body.Position) == ContainmentType.Contains)
+                if (TerrainBlocks.Blocks[previousBlockIndex].boundingBox.Contains(body.Position) == ContainmentType.Contains)
                 {
-                    currentBlock = TerrainBlocks.Blocks[index1];
-                    index1 = currentBlock.Index - 1;
-                    index2 = currentBlock.Index + 1;
+                    currentBlock = TerrainBlocks.Blocks[previousBlockIndex];
+                    previousBlockIndex = currentBlock.Index - 1;
+                    nextBlockIndex = currentBlock.Index + 1;
 
                     if (currentBlock.Type == 2 || currentBlock.Type == 4)
                     {
@@ -181,13 +181,13 @@ namespace BraraDor
                     }
                 }
             }
-            if (index2 < TerrainBlocks.Blocks.Count)
+            if (nextBlockIndex < TerrainBlocks.Blocks.Count)
             {
-                if (TerrainBlocks.Blocks[index2].boundingBox.Contains(body.Position) == ContainmentType.Contains)
+                if (TerrainBlocks.Blocks[nextBlockIndex].boundingBox.Contains(body.Position) == ContainmentType.Contains)
                 {
-                    currentBlock = TerrainBlocks.Blocks[index2];
-                    index1 = currentBlock.Index - 1;
-                    index2 = currentBlock.Index + 1;
+                    currentBlock = TerrainBlocks.Blocks[nextBlockIndex];
+                    previousBlockIndex = currentBlock.Index - 1;
+                    nextBlockIndex = currentBlock.Index + 1;
 
                     if (currentBlock.Type == 2 || currentBlock.Type == 4)
                     {

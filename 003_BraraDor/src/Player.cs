@@ -55,12 +55,12 @@ namespace BraraDor
 
         /// <summary>
         /// Setting the block also primes the neighbour indices that CheckPosition tests next, so
-        /// index1 can be -1 and index2 can equal the block count.
+        /// previousBlockIndex can be -1 and nextBlockIndex can equal the block count.
         /// </summary>
         public Block CurrentBlock
         {
             get { return currentBlock; }
-            set { currentBlock = value; index1 = currentBlock.Index - 1; index2 = currentBlock.Index + 1; }
+            set { currentBlock = value; previousBlockIndex = currentBlock.Index - 1; nextBlockIndex = currentBlock.Index + 1; }
         }
 
         public bool HasLanvaVik
@@ -79,8 +79,8 @@ namespace BraraDor
         private float scale = 1f;
         private CustomAvatar playerAvatar;
         private bool isPlaying;
-        internal int index1;
-        internal int index2;
+        internal int previousBlockIndex;
+        internal int nextBlockIndex;
 
         public Player(Game game, Vector3 position, float rotation, GameScreen screen)
         {
@@ -305,15 +305,15 @@ namespace BraraDor
         /// </summary>
         void CheckPosition()
         {
-            if (index1 >= 0)
+            if (previousBlockIndex >= 0)
             {
                 // Assumes the neighbour already has a body; bodies are filled in two blocks ahead
                 // and behind as the hero moves.
-                if (TerrainBlocks.Blocks[index1].body.BoundingBox.Contains(Position) == ContainmentType.Contains)
+                if (TerrainBlocks.Blocks[previousBlockIndex].body.BoundingBox.Contains(Position) == ContainmentType.Contains)
                 {
-                    currentBlock = TerrainBlocks.Blocks[index1];
-                    index1 = currentBlock.Index - 1;
-                    index2 = currentBlock.Index + 1;
+                    currentBlock = TerrainBlocks.Blocks[previousBlockIndex];
+                    previousBlockIndex = currentBlock.Index - 1;
+                    nextBlockIndex = currentBlock.Index + 1;
                     // Types 2 and 4 snap the hero to the block's height; other types keep the
                     // current Y.
                     if (currentBlock.Type == 2 || currentBlock.Type == 4)
@@ -335,13 +335,13 @@ namespace BraraDor
                 }
 
             }
-            if (index2 < TerrainBlocks.Blocks.Count)
+            if (nextBlockIndex < TerrainBlocks.Blocks.Count)
             {
-                if (TerrainBlocks.Blocks[index2].body.BoundingBox.Contains(Position) == ContainmentType.Contains)
+                if (TerrainBlocks.Blocks[nextBlockIndex].body.BoundingBox.Contains(Position) == ContainmentType.Contains)
                 {
-                    currentBlock = TerrainBlocks.Blocks[index2];
-                    index1 = currentBlock.Index - 1;
-                    index2 = currentBlock.Index + 1;
+                    currentBlock = TerrainBlocks.Blocks[nextBlockIndex];
+                    previousBlockIndex = currentBlock.Index - 1;
+                    nextBlockIndex = currentBlock.Index + 1;
                     if (currentBlock.Type == 2 || currentBlock.Type == 4)
                     {
                         Position = new Vector3(Position.X, currentBlock.height, Position.Z);
