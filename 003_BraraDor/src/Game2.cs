@@ -494,7 +494,7 @@ namespace BraraDor
             // The start screen leads into the main menu.
             levelManager.MenuSystem.MenuScreens[10].NextScreen=levelManager.MenuSystem.MenuScreens[0];
             //MainMenu
-            levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Play Game", null, (MenuState)11, StateOfGame.Loading);
+            levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Play Game", null, MenuState.NewGame, StateOfGame.Loading);
             levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Options", levelManager.MenuSystem.MenuScreens[2]);
             levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Credits", levelManager.MenuSystem.MenuScreens[3]);
             // Options MenuScreen items
@@ -504,15 +504,15 @@ namespace BraraDor
             levelManager.MenuSystem.MenuScreens[2].AddMenuItem("Settings", levelManager.MenuSystem.MenuScreens[7]);
             #endregion
             //GamePause Screen
-            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Resume", null, (MenuState)1, StateOfGame.Paused);
-            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Options", levelManager.MenuSystem.MenuScreens[2],(MenuState)27,StateOfGame.Paused);
-            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Back To Menu", levelManager.MenuSystem.MenuScreens[0],(MenuState)0,StateOfGame.MainMenu);
+            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Resume", null, MenuState.GameSelected, StateOfGame.Paused);
+            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Options", levelManager.MenuSystem.MenuScreens[2],MenuState.Options,StateOfGame.Paused);
+            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Back To Menu", levelManager.MenuSystem.MenuScreens[0],MenuState.BackToMenu,StateOfGame.MainMenu);
 
             // Settings Screen
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Music", levelManager.MenuSystem.MenuScreens[7], (MenuState)17);
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Volume",levelManager.MenuSystem.MenuScreens[7],(MenuState)19);
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Sound", levelManager.MenuSystem.MenuScreens[7],(MenuState)18);
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Volume", levelManager.MenuSystem.MenuScreens[7],(MenuState)20);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Music", levelManager.MenuSystem.MenuScreens[7], MenuState.BackGroundMusicOnOff);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Volume",levelManager.MenuSystem.MenuScreens[7],MenuState.BackGroundMusicVolume);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Sound", levelManager.MenuSystem.MenuScreens[7],MenuState.AudioEffectOnOff);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Volume", levelManager.MenuSystem.MenuScreens[7],MenuState.AudioEffectVolume);
             /*Options Menu BackGround Music Item with OnOff*/
             levelManager.MenuSystem.MenuScreens[7].itemList[0].AddComboItems();
             levelManager.MenuSystem.MenuScreens[7].itemList[0].ComboItem.AddMenuItem("ON", levelManager.MenuSystem.MenuScreens[7]);
