@@ -864,12 +864,12 @@ namespace BraraDor
                     if (level1.Initialized && level1[1].Visible)
                     {
                         // Assets load on a worker thread while Draw shows the loading screen.
-                        // threadFlag stops Engine.Update and Engine.Draw so the engine does not
+                        // isLoadingAssets stops Engine.Update and Engine.Draw so the engine does not
                         // touch half-built objects. loaded is set at the end of InitializeAssets,
                         // so this runs once per process.
                         if (loadingContentThread == null && !loaded)
                         {
-                            threadFlag = true;
+                            isLoadingAssets = true;
                             this.loadingContentThread = new Thread(() =>
                             {
                                 // SetProcessorAffinity exists only on Xbox 360. It pins the loader
@@ -887,7 +887,7 @@ namespace BraraDor
                                 InitializeAssets();
                                 // Clearing the flag re-enables engine update and draw. loaded, set
                                 // inside InitializeAssets, lets the next frame start the intro.
-                                threadFlag = false;
+                                isLoadingAssets = false;
                                 this.loadingContentThread = null;
                             });
                             threadMessage = "Loading ....";
@@ -1074,7 +1074,7 @@ namespace BraraDor
                 }
                 // The engine is not updated while the loader thread is building objects it would
                 // otherwise walk.
-                if (!threadFlag)
+                if (!isLoadingAssets)
                     Engine.Update(gameTime);
             }
             else
@@ -3167,12 +3167,12 @@ namespace BraraDor
         {
             // While the loader runs, only the 2D loading screen is drawn, because the engine's
             // scene objects may be incomplete.
-            if (!threadFlag)
+            if (!isLoadingAssets)
                 Engine.Draw(gameTime, ComponentOfType.ThirdPass);
 
             base.Draw(gameTime);
             Engine.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            if (threadFlag)
+            if (isLoadingAssets)
             {
                 Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                 Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.Black);
@@ -3381,7 +3381,7 @@ namespace BraraDor
         HelpWindow helpWindow;
         Thread loadingContentThread;
         string threadMessage = String.Empty;
-        bool threadFlag;
+        bool isLoadingAssets;
 
         /// <summary>
         /// Shared state for homing hazards. isAttacking means flying at the player, IsEvading means
