@@ -1003,18 +1003,18 @@ namespace BraraDor
                             switch (interaction)
                             {
                                 case Interaction.Start:
-                                    scale1 = 0;
-                                    scale2 = -.1f;
+                                    girlMessageScale = 0;
+                                    answerButtonsScale = -.1f;
                                     interaction = Interaction.GirlTurn;
                                     break;
                                 case Interaction.GirlTurn:
-                                    if (scale1 <= 1)
-                                        scale1 += 0.02f;
+                                    if (girlMessageScale <= 1)
+                                        girlMessageScale += 0.02f;
                                     else interaction = Interaction.AvatarTurn;
                                     break;
                                 case Interaction.AvatarTurn:
-                                    if (scale2 <= 1)
-                                        scale2 += 0.02f;
+                                    if (answerButtonsScale <= 1)
+                                        answerButtonsScale += 0.02f;
                                     else interaction = Interaction.Ready;
                                     break;
                                 case Interaction.Ready:
@@ -3189,12 +3189,12 @@ namespace BraraDor
                     if (gameState == GamePlayState.AskForLanvaVik)
                     {
                         Engine.SpriteBatch.Draw(lanvavikBackgroundTex, new Vector2(), rectangle, Color.White, 0f, Vector2.Zero, 1, SpriteEffects.None, 1);
-                        Engine.SpriteBatch.Draw(girlAskTexture, new Vector2(600, 100), rectangle, Color.Bisque, 0, Vector2.Zero, scale1, SpriteEffects.None, 1);
-                        Engine.SpriteBatch.Draw(btnTexture, new Vector2(310, 300), rectangle, Color.Azure, 0, Vector2.Zero, scale2, SpriteEffects.None, 1);
+                        Engine.SpriteBatch.Draw(girlAskTexture, new Vector2(600, 100), rectangle, Color.Bisque, 0, Vector2.Zero, girlMessageScale, SpriteEffects.None, 1);
+                        Engine.SpriteBatch.Draw(btnTexture, new Vector2(310, 300), rectangle, Color.Azure, 0, Vector2.Zero, answerButtonsScale, SpriteEffects.None, 1);
                         // After the buttons finish growing, the "Dare to Refuse" line pulses.
                         // scale runs up from below 1 to 2 and drops back to 0.5, and the text
                         // shows only while scale is between 1 and 2.
-                        if (scale2 >= 1)
+                        if (answerButtonsScale >= 1)
                         {
                             if (scale < 1.0f)
                             {
@@ -3325,8 +3325,8 @@ namespace BraraDor
         float rotOffset;
         float particleTime;
         float details0;
-        float scale1;
-        float scale2;
+        float girlMessageScale;
+        float answerButtonsScale;
         Vector3 heading;
         bool tilt;
         bool lockIceSculpture;
