@@ -2372,11 +2372,11 @@ namespace BraraDor
                     }
                 }
             }
-            foreach (SnowOnRope snowOnRope1 in lstSnowOnRopes)
+            foreach (SnowOnRope snowOnRope in lstSnowOnRopes)
             {
-                if (snowOnRope1.isAttacking)
+                if (snowOnRope.isAttacking)
                 {
-                    if (Vector3.Distance(snowOnRope1.body.Position, RollerCoaster.CurrentPosition) <= 1)
+                    if (Vector3.Distance(snowOnRope.body.Position, RollerCoaster.CurrentPosition) <= 1)
                     {
                         // LanvaVik gives a larger burst (5 particles against 2).
                         if (player.HasLanvaVik)
@@ -2387,11 +2387,11 @@ namespace BraraDor
                         {
                             numOfParticles = 2;
                         }
-                        snowOnRope1.body.Visible = false;
-                        snowOnRope1.isAttacking = false;
+                        snowOnRope.body.Visible = false;
+                        snowOnRope.isAttacking = false;
                         for (int i = 0; i < numOfParticles; i++)
                         {
-                            snowOnRopeBlast.AddParticle(snowOnRope1.body.Position, Vector3.Zero);
+                            snowOnRopeBlast.AddParticle(snowOnRope.body.Position, Vector3.Zero);
                         }
                         LeftVibration = 0.2f;
                         RightVibration = 0.3f;
