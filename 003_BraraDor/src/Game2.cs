@@ -132,7 +132,7 @@ namespace BraraDor
         List<int> lstTrunkIndex = new List<int>() {578,445,529,388,641,919,1163,942,2187,1693,2649};
         List<int> lstEagleIndex = new List<int>();
         /// <summary>
-        /// Only used as the divisor of range1 in InitializeAssets. It must not be zero.
+        /// Only used as the divisor of pointsPerEagle in InitializeAssets. It must not be zero.
         /// </summary>
         int noOfEagles = 1000;
         List<int> lstIceSculPtureIndex = new List<int>();
@@ -1355,9 +1355,9 @@ namespace BraraDor
                 currentind += range;
                 rollerCoaster.CoasterParts[3].lstSteadySnowBall.Add(currentind);
             }
-            // Rides start on the main curve. Its Details value is kept in details0.
+            // Rides start on the main curve. Its Details value is kept in mainCurveDetails.
             RollerCoaster.CurrentCoasterPart = rollerCoaster.CoasterParts[0];
-            details0 = rollerCoaster.CoasterParts[0].Details;
+            mainCurveDetails = rollerCoaster.CoasterParts[0].Details;
             #region Snow Ball
             Texture2D snowBallText = Engine.Content.Load<Texture2D>("Content/snow balls/snow2");
             snowBall = new SnowBall();
@@ -1527,7 +1527,7 @@ namespace BraraDor
             eagleEffect.Parameters["Texture"].SetValue(Engine.Content.Load<Texture2D>("Content/Models/eagels/eagel_color3"));
             eagleEffect.Parameters["AlphaMap"].SetValue(Engine.Content.Load<Texture2D>("Content/Models/eagels/eagel_alfa3"));
             // Only computed here. For 50,000 gondola points it would be 50.
-            int range1 = gandolaCurve.CoasterParts[0].extendedTrackPoints.Count / noOfEagles;
+            int pointsPerEagle = gandolaCurve.CoasterParts[0].extendedTrackPoints.Count / noOfEagles;
             // Only two eagle objects are built. They are reused for every eagle launch.
             for (int i = 0; i < 2; i++)
             {
@@ -3324,7 +3324,7 @@ namespace BraraDor
         float hookOffset;
         float rotOffset;
         float particleTime;
-        float details0;
+        float mainCurveDetails;
         float girlMessageScale;
         float answerButtonsScale;
         Vector3 heading;
