@@ -3177,7 +3177,7 @@ namespace BraraDor
                 Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                 Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.Black);
                 // The spinner turns 5 * 0.01 = 0.05 rad per frame about its centre (128, 128).
-                Engine.SpriteBatch.Draw(loadingTex, new Vector2(725, 340), null, Color.WhiteSmoke, RotationAngle * (float)0.01f,
+                Engine.SpriteBatch.Draw(loadingTex, new Vector2(725, 340), null, Color.WhiteSmoke, RotationAngle * 0.01f,
                                                   new Vector2(128, 128), 0.3f, SpriteEffects.None, 0);
 
                 RotationAngle += 5;
