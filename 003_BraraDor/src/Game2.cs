@@ -132,7 +132,7 @@ namespace BraraDor
         List<int> lstTrunkIndex = new List<int>() {578,445,529,388,641,919,1163,942,2187,1693,2649};
         List<int> lstEagleIndex = new List<int>();
         /// <summary>
-        /// Only used as the divisor of range1 in InitializeAssets. It must not be zero.
+        /// Only used as the divisor of pointsPerEagle in InitializeAssets. It must not be zero.
         /// </summary>
         int noOfEagles = 1000;
         List<int> lstIceSculPtureIndex = new List<int>();
@@ -494,7 +494,7 @@ namespace BraraDor
             // The start screen leads into the main menu.
             levelManager.MenuSystem.MenuScreens[10].NextScreen=levelManager.MenuSystem.MenuScreens[0];
             //MainMenu
-            levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Play Game", null, (MenuState)11, StateOfGame.Loading);
+            levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Play Game", null, MenuState.NewGame, StateOfGame.Loading);
             levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Options", levelManager.MenuSystem.MenuScreens[2]);
             levelManager.MenuSystem.MenuScreens[0].AddMenuItem("Credits", levelManager.MenuSystem.MenuScreens[3]);
             // Options MenuScreen items
@@ -504,15 +504,15 @@ namespace BraraDor
             levelManager.MenuSystem.MenuScreens[2].AddMenuItem("Settings", levelManager.MenuSystem.MenuScreens[7]);
             #endregion
             //GamePause Screen
-            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Resume", null, (MenuState)1, StateOfGame.Paused);
-            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Options", levelManager.MenuSystem.MenuScreens[2],(MenuState)27,StateOfGame.Paused);
-            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Back To Menu", levelManager.MenuSystem.MenuScreens[0],(MenuState)0,StateOfGame.MainMenu);
+            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Resume", null, MenuState.GameSelected, StateOfGame.Paused);
+            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Options", levelManager.MenuSystem.MenuScreens[2],MenuState.Options,StateOfGame.Paused);
+            levelManager.MenuSystem.MenuScreens[6].AddMenuItem("Back To Menu", levelManager.MenuSystem.MenuScreens[0],MenuState.BackToMenu,StateOfGame.MainMenu);
 
             // Settings Screen
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Music", levelManager.MenuSystem.MenuScreens[7], (MenuState)17);
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Volume",levelManager.MenuSystem.MenuScreens[7],(MenuState)19);
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Sound", levelManager.MenuSystem.MenuScreens[7],(MenuState)18);
-            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Volume", levelManager.MenuSystem.MenuScreens[7],(MenuState)20);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Music", levelManager.MenuSystem.MenuScreens[7], MenuState.BackGroundMusicOnOff);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("BackGround Volume",levelManager.MenuSystem.MenuScreens[7],MenuState.BackGroundMusicVolume);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Sound", levelManager.MenuSystem.MenuScreens[7],MenuState.AudioEffectOnOff);
+            levelManager.MenuSystem.MenuScreens[7].AddMenuItem("AudioEffect Volume", levelManager.MenuSystem.MenuScreens[7],MenuState.AudioEffectVolume);
             /*Options Menu BackGround Music Item with OnOff*/
             levelManager.MenuSystem.MenuScreens[7].itemList[0].AddComboItems();
             levelManager.MenuSystem.MenuScreens[7].itemList[0].ComboItem.AddMenuItem("ON", levelManager.MenuSystem.MenuScreens[7]);
@@ -864,12 +864,12 @@ namespace BraraDor
                     if (level1.Initialized && level1[1].Visible)
                     {
                         // Assets load on a worker thread while Draw shows the loading screen.
-                        // threadFlag stops Engine.Update and Engine.Draw so the engine does not
+                        // isLoadingAssets stops Engine.Update and Engine.Draw so the engine does not
                         // touch half-built objects. loaded is set at the end of InitializeAssets,
                         // so this runs once per process.
                         if (loadingContentThread == null && !loaded)
                         {
-                            threadFlag = true;
+                            isLoadingAssets = true;
                             this.loadingContentThread = new Thread(() =>
                             {
                                 // SetProcessorAffinity exists only on Xbox 360. It pins the loader
@@ -887,7 +887,7 @@ namespace BraraDor
                                 InitializeAssets();
                                 // Clearing the flag re-enables engine update and draw. loaded, set
                                 // inside InitializeAssets, lets the next frame start the intro.
-                                threadFlag = false;
+                                isLoadingAssets = false;
                                 this.loadingContentThread = null;
                             });
                             threadMessage = "Loading ....";
@@ -1003,18 +1003,18 @@ namespace BraraDor
                             switch (interaction)
                             {
                                 case Interaction.Start:
-                                    scale1 = 0;
-                                    scale2 = -.1f;
+                                    girlMessageScale = 0;
+                                    answerButtonsScale = -.1f;
                                     interaction = Interaction.GirlTurn;
                                     break;
                                 case Interaction.GirlTurn:
-                                    if (scale1 <= 1)
-                                        scale1 += 0.02f;
+                                    if (girlMessageScale <= 1)
+                                        girlMessageScale += 0.02f;
                                     else interaction = Interaction.AvatarTurn;
                                     break;
                                 case Interaction.AvatarTurn:
-                                    if (scale2 <= 1)
-                                        scale2 += 0.02f;
+                                    if (answerButtonsScale <= 1)
+                                        answerButtonsScale += 0.02f;
                                     else interaction = Interaction.Ready;
                                     break;
                                 case Interaction.Ready:
@@ -1074,7 +1074,7 @@ namespace BraraDor
                 }
                 // The engine is not updated while the loader thread is building objects it would
                 // otherwise walk.
-                if (!threadFlag)
+                if (!isLoadingAssets)
                     Engine.Update(gameTime);
             }
             else
@@ -1355,9 +1355,9 @@ namespace BraraDor
                 currentind += range;
                 rollerCoaster.CoasterParts[3].lstSteadySnowBall.Add(currentind);
             }
-            // Rides start on the main curve. Its Details value is kept in details0.
+            // Rides start on the main curve. Its Details value is kept in mainCurveDetails.
             RollerCoaster.CurrentCoasterPart = rollerCoaster.CoasterParts[0];
-            details0 = rollerCoaster.CoasterParts[0].Details;
+            mainCurveDetails = rollerCoaster.CoasterParts[0].Details;
             #region Snow Ball
             Texture2D snowBallText = Engine.Content.Load<Texture2D>("Content/snow balls/snow2");
             snowBall = new SnowBall();
@@ -1527,7 +1527,7 @@ namespace BraraDor
             eagleEffect.Parameters["Texture"].SetValue(Engine.Content.Load<Texture2D>("Content/Models/eagels/eagel_color3"));
             eagleEffect.Parameters["AlphaMap"].SetValue(Engine.Content.Load<Texture2D>("Content/Models/eagels/eagel_alfa3"));
             // Only computed here. For 50,000 gondola points it would be 50.
-            int range1 = gandolaCurve.CoasterParts[0].extendedTrackPoints.Count / noOfEagles;
+            int pointsPerEagle = gandolaCurve.CoasterParts[0].extendedTrackPoints.Count / noOfEagles;
             // Only two eagle objects are built. They are reused for every eagle launch.
             for (int i = 0; i < 2; i++)
             {
@@ -2372,11 +2372,11 @@ namespace BraraDor
                     }
                 }
             }
-            foreach (SnowOnRope snowOnRope1 in lstSnowOnRopes)
+            foreach (SnowOnRope snowOnRope in lstSnowOnRopes)
             {
-                if (snowOnRope1.isAttacking)
+                if (snowOnRope.isAttacking)
                 {
-                    if (Vector3.Distance(snowOnRope1.body.Position, RollerCoaster.CurrentPosition) <= 1)
+                    if (Vector3.Distance(snowOnRope.body.Position, RollerCoaster.CurrentPosition) <= 1)
                     {
                         // LanvaVik gives a larger burst (5 particles against 2).
                         if (player.HasLanvaVik)
@@ -2387,11 +2387,11 @@ namespace BraraDor
                         {
                             numOfParticles = 2;
                         }
-                        snowOnRope1.body.Visible = false;
-                        snowOnRope1.isAttacking = false;
+                        snowOnRope.body.Visible = false;
+                        snowOnRope.isAttacking = false;
                         for (int i = 0; i < numOfParticles; i++)
                         {
-                            snowOnRopeBlast.AddParticle(snowOnRope1.body.Position, Vector3.Zero);
+                            snowOnRopeBlast.AddParticle(snowOnRope.body.Position, Vector3.Zero);
                         }
                         LeftVibration = 0.2f;
                         RightVibration = 0.3f;
@@ -3167,17 +3167,17 @@ namespace BraraDor
         {
             // While the loader runs, only the 2D loading screen is drawn, because the engine's
             // scene objects may be incomplete.
-            if (!threadFlag)
+            if (!isLoadingAssets)
                 Engine.Draw(gameTime, ComponentOfType.ThirdPass);
 
             base.Draw(gameTime);
             Engine.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            if (threadFlag)
+            if (isLoadingAssets)
             {
                 Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                 Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.Black);
                 // The spinner turns 5 * 0.01 = 0.05 rad per frame about its centre (128, 128).
-                Engine.SpriteBatch.Draw(loadingTex, new Vector2(725, 340), null, Color.WhiteSmoke, RotationAngle * (float)0.01f,
+                Engine.SpriteBatch.Draw(loadingTex, new Vector2(725, 340), null, Color.WhiteSmoke, RotationAngle * 0.01f,
                                                   new Vector2(128, 128), 0.3f, SpriteEffects.None, 0);
 
                 RotationAngle += 5;
@@ -3189,12 +3189,12 @@ namespace BraraDor
                     if (gameState == GamePlayState.AskForLanvaVik)
                     {
                         Engine.SpriteBatch.Draw(lanvavikBackgroundTex, new Vector2(), rectangle, Color.White, 0f, Vector2.Zero, 1, SpriteEffects.None, 1);
-                        Engine.SpriteBatch.Draw(girlAskTexture, new Vector2(600, 100), rectangle, Color.Bisque, 0, Vector2.Zero, scale1, SpriteEffects.None, 1);
-                        Engine.SpriteBatch.Draw(btnTexture, new Vector2(310, 300), rectangle, Color.Azure, 0, Vector2.Zero, scale2, SpriteEffects.None, 1);
+                        Engine.SpriteBatch.Draw(girlAskTexture, new Vector2(600, 100), rectangle, Color.Bisque, 0, Vector2.Zero, girlMessageScale, SpriteEffects.None, 1);
+                        Engine.SpriteBatch.Draw(btnTexture, new Vector2(310, 300), rectangle, Color.Azure, 0, Vector2.Zero, answerButtonsScale, SpriteEffects.None, 1);
                         // After the buttons finish growing, the "Dare to Refuse" line pulses.
                         // scale runs up from below 1 to 2 and drops back to 0.5, and the text
                         // shows only while scale is between 1 and 2.
-                        if (scale2 >= 1)
+                        if (answerButtonsScale >= 1)
                         {
                             if (scale < 1.0f)
                             {
@@ -3324,9 +3324,9 @@ namespace BraraDor
         float hookOffset;
         float rotOffset;
         float particleTime;
-        float details0;
-        float scale1;
-        float scale2;
+        float mainCurveDetails;
+        float girlMessageScale;
+        float answerButtonsScale;
         Vector3 heading;
         bool tilt;
         bool lockIceSculpture;
@@ -3381,7 +3381,7 @@ namespace BraraDor
         HelpWindow helpWindow;
         Thread loadingContentThread;
         string threadMessage = String.Empty;
-        bool threadFlag;
+        bool isLoadingAssets;
 
         /// <summary>
         /// Shared state for homing hazards. isAttacking means flying at the player, IsEvading means
