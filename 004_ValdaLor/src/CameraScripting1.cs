@@ -56,7 +56,7 @@ namespace ValdaLor
         public CameraScripting1()
         {
             // Uses the Camera registered as a service.
-            sceneCamera = (Camera)Engine.Services.GetService<Camera>();
+            sceneCamera = Engine.Services.GetService<Camera>();
             scSelfMovement = new CameraSelfMovement(sceneCamera);
         }
 
