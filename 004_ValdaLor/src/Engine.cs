@@ -27,7 +27,7 @@ namespace ValdaLor
         private static bool isInitialized;
         private static bool loggerEnabled;
         private static bool drawingSpriteVisible;
-        private static bool hUDEnabled;
+        private static bool hudEnabled;
         private static YServiceContainer services;
         private static YContentManager content;
         private static GameScreen backgroundScreen;
@@ -70,7 +70,7 @@ namespace ValdaLor
         }
 
 
-        private static GameWindow g;
+        private static GameWindow gameWindow;
 
         public static GraphicsDevice GraphicsDevice
         {
@@ -145,11 +145,11 @@ namespace ValdaLor
         {
             get
             {
-                return hUDEnabled;
+                return hudEnabled;
             }
             set
             {
-                hUDEnabled = value;
+                hudEnabled = value;
             }
         }
 
@@ -280,10 +280,8 @@ namespace ValdaLor
             // Re-centres the title-safe rectangle in the viewport. Example: a 1152x648 safe area
             // in a 1280x720 viewport gets X = 64 and Y = 36.
             safeArea = GraphicsDevice.Viewport.TitleSafeArea;
-            int Y = (GraphicsDevice.Viewport.Height - safeArea.Height) / 2;
-            safeArea.Y = Y;
-            int x = (GraphicsDevice.Viewport.Width - safeArea.Width) / 2;
-            safeArea.X = x;           
+            safeArea.Y = (GraphicsDevice.Viewport.Height - safeArea.Height) / 2;
+            safeArea.X = (GraphicsDevice.Viewport.Width - safeArea.Width) / 2;
             EventManager.SetUp();
         }
 
@@ -323,9 +321,9 @@ namespace ValdaLor
                     break;
                 }
             }
-            int count2 = updating.Count;
+            int updatingCount = updating.Count;
             // Updates run bottom to top, in stack order.
-            for (int i = 0; i < count2; i++)
+            for (int i = 0; i < updatingCount; i++)
             {
                 if (updating[i].Initialized)//Only when triggers are initialized.
                 {
@@ -410,8 +408,8 @@ namespace ValdaLor
                     break;
                 }
             }
-            int count2 = drawing.Count;
-            for (int i = 0; i < count2; i++)
+            int drawingCount = drawing.Count;
+            for (int i = 0; i < drawingCount; i++)
             {
                 if (drawing[i].Initialized)//Only when triggers are initialized.
                 {
