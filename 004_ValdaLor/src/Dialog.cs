@@ -13,8 +13,8 @@ namespace ValdaLor
         private string localText;
         private SpriteBatch spriteBatch;
         private int localSeconds;
-        private SpriteFont fnt;
-        private Color col;
+        private SpriteFont font;
+        private Color color;
         private Vector2 texPosition;
         private bool useTimeCounter;
         private int gTime;
@@ -23,7 +23,7 @@ namespace ValdaLor
         TextAlignment textAligned = TextAlignment.TopLeft;
         Rectangle rectangle = Rectangle.Empty;
         List<string> lines;
-        Rectangle tmprect;
+        Rectangle textBlock;
         Vector2 pos;
         Vector2 size;
         string txt;
@@ -72,14 +72,14 @@ namespace ValdaLor
 
         public Color Color
         {
-            get { return this.col; }
-            set { this.col = value; }
+            get { return this.color; }
+            set { this.color = value; }
         }
 
         public SpriteFont Font
         {
-            get { return this.fnt; }
-            set { this.fnt = value; }
+            get { return this.font; }
+            set { this.font = value; }
         }
         #endregion
 
@@ -89,7 +89,7 @@ namespace ValdaLor
         public Dialog(string text, Color color, ref Texture2D tex, Vector2 texPos, int secnds)
         {
             this.spriteBatch = new SpriteBatch(Engine.GraphicsDevice);
-            this.fnt = Engine.Services.GetService<FontManager>().GetFont();
+            this.font = Engine.Services.GetService<FontManager>().GetFont();
             this.localText = text;
             this.backgroundTexture = tex;
             this.Color = color;
@@ -101,7 +101,7 @@ namespace ValdaLor
             : base(Parent)
         {
             this.spriteBatch = Engine.SpriteBatch;
-            this.fnt = Engine.Services.GetService<FontManager>().GetFont();
+            this.font = Engine.Services.GetService<FontManager>().GetFont();
             this.localText = text;
             this.backgroundTexture = tex;
             this.Color = color;
@@ -121,7 +121,7 @@ namespace ValdaLor
             if (this.localText == string.Empty) return;
             lines = new List<string>();
             lines.AddRange(localText.Split('\n'));
-            tmprect = ProcessLines(fnt, r, performWordWrap, lines);
+            textBlock = ProcessLines(font, r, performWordWrap, lines);
             pos = new Vector2(r.X, r.Y);
             // 0 is left, 1 is centred and 2 is right edge, applied per line below. Bottom cases
             // put the block's bottom on r.Bottom. Left, Middle and Right centre the block
@@ -130,27 +130,27 @@ namespace ValdaLor
             switch (align)
             {
                 case TextAlignment.Bottom:
-                    pos.Y = r.Bottom - tmprect.Height;
+                    pos.Y = r.Bottom - textBlock.Height;
                     alignment = 1;
                     break;
                 case TextAlignment.BottomLeft:
-                    pos.Y = r.Bottom - tmprect.Height;
+                    pos.Y = r.Bottom - textBlock.Height;
                     alignment = 0;
                     break;
                 case TextAlignment.BottomRight:
-                    pos.Y = r.Bottom - tmprect.Height;
+                    pos.Y = r.Bottom - textBlock.Height;
                     alignment = 2;
                     break;
                 case TextAlignment.Left:
-                    pos.Y = (r.Y + (r.Height / 2)) - (tmprect.Height / 2);
+                    pos.Y = (r.Y + (r.Height / 2)) - (textBlock.Height / 2);
                     alignment = 0;
                     break;
                 case TextAlignment.Middle:
-                    pos.Y = (r.Y + (r.Height / 2)) - (tmprect.Height / 2);
+                    pos.Y = (r.Y + (r.Height / 2)) - (textBlock.Height / 2);
                     alignment = 1;
                     break;
                 case TextAlignment.Right:
-                    pos.Y = (r.Y + (r.Height / 2)) - (tmprect.Height / 2);
+                    pos.Y = (r.Y + (r.Height / 2)) - (textBlock.Height / 2);
                     alignment = 2;
                     break;
                 case TextAlignment.Top:
@@ -164,11 +164,11 @@ namespace ValdaLor
                     break;
             }
 
-            int lct = lines.Count;
-            for (int i = 0; i < lct; i++)
+            int lineCount = lines.Count;
+            for (int i = 0; i < lineCount; i++)
             {
                 txt = lines[i];
-                size = fnt.MeasureString(txt);
+                size = font.MeasureString(txt);
                 switch (alignment)
                 {
                     case 0:
@@ -184,14 +184,14 @@ namespace ValdaLor
                         pos.X = r.Right - size.X;
                         break;
                 }
-                spriteBatch.DrawString(fnt, txt, pos + offsett, col);
+                spriteBatch.DrawString(font, txt, pos + offsett, col);
                 // Advances by LineSpacing, matching the height ProcessLines counted.
-                pos.Y += fnt.LineSpacing;
+                pos.Y += font.LineSpacing;
             }
-            textBounds = tmprect;
+            textBounds = textBlock;
         }
 
-        internal static Rectangle ProcessLines(SpriteFont fnt, Rectangle r, bool performWordWrap, List<string> lines)
+        internal static Rectangle ProcessLines(SpriteFont font, Rectangle r, bool performWordWrap, List<string> lines)
         {
             // The result keeps r's X and Y. Width is the widest line, including any trailing space
             // a wrapped line keeps. Height is the line count times LineSpacing, so three lines at
@@ -212,60 +212,60 @@ namespace ValdaLor
             while (i < lines.Count)
             {
                 string txt = lines[i];
-                Vector2 size = fnt.MeasureString(txt);
+                Vector2 size = font.MeasureString(txt);
                 if (performWordWrap && size.X > r.Width)
                 {
-                    string t2 = string.Empty;
+                    string trailingSpace = string.Empty;
                     // The Substring below keeps the space before a moved word. That space is
-                    // trimmed here and put back by t2 between the moved word and the text already
-                    // moved. Example: "aaa bbb ccc" becomes "aaa " and "bbb ccc".
+                    // trimmed here and put back by trailingSpace between the moved word and the
+                    // text already moved. Example: "aaa bbb ccc" becomes "aaa " and "bbb ccc".
                     if (txt.EndsWith(" "))
                     {
-                        t2 = " ";
+                        trailingSpace = " ";
                         txt = txt.TrimEnd();
                     }
-                    int id = txt.LastIndexOf(" ");
+                    int lastSpace = txt.LastIndexOf(" ");
                     // A line with no space cannot be split, so it is kept whole even when it is
                     // wider than r.
-                    if (id != -1)
+                    if (lastSpace != -1)
                     {
-                        string str = txt.Substring(id + 1);
+                        string lastWord = txt.Substring(lastSpace + 1);
                         if (i == lines.Count - 1)
                         {
-                            lines.Add(str);
+                            lines.Add(lastWord);
                             newLineAdded = true;
                         }
                         else
                         {
                             if (newLineAdded)
                             {
-                                lines[i + 1] = str + t2 + lines[i + 1];
+                                lines[i + 1] = lastWord + trailingSpace + lines[i + 1];
                             }
                             else
                             {
-                                lines.Insert(i + 1, str);
+                                lines.Insert(i + 1, lastWord);
                                 newLineAdded = true;
                             }
                         }
-                        lines[i] = txt.Substring(0, id + 1);
+                        lines[i] = txt.Substring(0, lastSpace + 1);
                     }
                     else
                     {
                         newLineAdded = false;
-                        size = fnt.MeasureString(lines[i]);
+                        size = font.MeasureString(lines[i]);
                         if (size.X > result.Width)
                             result.Width = (int)size.X;
-                        result.Height += fnt.LineSpacing;
+                        result.Height += font.LineSpacing;
                         i++;
                     }
                 }
                 else
                 {
                     newLineAdded = false;
-                    size = fnt.MeasureString(lines[i]);
+                    size = font.MeasureString(lines[i]);
                     if (size.X > result.Width)
                         result.Width = (int)size.X;
-                    result.Height += fnt.LineSpacing;
+                    result.Height += font.LineSpacing;
                     i++;
                 }
             }
@@ -308,7 +308,7 @@ namespace ValdaLor
                     rectangle.Height = backgroundTexture.Height - 50;
                     spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
                     spriteBatch.Draw(backgroundTexture, TextPosition, Color.White);
-                    DrawStr(rectangle, col, TextAlign, true, Vector2.Zero, out rect);//we are passing where we want to draw the text.
+                    DrawStr(rectangle, color, TextAlign, true, Vector2.Zero, out rect);//we are passing where we want to draw the text.
                     spriteBatch.End();
                     // These states are set after End so later 3D drawing starts from these values.
                     Engine.GraphicsDevice.RenderState.DepthBufferEnable = true;
@@ -339,7 +339,7 @@ namespace ValdaLor
                         spriteBatch.Dispose();
                     localtex = null;
                     localText = null;
-                    fnt = null;
+                    font = null;
                 }
             }
         }
