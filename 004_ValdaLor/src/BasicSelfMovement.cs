@@ -53,7 +53,7 @@ namespace ValdaLor
         private bool circlingOn;
 
 
-        private Vector3 tempPosition;
+        private Vector3 circlingPosition;
 
         public override GameObject SceneObject
         {
@@ -344,36 +344,36 @@ namespace ValdaLor
 
                 if (selfMovementType == SelfMovementTypes.MoveOut)
                 {
-                    Vector3 temp = sceneObject.Position;
+                    Vector3 nextPosition = sceneObject.Position;
                     
                    
                     if (moveOutActive == true)
                     {
-                        temp = MathUtil.NewPositionInDirection(temp, moveOutPosition, moveOutIncrement);
+                        nextPosition = MathUtil.NewPositionInDirection(nextPosition, moveOutPosition, moveOutIncrement);
 
                         // Within 0.1 of the target the object snaps onto it and stops;
                         // MoveOutReset starts it again.
-                        if (Vector3.Distance(temp, moveOutPosition) <= 0.1f)
+                        if (Vector3.Distance(nextPosition, moveOutPosition) <= 0.1f)
                         {                            
-                            temp = moveOutPosition;
+                            nextPosition = moveOutPosition;
                             moveOutActive = false;
                         }
                     }
-                    sceneObject.Position = temp;
+                    sceneObject.Position = nextPosition;
                 }
 
                 if (selfMovementType == SelfMovementTypes.MoveInPath)
                 {
-                    Vector3 temp = sceneObject.Position;
+                    Vector3 nextPosition = sceneObject.Position;
                     if (moveInPathActive == true)
                     {
                         if (moveOutActive == true)
                         {
-                            temp = MathUtil.NewPositionInDirection(temp, moveOutPosition, moveOutIncrement);
+                            nextPosition = MathUtil.NewPositionInDirection(nextPosition, moveOutPosition, moveOutIncrement);
 
-                            if (Vector3.Distance(temp, moveOutPosition) <= 0.1f)
+                            if (Vector3.Distance(nextPosition, moveOutPosition) <= 0.1f)
                             {
-                                temp = moveOutPosition;
+                                nextPosition = moveOutPosition;
                                 moveOutActive = false;
                             }
                         }
@@ -392,7 +392,7 @@ namespace ValdaLor
 
                         }
                     }
-                    sceneObject.Position = temp;
+                    sceneObject.Position = nextPosition;
                 }
 
 
@@ -400,34 +400,34 @@ namespace ValdaLor
                 {
                     if (oscillatingOn)
                     {
-                        Vector3 temp = sceneObject.Position;
+                        Vector3 nextPosition = sceneObject.Position;
 
                         if (oscillateFlag == true)
                         {
-                            temp = MathUtil.NewPositionInDirection(temp, oscPosition1, oscillateIncrement);
+                            nextPosition = MathUtil.NewPositionInDirection(nextPosition, oscPosition1, oscillateIncrement);
 
                             // The direction flips only on an update that ends between 0.5 and 1
                             // unit from the current target. oscillateFlag starts false, so the
                             // object first heads to oscPosition2.
-                            if (Vector3.Distance(temp, oscPosition1) <= 1 && Vector3.Distance(temp, oscPosition1) >= 0.5)
+                            if (Vector3.Distance(nextPosition, oscPosition1) <= 1 && Vector3.Distance(nextPosition, oscPosition1) >= 0.5)
                             {
                                 if (oscillateFlag == true) oscillateFlag = false;
                                 else oscillateFlag = true;
                             }
 
-                            sceneObject.Position = temp;
+                            sceneObject.Position = nextPosition;
                         }
                         else
                         {
-                            temp = MathUtil.NewPositionInDirection(temp, oscPosition2, oscillateIncrement);
+                            nextPosition = MathUtil.NewPositionInDirection(nextPosition, oscPosition2, oscillateIncrement);
 
-                            if (Vector3.Distance(temp, oscPosition2) <= 1 && Vector3.Distance(temp, oscPosition2) >= 0.5)
+                            if (Vector3.Distance(nextPosition, oscPosition2) <= 1 && Vector3.Distance(nextPosition, oscPosition2) >= 0.5)
                             {
                                 if (oscillateFlag == true) oscillateFlag = false;
                                 else oscillateFlag = true;
                             }
 
-                            sceneObject.Position = temp;
+                            sceneObject.Position = nextPosition;
                         }
                     }
                 }
@@ -438,7 +438,7 @@ namespace ValdaLor
                     {
                         // Starting from circlingPoint keeps the coordinate along the rotation axis
                         // at circlingPoint's value.
-                        tempPosition = circlingPoint;
+                        circlingPosition = circlingPoint;
 
                         // Radius is the full 3D distance. With centre (0, 0, 0), point (3, 4, 0)
                         // and AxisY, the object circles at radius 5 in the XZ plane at Y = 4.
@@ -458,23 +458,23 @@ namespace ValdaLor
                         // XZ plane.
                         if(rotateAroundAxis == RotationAxis.AxisZ)
                         {
-                            tempPosition.X = circlingCenter.X + radius * (float)Math.Cos(rotationAngle);
-                            tempPosition.Y = circlingCenter.Y + radius * (float)Math.Sin(rotationAngle);
+                            circlingPosition.X = circlingCenter.X + radius * (float)Math.Cos(rotationAngle);
+                            circlingPosition.Y = circlingCenter.Y + radius * (float)Math.Sin(rotationAngle);
                         }
                         if(rotateAroundAxis == RotationAxis.AxisX)
                         {
-                            tempPosition.Y = circlingCenter.Y + radius * (float)Math.Cos(rotationAngle);
-                            tempPosition.Z = circlingCenter.Z + radius * (float)Math.Sin(rotationAngle);
+                            circlingPosition.Y = circlingCenter.Y + radius * (float)Math.Cos(rotationAngle);
+                            circlingPosition.Z = circlingCenter.Z + radius * (float)Math.Sin(rotationAngle);
                         }
                         if(rotateAroundAxis == RotationAxis.AxisY)
                         {
-                            tempPosition.X = circlingCenter.X + radius * (float)Math.Cos(rotationAngle);
-                            tempPosition.Z = circlingCenter.Z + radius * (float)Math.Sin(rotationAngle);
+                            circlingPosition.X = circlingCenter.X + radius * (float)Math.Cos(rotationAngle);
+                            circlingPosition.Z = circlingCenter.Z + radius * (float)Math.Sin(rotationAngle);
                         }
                         
                         
 
-                        sceneObject.Position = tempPosition;
+                        sceneObject.Position = circlingPosition;
                     }
                 }
             }
