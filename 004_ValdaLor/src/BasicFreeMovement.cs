@@ -89,12 +89,12 @@ namespace ValdaLor
         /// <summary>
         /// The angle of rotation for the 2D object
         /// </summary>
-        private float zRotationIncr;
+        private float zRotation;
 
         /// <summary>
         /// The angle of rotation for the 3D object
         /// </summary>
-        private float yRotationIncr;
+        private float yRotation;
 
         /// <summary>
         /// Temporary working world matrix
@@ -337,15 +337,15 @@ namespace ValdaLor
                     // 2D and 3D wandering
                     if (sceneObject.ComponentType == ComponentType.Type2D)
                     {
-                        Wander2D(sceneObject.Position, ref wanderDirection, ref zRotationIncr, turnSpeed);
+                        Wander2D(sceneObject.Position, ref wanderDirection, ref zRotation, turnSpeed);
                         // Heading is a unit vector rebuilt from the angle in the X/Y plane, so
                         // speed is the distance moved per frame.
-                        heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                        heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                     }
                     else
                     {
-                        Wander3D(sceneObject.Position, ref wanderDirection, ref yRotationIncr, turnSpeed);
-                        heading = new Vector3((float)Math.Cos(yRotationIncr), 0, (-(float)Math.Sin(yRotationIncr)));
+                        Wander3D(sceneObject.Position, ref wanderDirection, ref yRotation, turnSpeed);
+                        heading = new Vector3((float)Math.Cos(yRotation), 0, (-(float)Math.Sin(yRotation)));
                     }
                     // Speed is applied once per Update call with no elapsed time, so distance per
                     // second depends on how often Update runs.
@@ -364,14 +364,14 @@ namespace ValdaLor
                     }
                     if (sceneObject.ComponentType == ComponentType.Type2D)
                     {
-                        zRotationIncr = TurnToFace2D(sceneObject.Position, chasingDirection, zRotationIncr, turnSpeed);
-                        heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                        zRotation = TurnToFace2D(sceneObject.Position, chasingDirection, zRotation, turnSpeed);
+                        heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                         sceneObject.Position += heading * speed;
                     }
                     else
                     {
                         // The 3D chase moves straight along the normalized offset and does not
-                        // change yRotationIncr. At the chase point there is no offset to
+                        // change yRotation. At the chase point there is no offset to
                         // normalize, so the object stays.
                         Vector3 dir = chasingDirection - sceneObject.Position;
                         if (dir != Vector3.Zero)
@@ -398,13 +398,13 @@ namespace ValdaLor
                     {
                         if (sceneObject.ComponentType == ComponentType.Type2D)
                         {
-                            zRotationIncr = TurnToFace2D(sceneObject.Position, evadingDirection, zRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                            zRotation = TurnToFace2D(sceneObject.Position, evadingDirection, zRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                         }
                         else
                         {
-                            yRotationIncr = TurnToFace3D(sceneObject.Position, evadingDirection, yRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(yRotationIncr), 0, (-(float)Math.Sin(yRotationIncr)));
+                            yRotation = TurnToFace3D(sceneObject.Position, evadingDirection, yRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(yRotation), 0, (-(float)Math.Sin(yRotation)));
                         }
                         // The object turns toward the point it evades and then moves backwards, so
                         // it faces the threat while backing away.
@@ -414,13 +414,13 @@ namespace ValdaLor
                     {
                         if (sceneObject.ComponentType == ComponentType.Type2D)
                         {
-                            Wander2D(sceneObject.Position, ref wanderDirection, ref zRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                            Wander2D(sceneObject.Position, ref wanderDirection, ref zRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                         }
                         else
                         {
-                            Wander3D(sceneObject.Position, ref wanderDirection, ref yRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(yRotationIncr), 0, (-(float)Math.Sin(yRotationIncr)));
+                            Wander3D(sceneObject.Position, ref wanderDirection, ref yRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(yRotation), 0, (-(float)Math.Sin(yRotation)));
                         }
                         // Outside evading range the object wanders, using the same steps as the
                         // Wander state.
@@ -508,8 +508,8 @@ namespace ValdaLor
         /// </summary>
         public override void SetDefaultRotation()
         {
-            zRotationIncr = 0;
-            yRotationIncr = 0;
+            zRotation = 0;
+            yRotation = 0;
         }
         #endregion
 
