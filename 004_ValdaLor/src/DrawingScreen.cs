@@ -19,10 +19,10 @@ namespace ValdaLor
         Color headingColor, bodyColor;
         Texture2D buttonTexture_A, buttonTexture_B;
 
-        Rectangle rectangle, footerButtonRect;
+        Rectangle backgroundRectangle, footerButtonRect;
         Vector2 headingPos, textPos, footerTextPos;
 
-        int footerPos;
+        int footerLength;
 
         public bool SelectionEnabled = false;
         public bool BackEnabled = false;
@@ -56,11 +56,11 @@ namespace ValdaLor
         /// Separate from the full-screen rectangle used to draw the background; this one is only
         /// stored and returned.
         /// </summary>
-        Rectangle rectangle1;
+        Rectangle rectangle;
         public virtual Rectangle Rectangle
         {
-            get { return rectangle1; }
-            set { rectangle1 = value; }
+            get { return rectangle; }
+            set { rectangle = value; }
         }
         #endregion
 
@@ -99,7 +99,7 @@ namespace ValdaLor
 
             // Sized from the viewport at construction; a later resolution change does not resize
             // the background.
-            rectangle = new Rectangle(0,
+            backgroundRectangle = new Rectangle(0,
                                       0,
                                       Engine.GraphicsDevice.Viewport.Width,
                                       Engine.GraphicsDevice.Viewport.Height);
@@ -164,9 +164,9 @@ namespace ValdaLor
 
             // The footer is measured with the heading font and drawn with it. The prompts in Draw
             // are placed on copies of footerButtonRect and footerTextPos, so these keep their values.
-            footerPos = (int)headingFont.MeasureString(footer).X;
-            footerButtonRect = new Rectangle((Engine.GraphicsDevice.Viewport.Width / 2) - (footerPos / 2) + 130, 600, 50, 50);
-            footerTextPos = new Vector2((Engine.GraphicsDevice.Viewport.Width / 2) - (footerPos / 2), 600);
+            footerLength = (int)headingFont.MeasureString(footer).X;
+            footerButtonRect = new Rectangle((Engine.GraphicsDevice.Viewport.Width / 2) - (footerLength / 2) + 130, 600, 50, 50);
+            footerTextPos = new Vector2((Engine.GraphicsDevice.Viewport.Width / 2) - (footerLength / 2), 600);
 
         }
 
@@ -176,7 +176,7 @@ namespace ValdaLor
             {
                 if (spriteTexture != null)
                 {
-                    Engine.SpriteBatch.Draw(spriteTexture, rectangle, Color.White);
+                    Engine.SpriteBatch.Draw(spriteTexture, backgroundRectangle, Color.White);
                 }
                 if (heading != null)
                 {
