@@ -18,7 +18,7 @@ namespace ValdaLor
         Vector3 translation;
         bool isCollidingWithTargets;
         Vector3 safePosition;
-        BoundingBox cbb;
+        BoundingBox cameraBox;
 
         BoundingBox fpsBoundary;
 
@@ -83,14 +83,14 @@ namespace ValdaLor
             }            
         }
 
-        public bool VerifyCollision(BoundingBox cbb)
+        public bool VerifyCollision(BoundingBox box)
         {
             if (targetObjects != null)
             {
                 targetObjCount = targetObjects.Count;
                 for (int i = 0; i < targetObjCount; i++)
                 {
-                    if (ValdaLorUtilities.TestCollisionBoundingBoxes(cbb, targetObjects[i].BoundingBox))
+                    if (ValdaLorUtilities.TestCollisionBoundingBoxes(box, targetObjects[i].BoundingBox))
                     {
                         return (true);
                     }
@@ -100,7 +100,7 @@ namespace ValdaLor
             return (false);
         }
 
-        Vector3 tempVec;
+        Vector3 clampedPosition;
         public override void Update()
         {
             if (gameObject != null)
@@ -112,8 +112,8 @@ namespace ValdaLor
             }
 
             // A 10-unit cube centred on the camera, extending 5 units each way.
-            cbb = new BoundingBox(this.Position - new Vector3(5, 5, 5), this.Position + new Vector3(5, 5, 5));
-            isCollidingWithTargets = VerifyCollision(cbb);
+            cameraBox = new BoundingBox(this.Position - new Vector3(5, 5, 5), this.Position + new Vector3(5, 5, 5));
+            isCollidingWithTargets = VerifyCollision(cameraBox);
             if (isCollidingWithTargets)
             {
                 // On collision the camera jumps back to the last clear position and does not
@@ -143,19 +143,19 @@ namespace ValdaLor
             // origin.
             if (fpsBoundary.Min == Vector3.Zero && fpsBoundary.Max == Vector3.Zero)
             {
-                tempVec = Position;
-                tempVec.X = MathHelper.Clamp(tempVec.X, minPos.X, maxPos.X);
-                tempVec.Y = MathHelper.Clamp(tempVec.Y, minPos.Y, maxPos.Y);
-                tempVec.Z = MathHelper.Clamp(tempVec.Z, minPos.Z, maxPos.Z);
-                Position = tempVec;
+                clampedPosition = Position;
+                clampedPosition.X = MathHelper.Clamp(clampedPosition.X, minPos.X, maxPos.X);
+                clampedPosition.Y = MathHelper.Clamp(clampedPosition.Y, minPos.Y, maxPos.Y);
+                clampedPosition.Z = MathHelper.Clamp(clampedPosition.Z, minPos.Z, maxPos.Z);
+                Position = clampedPosition;
             }
             else
             {
-                tempVec = Position;
-                tempVec.X = MathHelper.Clamp(tempVec.X, fpsBoundary.Min.X, fpsBoundary.Max.X);
-                tempVec.Y = MathHelper.Clamp(tempVec.Y, fpsBoundary.Min.Y, fpsBoundary.Max.Y);
-                tempVec.Z = MathHelper.Clamp(tempVec.Z, fpsBoundary.Min.Z, fpsBoundary.Max.Z);
-                Position = tempVec;
+                clampedPosition = Position;
+                clampedPosition.X = MathHelper.Clamp(clampedPosition.X, fpsBoundary.Min.X, fpsBoundary.Max.X);
+                clampedPosition.Y = MathHelper.Clamp(clampedPosition.Y, fpsBoundary.Min.Y, fpsBoundary.Max.Y);
+                clampedPosition.Z = MathHelper.Clamp(clampedPosition.Z, fpsBoundary.Min.Z, fpsBoundary.Max.Z);
+                Position = clampedPosition;
             }
         }
 
