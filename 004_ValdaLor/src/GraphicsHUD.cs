@@ -66,7 +66,7 @@ namespace ValdaLor
         /// <summary>
         /// Y of the next row to be added. Each AddEntry moves it down 40 pixels.
         /// </summary>
-        private int yIncr = 20;
+        private int nextRowY = 20;
         private int offset = 50;
         private bool scaleUpOn;
         private float scale = 1f;
@@ -134,7 +134,7 @@ namespace ValdaLor
                 // Resets the row cursor to 20 pixels below the background's top, so set this
                 // before adding entries. Example: Y = 100 puts the first row at 120 and the next
                 // at 160.
-                yIncr = sizeOfTexture.Y + 20;
+                nextRowY = sizeOfTexture.Y + 20;
             }
         }
 
@@ -144,32 +144,32 @@ namespace ValdaLor
         /// </summary>
         public void AddEntry(string name, ref Texture2D texture, string displayedValue)
         {
-            Entry e = new Entry();
-            e.texture = texture;
-            e.entryTexture = texture;
-            e.value = displayedValue;
+            Entry entry = new Entry();
+            entry.texture = texture;
+            entry.entryTexture = texture;
+            entry.value = displayedValue;
 
-            e.keyPos = new Vector2(tempRect.X, yIncr);
-            e.position = new Vector2(tempRect.X + 75, yIncr - 5);
-            e.color = fontColor;
-            dictEntries.Add(name, e);
+            entry.keyPos = new Vector2(tempRect.X, nextRowY);
+            entry.position = new Vector2(tempRect.X + 75, nextRowY - 5);
+            entry.color = fontColor;
+            dictEntries.Add(name, entry);
 
-            yIncr += 40;
+            nextRowY += 40;
         }
 
         public void AddEntry(string name, ref Texture2D texture, string displayedValue, Color color)
         {
-            Entry e = new Entry();
-            e.texture = texture;
-            e.entryTexture = texture;
-            e.value = displayedValue;
+            Entry entry = new Entry();
+            entry.texture = texture;
+            entry.entryTexture = texture;
+            entry.value = displayedValue;
 
-            e.keyPos = new Vector2(tempRect.X, yIncr);
-            e.position = new Vector2(tempRect.X + 75, yIncr - 5);
-            e.color = color;
-            dictEntries.Add(name, e);
+            entry.keyPos = new Vector2(tempRect.X, nextRowY);
+            entry.position = new Vector2(tempRect.X + 75, nextRowY - 5);
+            entry.color = color;
+            dictEntries.Add(name, entry);
 
-            yIncr += 40;
+            nextRowY += 40;
         }
 
         public void AddEntry(string name, string displayedValue, Color color)
@@ -177,17 +177,17 @@ namespace ValdaLor
             // Text row: the value starts 20 pixels short of the label's measured width, so a label
             // 120 pixels wide puts the value at X + 100. Needs a non-null font.
             float width = font.MeasureString(name).X;
-            Entry e = new Entry();
-            e.texture = null;
-            e.entryTexture = null;
-            e.value = displayedValue;
+            Entry entry = new Entry();
+            entry.texture = null;
+            entry.entryTexture = null;
+            entry.value = displayedValue;
 
-            e.keyPos = new Vector2(tempRect.X, yIncr);
-            e.position = new Vector2(tempRect.X + width - 20, yIncr);
-            e.color = color;
-            dictEntries.Add(name, e);
+            entry.keyPos = new Vector2(tempRect.X, nextRowY);
+            entry.position = new Vector2(tempRect.X + width - 20, nextRowY);
+            entry.color = color;
+            dictEntries.Add(name, entry);
 
-            yIncr += 40;
+            nextRowY += 40;
         }
 
         public void AssignParent(GameScreen parent)
