@@ -20,10 +20,8 @@ namespace ValdaLor
 
         public static object GetValue(string name)
         {
-            object returnValue;
             // Throws KeyNotFoundException for a name that was never added.
-            returnValue = globalVarPool[name];
-            return returnValue;
+            return globalVarPool[name];
         }
 
         public static void SetValue(string name, object value)
