@@ -919,7 +919,7 @@ namespace ValdaLor
         /// <summary>
         /// Draw Prop attached to Avatar
         /// </summary>
-        public void DrawProp(GameObject g, int boneNumber, Vector3 posOffset = default(Vector3))
+        public void DrawProp(GameObject prop, int boneNumber, Vector3 posOffset = default(Vector3))
         {
             // Blending is switched off and set to One/Zero so the prop draws opaque. These render
             // states persist after this call and affect whatever is drawn next.
@@ -932,10 +932,10 @@ namespace ValdaLor
             // The prop is turned -20 degrees about Y, then scaled, then moved by posOffset, all in
             // the bone's local space. Row-vector order applies the rotation first.
             Matrix propWorldMatrix = Matrix.CreateRotationY(MathHelper.ToRadians(-20)) *
-                Matrix.CreateScale(g.Scale) *
+                Matrix.CreateScale(prop.Scale) *
                 Matrix.CreateTranslation(posOffset);
 
-            foreach (ModelMesh mesh in g.Model.Meshes)
+            foreach (ModelMesh mesh in prop.Model.Meshes)
             {
                 // Assumes every effect on the prop model is a BasicEffect. Any other effect type
                 // makes the cast in foreach throw.
