@@ -175,7 +175,7 @@ namespace ValdaLor
         /// <summary>
         /// Gives every mesh part the effect. 003 passes cloneEffect = true where two objects take
         /// one effect whose textures change between the calls, i.e. where each wants its own
-        /// copy; the stand-in's Effect has no Clone, so the flag is not acted on.
+        /// copy; the flag is not acted on, so every part is given this same effect.
         /// </summary>
         public void ChangeEffectTo(Effect effect, bool cloneEffect)
         {
