@@ -97,9 +97,9 @@ namespace ValdaLor
         private float yRotation;
 
         /// <summary>
-        /// Temporary working world matrix
+        /// Rotation of the launch direction, taken from the target when the shot is launched
         /// </summary>
-        private Matrix tWorld = Matrix.Identity;
+        private Matrix launchRotation = Matrix.Identity;
 
         /// <summary>
         /// Flag to indicate whether or not the distance is away from the target object
@@ -441,26 +441,26 @@ namespace ValdaLor
                             if (sceneObject.ComponentType == ComponentType.Type2D)
                             {
                                 // The firing direction is taken once from the target's rotation
-                                // (roll only in 2D; yaw and roll in 3D). It is kept in tWorld for
-                                // every later frame, so the shot flies straight even if the target
+                                // (roll only in 2D; yaw and roll in 3D). It is kept in launchRotation
+                                // for every later frame, so the shot flies straight even if the target
                                 // turns afterwards.
-                                tWorld = Matrix.CreateFromYawPitchRoll(0, 0, targetObject.EulerRotation.Z);
+                                launchRotation = Matrix.CreateFromYawPitchRoll(0, 0, targetObject.EulerRotation.Z);
                                 // The shot starts at the target's position, so the target acts as
                                 // the launcher here.
                                 sceneObject.Position = targetObject.Position;
                             }
                             else
                             {
-                                tWorld = Matrix.CreateFromYawPitchRoll(targetObject.EulerRotation.Y, 0, targetObject.EulerRotation.Z);
+                                launchRotation = Matrix.CreateFromYawPitchRoll(targetObject.EulerRotation.Y, 0, targetObject.EulerRotation.Z);
                                 sceneObject.Position = targetObject.Position;
                             }
                             // Clearing this makes the snap and the direction capture happen once
                             // per Fire() call. Fire() or SetParameters sets it again.
                             awayFlag = false;
                         }
-                        // Vector3.Right rotated by tWorld is the launch direction. With no
+                        // Vector3.Right rotated by launchRotation is the launch direction. With no
                         // rotation it stays (1,0,0), so the shot moves +speed in X each frame.
-                        sceneObject.Position += Vector3.Normalize(Vector3.Transform(Vector3.Right, tWorld)) * speed;
+                        sceneObject.Position += Vector3.Normalize(Vector3.Transform(Vector3.Right, launchRotation)) * speed;
                     }
                 }
                 #endregion
