@@ -89,17 +89,17 @@ namespace ValdaLor
         /// <summary>
         /// The angle of rotation for the 2D object
         /// </summary>
-        private float zRotationIncr;
+        private float zRotation;
 
         /// <summary>
         /// The angle of rotation for the 3D object
         /// </summary>
-        private float yRotationIncr;
+        private float yRotation;
 
         /// <summary>
-        /// Temporary working world matrix
+        /// Rotation of the launch direction, taken from the target when the shot is launched
         /// </summary>
-        private Matrix tWorld = Matrix.Identity;
+        private Matrix launchRotation = Matrix.Identity;
 
         /// <summary>
         /// Flag to indicate whether or not the distance is away from the target object
@@ -337,15 +337,15 @@ namespace ValdaLor
                     // 2D and 3D wandering
                     if (sceneObject.ComponentType == ComponentType.Type2D)
                     {
-                        Wander2D(sceneObject.Position, ref wanderDirection, ref zRotationIncr, turnSpeed);
+                        Wander2D(sceneObject.Position, ref wanderDirection, ref zRotation, turnSpeed);
                         // Heading is a unit vector rebuilt from the angle in the X/Y plane, so
                         // speed is the distance moved per frame.
-                        heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                        heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                     }
                     else
                     {
-                        Wander3D(sceneObject.Position, ref wanderDirection, ref yRotationIncr, turnSpeed);
-                        heading = new Vector3((float)Math.Cos(yRotationIncr), 0, (-(float)Math.Sin(yRotationIncr)));
+                        Wander3D(sceneObject.Position, ref wanderDirection, ref yRotation, turnSpeed);
+                        heading = new Vector3((float)Math.Cos(yRotation), 0, (-(float)Math.Sin(yRotation)));
                     }
                     // Speed is applied once per Update call with no elapsed time, so distance per
                     // second depends on how often Update runs.
@@ -364,14 +364,14 @@ namespace ValdaLor
                     }
                     if (sceneObject.ComponentType == ComponentType.Type2D)
                     {
-                        zRotationIncr = TurnToFace2D(sceneObject.Position, chasingDirection, zRotationIncr, turnSpeed);
-                        heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                        zRotation = TurnToFace2D(sceneObject.Position, chasingDirection, zRotation, turnSpeed);
+                        heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                         sceneObject.Position += heading * speed;
                     }
                     else
                     {
                         // The 3D chase moves straight along the normalized offset and does not
-                        // change yRotationIncr. At the chase point there is no offset to
+                        // change yRotation. At the chase point there is no offset to
                         // normalize, so the object stays.
                         Vector3 dir = chasingDirection - sceneObject.Position;
                         if (dir != Vector3.Zero)
@@ -398,13 +398,13 @@ namespace ValdaLor
                     {
                         if (sceneObject.ComponentType == ComponentType.Type2D)
                         {
-                            zRotationIncr = TurnToFace2D(sceneObject.Position, evadingDirection, zRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                            zRotation = TurnToFace2D(sceneObject.Position, evadingDirection, zRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                         }
                         else
                         {
-                            yRotationIncr = TurnToFace3D(sceneObject.Position, evadingDirection, yRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(yRotationIncr), 0, (-(float)Math.Sin(yRotationIncr)));
+                            yRotation = TurnToFace3D(sceneObject.Position, evadingDirection, yRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(yRotation), 0, (-(float)Math.Sin(yRotation)));
                         }
                         // The object turns toward the point it evades and then moves backwards, so
                         // it faces the threat while backing away.
@@ -414,13 +414,13 @@ namespace ValdaLor
                     {
                         if (sceneObject.ComponentType == ComponentType.Type2D)
                         {
-                            Wander2D(sceneObject.Position, ref wanderDirection, ref zRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(zRotationIncr), (float)Math.Sin(zRotationIncr), 0);
+                            Wander2D(sceneObject.Position, ref wanderDirection, ref zRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(zRotation), (float)Math.Sin(zRotation), 0);
                         }
                         else
                         {
-                            Wander3D(sceneObject.Position, ref wanderDirection, ref yRotationIncr, turnSpeed);
-                            heading = new Vector3((float)Math.Cos(yRotationIncr), 0, (-(float)Math.Sin(yRotationIncr)));
+                            Wander3D(sceneObject.Position, ref wanderDirection, ref yRotation, turnSpeed);
+                            heading = new Vector3((float)Math.Cos(yRotation), 0, (-(float)Math.Sin(yRotation)));
                         }
                         // Outside evading range the object wanders, using the same steps as the
                         // Wander state.
@@ -441,26 +441,26 @@ namespace ValdaLor
                             if (sceneObject.ComponentType == ComponentType.Type2D)
                             {
                                 // The firing direction is taken once from the target's rotation
-                                // (roll only in 2D; yaw and roll in 3D). It is kept in tWorld for
-                                // every later frame, so the shot flies straight even if the target
+                                // (roll only in 2D; yaw and roll in 3D). It is kept in launchRotation
+                                // for every later frame, so the shot flies straight even if the target
                                 // turns afterwards.
-                                tWorld = Matrix.CreateFromYawPitchRoll(0, 0, targetObject.EulerRotation.Z);
+                                launchRotation = Matrix.CreateFromYawPitchRoll(0, 0, targetObject.EulerRotation.Z);
                                 // The shot starts at the target's position, so the target acts as
                                 // the launcher here.
                                 sceneObject.Position = targetObject.Position;
                             }
                             else
                             {
-                                tWorld = Matrix.CreateFromYawPitchRoll(targetObject.EulerRotation.Y, 0, targetObject.EulerRotation.Z);
+                                launchRotation = Matrix.CreateFromYawPitchRoll(targetObject.EulerRotation.Y, 0, targetObject.EulerRotation.Z);
                                 sceneObject.Position = targetObject.Position;
                             }
                             // Clearing this makes the snap and the direction capture happen once
                             // per Fire() call. Fire() or SetParameters sets it again.
                             awayFlag = false;
                         }
-                        // Vector3.Right rotated by tWorld is the launch direction. With no
+                        // Vector3.Right rotated by launchRotation is the launch direction. With no
                         // rotation it stays (1,0,0), so the shot moves +speed in X each frame.
-                        sceneObject.Position += Vector3.Normalize(Vector3.Transform(Vector3.Right, tWorld)) * speed;
+                        sceneObject.Position += Vector3.Normalize(Vector3.Transform(Vector3.Right, launchRotation)) * speed;
                     }
                 }
                 #endregion
@@ -508,8 +508,8 @@ namespace ValdaLor
         /// </summary>
         public override void SetDefaultRotation()
         {
-            zRotationIncr = 0;
-            yRotationIncr = 0;
+            zRotation = 0;
+            yRotation = 0;
         }
         #endregion
 
