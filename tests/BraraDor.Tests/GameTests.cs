@@ -15,7 +15,7 @@ using GameTesting;
 namespace BraraDor.Tests
 {
     /// <summary>
-    /// The jobs of BraraDor, each played on a new Game2 through Run() with the stand-in's input.
+    /// What a player does in BraraDor, each played on a new Game2 through Run() with the stand-in's input.
     /// </summary>
     public class GameTests : GameDriver<Game2>
     {

@@ -14,7 +14,7 @@ using GameTesting;
 namespace CrazyRideWithZombies.Tests
 {
     /// <summary>
-    /// The jobs of Crazy Ride With Zombies (001), each played on a new Game2 through Tick() with the stand-in's input.
+    /// What a player does in Crazy Ride With Zombies (001), each played on a new Game2 through Tick() with the stand-in's input.
     /// </summary>
     public class GameTests : GameDriver<Game2>
     {

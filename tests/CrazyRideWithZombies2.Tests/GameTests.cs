@@ -15,7 +15,7 @@ using GameTesting;
 namespace CrazyRideWithZombies.Tests
 {
     /// <summary>
-    /// The jobs of the 002 Crazy Ride With Zombies, each played on a new Game2 through Tick() with the stand-in's input.
+    /// What a player does in the 002 Crazy Ride With Zombies, each played on a new Game2 through Tick() with the stand-in's input.
     /// </summary>
     public class GameTests : GameDriver<Game2>
     {
