@@ -663,14 +663,14 @@ namespace CrazyRideWithZombies
             // Needs the camera created in LoadEngine, so LoadEngine must run before LoadMainScene.
             inverseWorld = Matrix.Invert(camera.World);
 
-            Vector3 vec = Vector3.Zero;
+            Vector3 trackPosition = Vector3.Zero;
 
 
             #region [ Load models ]
 
             Model trackModel = Engine.Content.Load<Model>("Content/Tracks/final_track_v002");
 
-            GameObject track = new GameObject(ref trackModel, vec, BoundingBoxTypes.SphereBox, mainScene.Screen);
+            GameObject track = new GameObject(ref trackModel, trackPosition, BoundingBoxTypes.SphereBox, mainScene.Screen);
             track.SetBoundaryPoints(minPos, maxPos);
             track.ComponentType = ComponentType.Trap;
             track.BoundingBoxSize = new Vector3(200, 200, 200);
@@ -737,17 +737,17 @@ namespace CrazyRideWithZombies
             // Steady rocks start after point 3000 and are spaced a random 400 to 600 apart. They
             // stop 1000 points before the end of the extended track.
             int steadySnowBallPos = 3000;
-            int j0 = 0;
+            int rockSpacing = 0;
             
             while (steadySnowBallPos < RollerCoaster.CurrentCoasterPart.extendedTrackPoints.Count - 1000)
             {
-                j0 = RandomVarClass.GetRandomInt(400, 600);
-                steadySnowBallPos += j0;
+                rockSpacing = RandomVarClass.GetRandomInt(400, 600);
+                steadySnowBallPos += rockSpacing;
 
                 // A steady rock is skipped when it would land within 300 track points of any
                 // zombie point, so the two hazards never overlap.
-                bool res = lstZombiePoints.Exists(j => Math.Abs(j - steadySnowBallPos) < 300);
-                if (!res)
+                bool nearZombie = lstZombiePoints.Exists(zombiePoint => Math.Abs(zombiePoint - steadySnowBallPos) < 300);
+                if (!nearZombie)
                 {
                     RollerCoaster.CurrentCoasterPart.lstSteadySnowBall.Add(steadySnowBallPos);
                 }
@@ -820,9 +820,9 @@ namespace CrazyRideWithZombies
             {
                 TreeTrunk treeTrunk = new TreeTrunk();
                 Model trunkModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_v005");
-                Vector3 v = lstTrunkPoints[j] + new Vector3(0, 0.7f, 0);
-                treeTrunk.body = new GameObject(ref trunkModel, v, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
-                treeTrunk.firstPosition = v;
+                Vector3 trunkPosition = lstTrunkPoints[j] + new Vector3(0, 0.7f, 0);
+                treeTrunk.body = new GameObject(ref trunkModel, trunkPosition, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
+                treeTrunk.firstPosition = trunkPosition;
                 treeTrunk.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.body.IsDisposable = false;
                 treeTrunk.body.ComponentType = ComponentType.Trap;
@@ -831,7 +831,7 @@ namespace CrazyRideWithZombies
                 Model trunkRootModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_rootv005");
 
                 treeTrunk.rootObject = new SunburnObject();
-                treeTrunk.rootObject.body = new GameObject(ref trunkRootModel, v, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
+                treeTrunk.rootObject.body = new GameObject(ref trunkRootModel, trunkPosition, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
                 treeTrunk.rootObject.body.Position = lstTrunkPoints[j];
                 treeTrunk.rootObject.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.rootObject.body.IsDisposable = false;
@@ -1179,10 +1179,10 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < 10; j++)
                         {
                             heading = Vector3.Normalize(RollerCoaster.CurrentCoasterPart.extendedTrackPoints[lstTrunks[i].firstPositionIndex] - chair.body.Position) * 2;
-                            Vector3 p = chair.body.Position + heading;
-                            p = new Vector3(p.X, lstTrunks[i].body.Position.Y, p.Z);
-                            TrunkBlast.AddParticle(p, Vector3.Zero);
-                            TrunkBlast1.AddParticle(p, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, lstTrunks[i].body.Position.Y, particlePosition.Z);
+                            TrunkBlast.AddParticle(particlePosition, Vector3.Zero);
+                            TrunkBlast1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
 
@@ -1893,17 +1893,17 @@ namespace CrazyRideWithZombies
 
             for (int i = 0; i < 11 ; i++)
             {
-                SunburnObject obj = new SunburnObject();
+                SunburnObject brokenTrack = new SunburnObject();
                 Model runawayCoasterModel = Engine.Content.Load<Model>("Content/Tracks/mesh_" + (i + 1).ToString());
-                obj.body = new GameObject(ref runawayCoasterModel, Vector3.Zero, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
-                obj.body.SetBoundaryPoints(minPos, maxPos);
-                obj.body.IsDisposable = false;
-                obj.body.ComponentType = ComponentType.Trap;
-                obj.inverseWorld = true;
-                obj.World = Matrix.CreateRotationY(obj.body.EulerRotation.Y) * Matrix.CreateRotationX(obj.body.EulerRotation.X) * Matrix.CreateRotationZ(obj.body.EulerRotation.Z) * Matrix.CreateScale(obj.body.Scale) * Matrix.CreateTranslation(obj.body.Position);
-                LoadEffect(obj.body.Model, ref obj.World, ref obj.sceneObject);
+                brokenTrack.body = new GameObject(ref runawayCoasterModel, Vector3.Zero, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
+                brokenTrack.body.SetBoundaryPoints(minPos, maxPos);
+                brokenTrack.body.IsDisposable = false;
+                brokenTrack.body.ComponentType = ComponentType.Trap;
+                brokenTrack.inverseWorld = true;
+                brokenTrack.World = Matrix.CreateRotationY(brokenTrack.body.EulerRotation.Y) * Matrix.CreateRotationX(brokenTrack.body.EulerRotation.X) * Matrix.CreateRotationZ(brokenTrack.body.EulerRotation.Z) * Matrix.CreateScale(brokenTrack.body.Scale) * Matrix.CreateTranslation(brokenTrack.body.Position);
+                LoadEffect(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
 
-                lstBrokenTracks.Add(obj);
+                lstBrokenTracks.Add(brokenTrack);
             }
 
             mainScene.Screen.Visible = false;
@@ -2246,24 +2246,24 @@ namespace CrazyRideWithZombies
                     // is replaced only when the new medal is higher. For example, "143" after a
                     // Day ride with currentMedal 4 becomes "443", and that is saved as the integer
                     // 443.
-                    int i = int.Parse(medalsData.ToString()[0].ToString());
-                    if (i < currentMedal)
+                    int storedMedal = int.Parse(medalsData.ToString()[0].ToString());
+                    if (storedMedal < currentMedal)
                     {
                         medalsData = medalsData.ToString().Remove(0, 1);
                         medalsData = medalsData.Insert(0, currentMedal.ToString());
                     }
                     break;
                 case EnvironmentTheme.Night:
-                    i = int.Parse(medalsData.ToString()[1].ToString());
-                    if (i < currentMedal)
+                    storedMedal = int.Parse(medalsData.ToString()[1].ToString());
+                    if (storedMedal < currentMedal)
                     {
                         medalsData = medalsData.ToString().Remove(1, 1);
                         medalsData = medalsData.Insert(1, currentMedal.ToString());
                     }
                     break;
                 case EnvironmentTheme.Fog:
-                    i = int.Parse(medalsData.ToString()[2].ToString());
-                    if (i < currentMedal)
+                    storedMedal = int.Parse(medalsData.ToString()[2].ToString());
+                    if (storedMedal < currentMedal)
                     {
                         medalsData = medalsData.ToString().Remove(2, 1);
                         medalsData = medalsData.Insert(2, currentMedal.ToString());
@@ -2366,10 +2366,10 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < 20; j++)
                         {
                             heading = Vector3.Normalize(steadySnowBall.body.Position - chair.body.Position) * 2;
-                            Vector3 p = chair.body.Position + heading;
-                            p = new Vector3(p.X, steadySnowBall.body.Position.Y, p.Z);
-                            snowBlastParticle3.AddParticle(p, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, steadySnowBall.body.Position.Y, particlePosition.Z);
+                            snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                         // The rock index advances only when the rock hits the chair. A rock that
                         // is missed is cleared instead by a junction, through junctionTaken.
@@ -2452,10 +2452,10 @@ namespace CrazyRideWithZombies
                     for (int j = 0; j < numOfParticles; j++)
                     {
                         heading = Vector3.Normalize(snowBall.body.Position - chair.body.Position) * 4;
-                        Vector3 p = chair.body.Position + heading;
-                        p = new Vector3(p.X, snowBall.body.Position.Y, p.Z);
-                        snowBlastParticle3.AddParticle(p, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                        Vector3 particlePosition = chair.body.Position + heading;
+                        particlePosition = new Vector3(particlePosition.X, snowBall.body.Position.Y, particlePosition.Z);
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
 
                     CurrentSnowBallIndex++;
@@ -2471,9 +2471,9 @@ namespace CrazyRideWithZombies
                     snowBall.sceneObject.Visibility = ObjectVisibility.None;
                     for (int j = 0; j < 3; j++)
                     {
-                        Vector3 p = steadySnowBall.body.Position;
-                        snowBlastParticle3.AddParticle(p, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                        Vector3 particlePosition = steadySnowBall.body.Position;
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
                     CurrentSnowBallIndex++;
                 }
@@ -2574,11 +2574,11 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < numOfParticles; j++)
                         {
                             heading = Vector3.Normalize(zombie.body.position - chair.body.Position) * 2;
-                            Vector3 p = chair.body.Position + heading;
-                            p = new Vector3(p.X, zombie.body.position.Y, p.Z);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, zombie.body.position.Y, particlePosition.Z);
                             if (!isHitWithZombie)
-                                zombieBlood.AddParticle(p, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                                zombieBlood.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
                     else
