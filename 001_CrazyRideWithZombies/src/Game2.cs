@@ -2220,9 +2220,7 @@ namespace CrazyRideWithZombies
             {
                 gameState = GamePlayState.Transition;
 
-                int i = RollerCoaster.CurrentCoasterPart.coasterPartIndex;
-
-                switch (i)
+                switch (RollerCoaster.CurrentCoasterPart.coasterPartIndex)
                 {
                     case 0:
                         NextScreen = mainScene;

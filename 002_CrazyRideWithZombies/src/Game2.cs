@@ -1883,8 +1883,7 @@ namespace CrazyRideWithZombies
             if (RollerCoaster.CurrentCoasterPart.index >= RollerCoaster.CurrentCoasterPart.extendedTrackPoints.Count - RollerCoaster.CurrentCoasterPart.speed)
             {
                 gameState = GamePlayState.Transition;
-                int temp = RollerCoaster.CurrentCoasterPart.coasterPartIndex;
-                switch (temp)
+                switch (RollerCoaster.CurrentCoasterPart.coasterPartIndex)
                 {
                     case 0: NextScreen = mainScene;
                         break;
@@ -2508,8 +2507,7 @@ namespace CrazyRideWithZombies
                 {
                     if (videoPlayer.State == MediaState.Playing)
                     {
-                        Texture2D videoTexture = videoPlayer.GetTexture();
-                        Engine.SpriteBatch.Draw(videoTexture, rectangle, Color.White);
+                        Engine.SpriteBatch.Draw(videoPlayer.GetTexture(), rectangle, Color.White);
                     }
                 }
                 // The menu is hidden while loading, so the loading screen is not covered.
