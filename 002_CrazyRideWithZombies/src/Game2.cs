@@ -505,20 +505,20 @@ namespace CrazyRideWithZombies
             // skipped when it would land within 300 points of a zombie point. For example, 3000 +
             // 500 = 3500 is 1260 away from 2240, so it is added.
             int steadySnowBallPos = 3000;
-            int randPos = 0;
+            int rockSpacing = 0;
             // Placement stops 1000 points before the end of the track. That keeps the look-ahead
             // reads at index + 200 and later within the list.
             while (steadySnowBallPos < RollerCoaster.CurrentCoasterPart.extendedTrackPoints.Count - 1000)
             {
-                randPos = RandomVarClass.GetRandomInt(400, 600);
-                steadySnowBallPos += randPos;
+                rockSpacing = RandomVarClass.GetRandomInt(400, 600);
+                steadySnowBallPos += rockSpacing;
                 // The zombie points are compared unscaled, because lstZombiePoints is already in
                 // extendedTrackPoints index units.
-                bool isSnowBallThere = lstZombiePoints.Exists(delegate(int j)
+                bool nearZombie = lstZombiePoints.Exists(delegate(int zombiePoint)
                     {
-                        return Math.Abs(j - steadySnowBallPos) < 300;
+                        return Math.Abs(zombiePoint - steadySnowBallPos) < 300;
                     });
-                if (!isSnowBallThere)
+                if (!nearZombie)
                 {
                     RollerCoaster.CurrentCoasterPart.lstSteadySnowBall.Add(steadySnowBallPos);
                 }
@@ -543,8 +543,8 @@ namespace CrazyRideWithZombies
             sceneInterface.ObjectManager.Submit(zombie.body.AnimationSceneObject);
             //zombieStand
             zombieStand = new SunburnObject();
-            Model zombieModel = Engine.Content.Load<Model>("Content/ZombieModel/stand");
-            zombieStand.body = new GameObject(ref zombieModel, Vector3.Zero, BoundingBoxTypes.Sphere);
+            Model standModel = Engine.Content.Load<Model>("Content/ZombieModel/stand");
+            zombieStand.body = new GameObject(ref standModel, Vector3.Zero, BoundingBoxTypes.Sphere);
             zombieStand.body.SetBoundaryPoints(minPos, maxPos);
             zombieStand.body.ComponentType = ComponentType.Dynamic;
             zombieStand.body.IsDisposable=false;
@@ -606,10 +606,10 @@ namespace CrazyRideWithZombies
             {
                 treeTrunk = new TreeTrunk();
                 Model trunkModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_v005");
-                Vector3 temp = lstTrunkPoints[i] + new Vector3(0f, .7f, 0f);
-                treeTrunk.body = new GameObject(ref trunkModel, temp,
+                Vector3 trunkPosition = lstTrunkPoints[i] + new Vector3(0f, .7f, 0f);
+                treeTrunk.body = new GameObject(ref trunkModel, trunkPosition,
                         BoundingBoxTypes.None, mainScene.Screen);
-                treeTrunk.firstPosition = temp;
+                treeTrunk.firstPosition = trunkPosition;
                 treeTrunk.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.body.IsDisposable = false;
                 treeTrunk.body.ComponentType = ComponentType.Dynamic;
@@ -617,7 +617,7 @@ namespace CrazyRideWithZombies
 
                 Model roottrunkModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_rootv005");
                 treeTrunk.rootObject = new SunburnObject();
-                treeTrunk.rootObject.body = new GameObject(ref roottrunkModel, temp, BoundingBoxTypes.None, mainScene.Screen);
+                treeTrunk.rootObject.body = new GameObject(ref roottrunkModel, trunkPosition, BoundingBoxTypes.None, mainScene.Screen);
                 treeTrunk.rootObject.body.Position = lstTrunkPoints[i];
                 treeTrunk.rootObject.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.rootObject.body.IsDisposable = false;
@@ -657,19 +657,19 @@ namespace CrazyRideWithZombies
 
             #region Models
 
-            Model startEscapeModel = Engine.Content.Load<Model>("Content/Models/StartEndBoard/startboard");
-            GameObject startEscape = new GameObject(ref startEscapeModel, new Vector3(4.6f, 41.91f, -12.75f),
+            Model boardModel = Engine.Content.Load<Model>("Content/Models/StartEndBoard/startboard");
+            GameObject startBoard = new GameObject(ref boardModel, new Vector3(4.6f, 41.91f, -12.75f),
                                                 BoundingBoxTypes.Sphere, mainScene.Screen);
-            startEscape.SetBoundaryPoints(minPos, maxPos);
-            startEscape.IsDisposable = false;
-            startEscape.ComponentType = ComponentType.Dynamic;
-            startEscape.EulerRotation = new Vector3(0f, 1.57f, 0f);
-            Matrix startEscapeWorld = Matrix.CreateRotationY(startEscape.EulerRotation.Y) *
-                        Matrix.CreateRotationX(startEscape.EulerRotation.X) *
-                        Matrix.CreateRotationZ(startEscape.EulerRotation.Z) *
-                        Matrix.CreateScale(startEscape.Scale) *
-                        Matrix.CreateTranslation(startEscape.Position);
-            sceneInterface.ObjectManager.SubmitStaticSceneObject(startEscape.Model, startEscapeWorld, ObjectVisibility.RenderedAndCastShadows);
+            startBoard.SetBoundaryPoints(minPos, maxPos);
+            startBoard.IsDisposable = false;
+            startBoard.ComponentType = ComponentType.Dynamic;
+            startBoard.EulerRotation = new Vector3(0f, 1.57f, 0f);
+            Matrix boardWorld = Matrix.CreateRotationY(startBoard.EulerRotation.Y) *
+                        Matrix.CreateRotationX(startBoard.EulerRotation.X) *
+                        Matrix.CreateRotationZ(startBoard.EulerRotation.Z) *
+                        Matrix.CreateScale(startBoard.Scale) *
+                        Matrix.CreateTranslation(startBoard.Position);
+            sceneInterface.ObjectManager.SubmitStaticSceneObject(startBoard.Model, boardWorld, ObjectVisibility.RenderedAndCastShadows);
 
             //Station Code
             Model stationModel = Engine.Content.Load<Model>("Content/Models/StartEndBoard/coaster_station");
@@ -2025,10 +2025,10 @@ namespace CrazyRideWithZombies
                         for (int i = 0; i < 20; i++)
                         {
                             heading = Vector3.Normalize(steadySnowBall.body.Position - chair.body.Position) * 2;
-                            Vector3 temp = chair.body.Position + heading;
-                            temp = new Vector3(temp.X, steadySnowBall.body.Position.Y, temp.Z);
-                            snowBlastParticle3.AddParticle(temp, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, steadySnowBall.body.Position.Y, particlePosition.Z);
+                            snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                         RollerCoaster.CurrentCoasterPart.currentSteadySnowBallIndex++;
                     }
@@ -2060,11 +2060,11 @@ namespace CrazyRideWithZombies
 
         private void ResetMainScene()
         {
-            foreach (SunburnObject so in lstBrokenTracks)
+            foreach (SunburnObject brokenTrack in lstBrokenTracks)
             {
-                so.body.Position = Vector3.Zero;
-                so.body.EulerRotation = Vector3.Zero;
-                so.UpdateWorld();
+                brokenTrack.body.Position = Vector3.Zero;
+                brokenTrack.body.EulerRotation = Vector3.Zero;
+                brokenTrack.UpdateWorld();
             }
 
             helpWindow.Visible = true;
@@ -2095,16 +2095,16 @@ namespace CrazyRideWithZombies
             player.UpdatePlayerAvatarWorld();
             player.Reset();
             mainScene.Reset();
-            foreach (TreeTrunk tt in lstTrunks)
+            foreach (TreeTrunk trunk in lstTrunks)
             {
-                tt.body.Position = tt.firstPosition;
-                tt.body.EulerRotation = tt.firstEulerRotation;
-                tt.body.Visible = true;
-                tt.sceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;
-                tt.isActive = false;
-                tt.isHited = false;
-                tt.speed = 0.005f;
-                tt.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
+                trunk.body.Position = trunk.firstPosition;
+                trunk.body.EulerRotation = trunk.firstEulerRotation;
+                trunk.body.Visible = true;
+                trunk.sceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;
+                trunk.isActive = false;
+                trunk.isHited = false;
+                trunk.speed = 0.005f;
+                trunk.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
             }
 
             snowBall.isActive = false;
@@ -2208,10 +2208,10 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < 10; j++)
                         {
                             heading = Vector3.Normalize(RollerCoaster.CurrentCoasterPart.extendedTrackPoints[lstTrunks[i].firstPositionIndex] - chair.body.Position) * 2;
-                            Vector3 temp = chair.body.Position + heading;
-                            temp = new Vector3(temp.X, lstTrunks[i].body.Position.Y, temp.Z);
-                            TrunkBlast.AddParticle(temp, Vector3.Zero);
-                            TrunkBlast1.AddParticle(temp, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, lstTrunks[i].body.Position.Y, particlePosition.Z);
+                            TrunkBlast.AddParticle(particlePosition, Vector3.Zero);
+                            TrunkBlast1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
                 }
@@ -2296,10 +2296,10 @@ namespace CrazyRideWithZombies
                     for (int i = 0; i < numOfParticles; i++)
                     {
                         heading = Vector3.Normalize(snowBall.body.Position - chair.body.Position) * 2;
-                        Vector3 temp = chair.body.Position + heading;
-                        temp = new Vector3(temp.X, snowBall.body.Position.Y, temp.Z);
-                        snowBlastParticle3.AddParticle(temp, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                        Vector3 particlePosition = chair.body.Position + heading;
+                        particlePosition = new Vector3(particlePosition.X, snowBall.body.Position.Y, particlePosition.Z);
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
                     CurrentSnowBallIndex++;
                 }
@@ -2312,9 +2312,9 @@ namespace CrazyRideWithZombies
                     snowBall.sceneObject.Visibility = ObjectVisibility.None;
                     for (int i = 0; i < 3; i++)
                     {
-                        Vector3 temp = steadySnowBall.body.Position;
-                        snowBlastParticle3.AddParticle(temp, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                        Vector3 particlePosition = steadySnowBall.body.Position;
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
                     CurrentSnowBallIndex++;
                 }
@@ -2391,11 +2391,11 @@ namespace CrazyRideWithZombies
                         for (int i = 0; i < numOfParticles; i++)
                         {
                             heading = Vector3.Normalize(zombie.body.position - chair.body.Position) * 2;
-                            Vector3 temp = chair.body.Position + heading;
-                            temp = new Vector3(temp.X, zombie.body.position.Y, temp.Z);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, zombie.body.position.Y, particlePosition.Z);
                             if (!isHitWithZombie)
-                                zombieBlood.AddParticle(temp, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                                zombieBlood.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
                     else
