@@ -2556,7 +2556,7 @@ namespace CrazyRideWithZombies
                         }
                            Engine.SpriteBatch.Draw(introBackgroundTex, Vector2.Zero, rectangle, Color.AliceBlue);
                            Engine.SpriteBatch.Draw(introTextTexture, new Vector2(687f, 41f), rectangle, textColor, 0.0f, Vector2.Zero, 1f, SpriteEffects.None, 1f);
-                           Engine.SpriteBatch.Draw(ArrowTexture, new Vector2((float)(850 + MoveInX), 400f), rectangle, Color.Green, 0.0f, Vector2.Zero, 0.5f, SpriteEffects.None, 1f);
+                           Engine.SpriteBatch.Draw(ArrowTexture, new Vector2(850 + MoveInX, 400f), rectangle, Color.Green, 0.0f, Vector2.Zero, 0.5f, SpriteEffects.None, 1f);
                            Engine.SpriteBatch.DrawString(screenFont, "", new Vector2(440f, 180f), Color.White);
                            player.PlayerAvatar.Draw();
                         #endregion
