@@ -1143,8 +1143,8 @@ namespace CrazyRideWithZombies
                 #endregion
                 #region BackGround Music Starting
                 // Music restarts only on the frame when control of MediaPlayer comes back to the
-                // game, for example after the user's own music stops. Line 1095 then copies the
-                // current state, so a later loss of control re-arms this.
+                // game, for example after the user's own music stops. The assignment after
+                // the block then copies the current state, so a later loss of control re-arms this.
                 if ((Engine.GameSound != null)
                    && !gameHasControl
                    && MediaPlayer.GameHasControl)
@@ -1270,7 +1270,7 @@ namespace CrazyRideWithZombies
                              
                             level1.Initialized = false;
                             // The avatar starts on the left of the intro screen. The walk ends at
-                            // X = 7 (line 1319), which is 160 steps of 0.1.
+                            // X = 7 (in the IntroScreen case), which is 160 steps of 0.1.
                             player.Position = new Vector3(-9f, -7f, 0f);
 
                         }
@@ -1539,7 +1539,7 @@ namespace CrazyRideWithZombies
             camera.Position = new Vector3(0f, 0f, 20f);
             camera.LookAt = Vector3.Zero;
             // The avatar is placed at (-9, -7, 0) in front of a camera 20 units back, the same
-            // start position used on line 1191.
+            // start position that Update gives the avatar once loading is done.
             if (gameState == GamePlayState.IntroScreen)
                 player.PlayerAvatar.world = Matrix.CreateRotationX(0.0f)
                                                           * Matrix.CreateRotationY(-1.57f)
