@@ -443,7 +443,7 @@ namespace CrazyRideWithZombies
 
         #region [ Variables related to Intro Screen ]
 
-        float bgLayerDepth = 0.0f;
+        float transitionAlpha = 0.0f;
         bool highestReached = false;
         Rectangle rectangle;
         Rectangle buttonTexRect = Rectangle.Empty;
@@ -1409,18 +1409,18 @@ namespace CrazyRideWithZombies
                                 // Fade transition: alpha rises by 0.01 per frame up to 1.5, which
                                 // takes 150 frames. It then falls back to 0, and the ride runs.
                                 // ShowTransition swaps scenes at the peak.
-                                bgLayerDepth += 0.01f;
-                                bgcolor = new Color(new Vector4(1, 1, 1, bgLayerDepth));
-                                if (bgLayerDepth >= 1.5f)
+                                transitionAlpha += 0.01f;
+                                bgcolor = new Color(new Vector4(1, 1, 1, transitionAlpha));
+                                if (transitionAlpha >= 1.5f)
                                 {
                                     highestReached = true;
                                 }
                             }
                             else
                             {
-                                bgLayerDepth -= 0.01f;
-                                bgcolor = new Color(new Vector4(1, 1, 1, bgLayerDepth));
-                                if (bgLayerDepth <= 0.0f)
+                                transitionAlpha -= 0.01f;
+                                bgcolor = new Color(new Vector4(1, 1, 1, transitionAlpha));
+                                if (transitionAlpha <= 0.0f)
                                 {
                                     highestReached = false;
                                     isTransition = false;
@@ -2663,7 +2663,7 @@ namespace CrazyRideWithZombies
 
             snowBall.isActive = false;
             highestReached = false;
-            bgLayerDepth = 0.0f;
+            transitionAlpha = 0.0f;
             scale = 0.15f;
             
             steadySnowBall.isActive = false;

@@ -1170,11 +1170,11 @@ namespace CrazyRideWithZombies
                             isDrawTrasitionTexture = true;
                             if (!highestReached)
                             {
-                                bgLayerDepth += 0.01f;
+                                transitionAlpha += 0.01f;
 
-                                bgcolor = new Color(new Vector4(1f, 1f, 1f, bgLayerDepth));
+                                bgcolor = new Color(new Vector4(1f, 1f, 1f, transitionAlpha));
 
-                                if (bgLayerDepth >= 1.5f)
+                                if (transitionAlpha >= 1.5f)
                                 {
                                     // While highestReached is true, ShowTransition swaps scenes
                                     // under the fully opaque overlay.
@@ -1183,9 +1183,9 @@ namespace CrazyRideWithZombies
                             }
                             else
                             {
-                                bgLayerDepth -= 0.01f;
-                                bgcolor = new Color(new Vector4(1f, 1f, 1f, bgLayerDepth));
-                                if (bgLayerDepth <= 0f)
+                                transitionAlpha -= 0.01f;
+                                bgcolor = new Color(new Vector4(1f, 1f, 1f, transitionAlpha));
+                                if (transitionAlpha <= 0f)
                                 {
                                     // Leaving the transition clears highestReached. ShowTransition
                                     // must not see it still set on the next transition.
@@ -1708,7 +1708,7 @@ namespace CrazyRideWithZombies
             }
            
         }
-        float bgLayerDepth = 0;
+        float transitionAlpha = 0;
 
         int MoveInX = 0;
         
@@ -2109,7 +2109,7 @@ namespace CrazyRideWithZombies
 
             snowBall.isActive = false;
             highestReached = false;
-            bgLayerDepth = 0;
+            transitionAlpha = 0;
 
             steadySnowBall.isActive = false;
 
