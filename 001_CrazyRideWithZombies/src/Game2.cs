@@ -451,7 +451,7 @@ namespace CrazyRideWithZombies
         Color textColor;
         bool isDrawTrasitionTexture = false;
         float color = 1.0f;
-        float scale = 0.15f;
+        float endScreenInputDelay = 0.15f;
         float RotationAngle = 0.0f;
         bool highestScaleReached;
         Rectangle lanvaVikRectangle = Rectangle.Empty;
@@ -1594,9 +1594,10 @@ namespace CrazyRideWithZombies
                             rotOffset = 1.57f;
                         }
 
-                        // Input is ignored until scale grows from its start of 0.15 to 0.2, five
-                        // frames, so a button still held from the ride is not taken as a choice.
-                        if (scale >= 0.2f)
+                        // Input is ignored until endScreenInputDelay grows from its start of 0.15
+                        // to 0.2, five frames, so a button still held from the ride is not taken
+                        // as a choice.
+                        if (endScreenInputDelay >= 0.2f)
                         {
                             #region [ Try Again or Back To Menu ]
                             if (Engine.TriggerState == TriggerStates.AppPause)
@@ -1646,7 +1647,7 @@ namespace CrazyRideWithZombies
                         }
                         else
                         {
-                            scale += 0.01f;
+                            endScreenInputDelay += 0.01f;
                         }
 
                         player.PlayerAvatar.world = Matrix.CreateRotationX(0) * Matrix.CreateRotationY(1.57f + rotOffset) * Matrix.CreateRotationZ(0) * Matrix.CreateScale(4.0f) * Matrix.CreateTranslation(player.Position);
@@ -2664,7 +2665,7 @@ namespace CrazyRideWithZombies
             snowBall.isActive = false;
             highestReached = false;
             transitionAlpha = 0.0f;
-            scale = 0.15f;
+            endScreenInputDelay = 0.15f;
             
             steadySnowBall.isActive = false;
             

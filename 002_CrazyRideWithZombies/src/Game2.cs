@@ -1336,10 +1336,10 @@ namespace CrazyRideWithZombies
                                 player.PlayerAvatar.CurrentAnimationType = AnimationType.standingUpVictoryDance;
                             }
                             rotOffset = 1.57f;
-                            // scale grows from 0.15 by 0.01 per frame. Continue is accepted only
-                            // once it reaches 0.2, about 5 frames after the walk ends, so a held
-                            // button does not skip the screen at once.
-                            if (scale >= 0.2f)
+                            // endScreenInputDelay grows from 0.15 by 0.01 per frame. Continue is
+                            // accepted only once it reaches 0.2, about 5 frames after the walk
+                            // ends, so a held button does not skip the screen at once.
+                            if (endScreenInputDelay >= 0.2f)
                             {
                                 if (Engine.TriggerState == TriggerStates.SelectMenu)
                                 {
@@ -1353,7 +1353,7 @@ namespace CrazyRideWithZombies
                             }
                             else
                             {
-                                scale += 0.01f;
+                                endScreenInputDelay += 0.01f;
                             }
                         }
                         player.PlayerAvatar.world = Matrix.CreateRotationX(0.0f)
@@ -1656,7 +1656,7 @@ namespace CrazyRideWithZombies
                     camera.LookAt = Vector3.Zero;
 
                     gameState = GamePlayState.End;
-                    scale = 0.15f;
+                    endScreenInputDelay = 0.15f;
                     ResetVibrationConditions();
                     if (player.health > 0f)
                     {
@@ -2457,7 +2457,7 @@ namespace CrazyRideWithZombies
         Color textColor;
         bool isDrawTrasitionTexture;
         float color = 1.0f;
-        float scale = 0.15f;
+        float endScreenInputDelay = 0.15f;
         float RotationAngle = 0;
         bool highestScaleReached;
         Rectangle oldSpiceRectangle = Rectangle.Empty;
