@@ -450,7 +450,7 @@ namespace CrazyRideWithZombies
         Color bgcolor;
         Color textColor;
         bool isDrawTrasitionTexture = false;
-        float color = 1.0f;
+        float textColorTimer = 1.0f;
         float endScreenInputDelay = 0.15f;
         float RotationAngle = 0.0f;
         bool highestScaleReached;
@@ -2805,14 +2805,14 @@ namespace CrazyRideWithZombies
                 if (gameState == GamePlayState.IntroScreen)
                 {
                     #region [ Other Items ]
-                    color += 0.05f;
-                    if (color >= 1.0f)
+                    textColorTimer += 0.05f;
+                    if (textColorTimer >= 1.0f)
                     {
                         if (textColor == Color.Red)
                             textColor = Color.Yellow;
                         else
                             textColor = Color.Red;
-                        color = 0f;
+                        textColorTimer = 0f;
                     }
                     if (MoveInX < 30)
                     {
@@ -2849,14 +2849,14 @@ namespace CrazyRideWithZombies
 
                 else if (gameState == GamePlayState.End)
                 {
-                    color += 0.05f;
-                    if (color >= 1.0f)
+                    textColorTimer += 0.05f;
+                    if (textColorTimer >= 1.0f)
                     {
                         if (textColor == Color.Red)
                             textColor = Color.Yellow;
                         else
                             textColor = Color.Red;
-                        color = 0f;
+                        textColorTimer = 0f;
                     }
                     if (gameEnvironmentTheme == EnvironmentTheme.Day)
                     {

@@ -2456,7 +2456,7 @@ namespace CrazyRideWithZombies
         Color bgcolor;
         Color textColor;
         bool isDrawTrasitionTexture;
-        float color = 1.0f;
+        float textColorTimer = 1.0f;
         float endScreenInputDelay = 0.15f;
         float RotationAngle = 0;
         bool highestScaleReached;
@@ -2534,15 +2534,15 @@ namespace CrazyRideWithZombies
                     if (gameState == GamePlayState.IntroScreen)
                     {
                         #region Intro Screen
-                        color += 0.05f;
+                        textColorTimer += 0.05f;
 
-                        if (color >= 1.0f)
+                        if (textColorTimer >= 1.0f)
                         {
                             if (textColor == Color.Red)
                                 textColor = Color.Yellow;
                             else
                                 textColor = Color.Red;
-                            color = 0.0f;
+                            textColorTimer = 0.0f;
                         }
 
                         // The arrow slides 30 pixels right and then jumps back.
@@ -2564,15 +2564,15 @@ namespace CrazyRideWithZombies
                     if (gameState == GamePlayState.End)
                     {
                         #region End screen
-                        color += 0.05f;
+                        textColorTimer += 0.05f;
 
-                        if (color >= 1.0f)
+                        if (textColorTimer >= 1.0f)
                         {
                             if (textColor == Color.Red)
                                 textColor = Color.Yellow;
                             else
                                 textColor = Color.Red;
-                            color = 0.0f;
+                            textColorTimer = 0.0f;
                         }
 
                         Engine.SpriteBatch.Draw(introBackgroundTex, Vector2.Zero, rectangle, Color.AliceBlue);
