@@ -246,7 +246,7 @@ namespace CrazyRideWithZombies
         #region [ Thread and Audio Variables ]
         Thread loadingContentThread = null;
         string threadMessage = string.Empty;
-        bool threadFlag = false;
+        bool isLoadingContent = false;
 
         GamepadDevice gamePadDevice1;
         GamepadDevice gamePadDevice2;
@@ -1347,7 +1347,7 @@ namespace CrazyRideWithZombies
         {
             // Like Engine.Update below, the scene is not updated while the loading thread submits
             // to it.
-            if (!threadFlag)
+            if (!isLoadingContent)
                 sceneInterface.Update(gameTime);
 
             if (levelManager.levelManagerState == LevelManagerState.Menu)
@@ -1443,9 +1443,9 @@ namespace CrazyRideWithZombies
                         // cleared here.
                         if (loadingContentThread == null && !loaded)
                         {
-                            threadFlag = true;
+                            isLoadingContent = true;
 
-                            // Broken-track meshes load on a worker thread. While threadFlag is
+                            // Broken-track meshes load on a worker thread. While isLoadingContent is
                             // set, Engine.Update is skipped and Draw shows the loading screen
                             // instead of the scene.
                             loadingContentThread = new Thread(() =>
@@ -1461,7 +1461,7 @@ namespace CrazyRideWithZombies
                                         }
                                     );
                                     InitializeAssets();
-                                    threadFlag = false;
+                                    isLoadingContent = false;
                                     loadingContentThread = null;
                                 });
                             threadMessage = "Loading ....";
@@ -1771,7 +1771,7 @@ namespace CrazyRideWithZombies
 
             // The engine is not updated while the loading thread runs, so engine objects are not
             // updated during the load.
-            if(!threadFlag)
+            if(!isLoadingContent)
                 Engine.Update(gameTime);
             
             // Game sound is updated here only when the frame rate falls below 48.
@@ -2789,7 +2789,7 @@ namespace CrazyRideWithZombies
             #endregion
 
             #region [ Loading Window is displayed ]
-            if (threadFlag)
+            if (isLoadingContent)
             {
                 Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                 Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.White);
@@ -2917,7 +2917,7 @@ namespace CrazyRideWithZombies
             #endregion [ Game Screen Backgrounds are drawn ]
 
             #region [ Draw main Menu ]
-            if (!threadFlag && ((gameState == GamePlayState.Menu || gameState == GamePlayState.Run || gameState == GamePlayState.StartScreen || gameState == GamePlayState.IntroScreen) &&
+            if (!isLoadingContent && ((gameState == GamePlayState.Menu || gameState == GamePlayState.Run || gameState == GamePlayState.StartScreen || gameState == GamePlayState.IntroScreen) &&
                 levelManager.levelManagerState == LevelManagerState.Menu))
             {
                 levelManager.MenuSystem.Draw();

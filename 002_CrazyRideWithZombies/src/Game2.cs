@@ -140,7 +140,7 @@ namespace CrazyRideWithZombies
         HelpWindow helpWindow;
         Thread loadingContentThread;
         string threadMessage = string.Empty;
-        bool threadFlag = false;
+        bool isLoadingContent = false;
 
         GamepadDevice gamePadDevice1, gamePadDevice2, gamePadDevice3, gamePadDevice4;
 
@@ -1208,10 +1208,10 @@ namespace CrazyRideWithZombies
                         // finishes.
                         if (loadingContentThread == null && !loaded)
                         {
-                            // threadFlag is raised before the thread starts. Engine.Update is
+                            // isLoadingContent is raised before the thread starts. Engine.Update is
                             // skipped and the loading screen is drawn until InitializeAssets
                             // returns.
-                            threadFlag = true;
+                            isLoadingContent = true;
                             Game2 Game = this;
                             loadingContentThread = new Thread(() =>
                             {
@@ -1229,7 +1229,7 @@ namespace CrazyRideWithZombies
                                     }
                                 };
                                 InitializeAssets();
-                                threadFlag = false;
+                                isLoadingContent = false;
                                 loadingContentThread = null;
                             });
                             threadMessage = "Loading ....";
@@ -1519,7 +1519,7 @@ namespace CrazyRideWithZombies
                 }
                 // Engine updates are skipped while the loader thread is running, so the engine
                 // does not touch content that is still being loaded.
-                if (!threadFlag)
+                if (!isLoadingContent)
                     Engine.Update(gameTime);
 
             }
@@ -2511,14 +2511,14 @@ namespace CrazyRideWithZombies
                     }
                 }
                 // The menu is hidden while loading, so the loading screen is not covered.
-                if (!threadFlag && ((gameState == GamePlayState.Menu && levelManager.levelManagerState == LevelManagerState.Menu)
+                if (!isLoadingContent && ((gameState == GamePlayState.Menu && levelManager.levelManagerState == LevelManagerState.Menu)
                     || ((gameState == GamePlayState.Run || gameState == GamePlayState.IntroScreen) && levelManager.levelManagerState == LevelManagerState.Menu)))
                 {
                     levelManager.MenuSystem.Draw();
                 }
                 #endregion
                
-                if (threadFlag)
+                if (isLoadingContent)
                 {
                     Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                     Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.Black);
