@@ -361,7 +361,7 @@ namespace CrazyRideWithZombies
         bool gameHasControl;
 
         float scale1 = 0, scale2 = 0, rotOffset = 0;
-        int startjumpIndex, endJumpIndex;
+        int jumpIndex, endJumpIndex;
         int startPoint;
         enum XbuttonState
         {
@@ -2076,25 +2076,25 @@ namespace CrazyRideWithZombies
             if ((keyboardDevice.WasKeyReleased(Keys.J) || Engine.GamePadDevice.WasButtonPressed(Buttons.X)) && !chair.isJumping)
             {
                 chair.isJumping = true;
-                startjumpIndex = RollerCoaster.CurrentCoasterPart.index;
+                jumpIndex = RollerCoaster.CurrentCoasterPart.index;
                 startPoint = RollerCoaster.CurrentCoasterPart.index;
-                endJumpIndex = startjumpIndex + 100;
+                endJumpIndex = jumpIndex + 100;
             }
             if (chair.isJumping)
             {
                 // The jump lasts 100 track steps. For the first 50 the chair rises, and for the
                 // last 50 it sinks. Each step is Yincr * Speed * 20 = 0.015 * 0.05 * 20 = 0.015,
                 // so the peak is about 0.75 units.
-                if (!(startjumpIndex > endJumpIndex - 50))
+                if (!(jumpIndex > endJumpIndex - 50))
                 {
                     totalHeight += (Yincr * player.Speed * 20);
                 }
-                else if (startjumpIndex > (endJumpIndex - 50) && startjumpIndex <= endJumpIndex)
+                else if (jumpIndex > (endJumpIndex - 50) && jumpIndex <= endJumpIndex)
                 {
                     totalHeight -= (Yincr * player.Speed * 20);
                     // The jump ends when the height nearly returns to zero or the 100 steps run
                     // out. Landing inside the previous broken-track span kills the player.
-                    if (totalHeight <= 0.005 || startjumpIndex >= endJumpIndex)
+                    if (totalHeight <= 0.005 || jumpIndex >= endJumpIndex)
                     {
                         chair.isJumping = false;
                         totalHeight = 0;
@@ -2115,7 +2115,7 @@ namespace CrazyRideWithZombies
                         Engine.GameSound.PlaySound();
                     }
                 }
-                startjumpIndex++;
+                jumpIndex++;
                 if (player.health > 0)
                     chair.body.Position = new Vector3(RollerCoaster.CurrentPosition.X, RollerCoaster.CurrentPosition.Y + totalHeight, RollerCoaster.CurrentPosition.Z);
 

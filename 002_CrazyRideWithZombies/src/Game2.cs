@@ -1057,7 +1057,7 @@ namespace CrazyRideWithZombies
         SunburnObject zombieStand;
         float scale1, scale2;
         float rotOffset;
-        int startjumpIndex, endJumpIndex;
+        int jumpIndex, endJumpIndex;
         bool loaded;
         Vector2 helpWindowPosition = new Vector2(2, 260);
         float details0;
@@ -1741,28 +1741,28 @@ namespace CrazyRideWithZombies
             }
             #endregion
             #region JumpRope
-            // A jump lasts 100 track indices. startjumpIndex counts frames from the jump index up
+            // A jump lasts 100 track indices. jumpIndex counts frames from the jump index up
             // to endJumpIndex.
             if (( keyboardDevice.WasKeyReleased(Keys.J) || Engine.GamePadDevice.WasButtonPressed(Buttons.X)) && !chair.isJumping)
             {
                 chair.isJumping = true;
-                startjumpIndex = RollerCoaster.CurrentCoasterPart.index;
+                jumpIndex = RollerCoaster.CurrentCoasterPart.index;
                 startPoint = RollerCoaster.CurrentCoasterPart.index;
-                endJumpIndex = startjumpIndex + 100;
+                endJumpIndex = jumpIndex + 100;
             }
             if (chair.isJumping)
             {
                 // For the first 50 frames the chair rises by Yincr * Speed * 20, which is 0.01 *
                 // 0.05 * 20 = 0.01 per frame, to about 0.5. For the next 50 frames it falls back
                 // by the same amount.
-                if (startjumpIndex <= endJumpIndex - 50)
+                if (jumpIndex <= endJumpIndex - 50)
                 {
                     totalHeight += Yincr * player.Speed * 20;
                 }
-                else if (startjumpIndex > endJumpIndex - 50 && startjumpIndex <= endJumpIndex)
+                else if (jumpIndex > endJumpIndex - 50 && jumpIndex <= endJumpIndex)
                 {
                     totalHeight -= Yincr * player.Speed * 20;
-                    if (totalHeight <= .005f || startjumpIndex >= endJumpIndex)
+                    if (totalHeight <= .005f || jumpIndex >= endJumpIndex)
                     {
                         chair.isJumping = false;
                         totalHeight = 0;
@@ -1783,7 +1783,7 @@ namespace CrazyRideWithZombies
                         }
                     }
                 }
-                startjumpIndex++;
+                jumpIndex++;
                 if (player.health > 0)
                     chair.body.Position = new Vector3(
                                                             RollerCoaster.CurrentPosition.X,
