@@ -389,7 +389,7 @@ namespace CrazyRideWithZombies
         bool loaded = false;
 
         Vector2 helpWindowPosition = new Vector2(2, 260);
-        float details0;
+        float curveDetails;
         bool pressXActive = false;
         bool pressXDecisionTaken = false;
         int currentJunctionPoint = 0;
@@ -723,7 +723,7 @@ namespace CrazyRideWithZombies
             skybox.IsDisposable = false;
 
             RollerCoaster.CurrentCoasterPart = new CoasterPart("Content/Tracks1/MasterCurve.xml", mainScene.Screen);
-            details0 = RollerCoaster.CurrentCoasterPart.Details;
+            curveDetails = RollerCoaster.CurrentCoasterPart.Details;
             // Details is forced to 20 before SetUP. Every list below that is multiplied by Details
             // depends on this value.
             RollerCoaster.CurrentCoasterPart.Details = 20;

@@ -489,9 +489,9 @@ namespace CrazyRideWithZombies
             TextureCube skyboxTexture = Engine.Content.Load<TextureCube>("Content/SkyBox/sky_box_v003");
 
              RollerCoaster.CurrentCoasterPart = new CoasterPart("Content/Tracks1/MasterCurve.xml", mainScene.Screen);
-             details0 = RollerCoaster.CurrentCoasterPart.Details;
+             curveDetails = RollerCoaster.CurrentCoasterPart.Details;
             // Details is set before SetUP and before the snow and trunk lists are scaled, because
-            // both use it as a multiplier. details0 keeps the value the curve file gave.
+            // both use it as a multiplier. curveDetails keeps the value the curve file gave.
             RollerCoaster.CurrentCoasterPart.Details = 20; // this can be changed if desired.
             RollerCoaster.CurrentCoasterPart.speed = 5;
             RollerCoaster.CurrentCoasterPart.scene = mainScene;
@@ -1060,7 +1060,7 @@ namespace CrazyRideWithZombies
         int jumpIndex, endJumpIndex;
         bool loaded;
         Vector2 helpWindowPosition = new Vector2(2, 260);
-        float details0;
+        float curveDetails;
         int startPoint;
         bool pressXActive, pressXDecisionTaken;
         int currentJunctionPoint;
