@@ -583,7 +583,7 @@ namespace CrazyRideWithZombies
         /// Registers a model with SunBurn as a static scene object. The sceneObject field is filled
         /// in through ref.
         /// </summary>
-        private void LoadEffect(Model model, ref Matrix world, ref SceneObject sceneObject)
+        private void SubmitSceneObject(Model model, ref Matrix world, ref SceneObject sceneObject)
         {
             sceneObject = new SceneObject(model);
             sceneObject.ObjectType = ObjectType.Static;
@@ -657,7 +657,7 @@ namespace CrazyRideWithZombies
             chair.inverseWorld = true;
             chair.World = Matrix.CreateRotationY(chair.body.EulerRotation.Y) * Matrix.CreateRotationX(chair.body.EulerRotation.X) * Matrix.CreateRotationZ(chair.body.EulerRotation.Z) * Matrix.CreateScale(chair.body.Scale) * Matrix.CreateTranslation(chair.body.Position);
 
-            LoadEffect(chair.body.Model, ref chair.World, ref chair.sceneObject);
+            SubmitSceneObject(chair.body.Model, ref chair.World, ref chair.sceneObject);
             rollerCoaster = new RollerCoaster();
 
             // Needs the camera created in LoadEngine, so LoadEngine must run before LoadMainScene.
@@ -778,7 +778,7 @@ namespace CrazyRideWithZombies
             zombieStand.body.IsDisposable = false;
             zombieStand.body.Scale = new Vector3(0.8f);
             zombieStand.World = Matrix.CreateRotationY(zombieStand.body.EulerRotation.Y) * Matrix.CreateRotationX(zombieStand.body.EulerRotation.X) * Matrix.CreateRotationZ(zombieStand.body.EulerRotation.Z) * Matrix.CreateScale(zombieStand.body.Scale) * Matrix.CreateTranslation(zombieStand.body.Position);
-            LoadEffect(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
+            SubmitSceneObject(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
 
             Texture2D snow = Engine.Content.Load<Texture2D>("Content/snow balls/snow2");
 
@@ -793,7 +793,7 @@ namespace CrazyRideWithZombies
 
             snowBall.inverseWorld = true;
             snowBall.World = Matrix.CreateRotationY(snowBall.body.EulerRotation.Y) * Matrix.CreateRotationX(snowBall.body.EulerRotation.X) * Matrix.CreateRotationZ(snowBall.body.EulerRotation.Z) * Matrix.CreateScale(snowBall.body.Scale) * Matrix.CreateTranslation(snowBall.body.Position);
-            LoadEffect(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
+            SubmitSceneObject(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
 
             for (int j = 0; j < lstSnowPoints.Count; j++)
             {
@@ -814,7 +814,7 @@ namespace CrazyRideWithZombies
             steadySnowBall.body.Position += new Vector3(0, 0.5f, 0);
             steadySnowBall.body.Visible = false;
             steadySnowBall.World = Matrix.CreateRotationY(steadySnowBall.body.EulerRotation.Y) * Matrix.CreateRotationX(steadySnowBall.body.EulerRotation.X) * Matrix.CreateRotationZ(steadySnowBall.body.EulerRotation.Z) * Matrix.CreateScale(steadySnowBall.body.Scale) * Matrix.CreateTranslation(steadySnowBall.body.Position);
-            LoadEffect(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
+            SubmitSceneObject(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
 
             for (int j = 0; j < lstTrunkPoints.Count; j++)
             {
@@ -841,10 +841,10 @@ namespace CrazyRideWithZombies
                 treeTrunk.body.Scale = treeTrunk.rootObject.body.Scale = new Vector3(1.5f);
 
                 treeTrunk.World = Matrix.CreateRotationY(treeTrunk.body.EulerRotation.Y) * Matrix.CreateRotationX(treeTrunk.body.EulerRotation.X) * Matrix.CreateRotationZ(treeTrunk.body.EulerRotation.Z) * Matrix.CreateScale(treeTrunk.body.Scale) * Matrix.CreateTranslation(treeTrunk.body.Position);
-                LoadEffect(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
+                SubmitSceneObject(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
 
                 treeTrunk.rootObject.World = Matrix.CreateRotationY(treeTrunk.rootObject.body.EulerRotation.Y) * Matrix.CreateRotationX(treeTrunk.rootObject.body.EulerRotation.X) * Matrix.CreateRotationZ(treeTrunk.rootObject.body.EulerRotation.Z) * Matrix.CreateScale(treeTrunk.rootObject.body.Scale) * Matrix.CreateTranslation(treeTrunk.rootObject.body.Position);
-                LoadEffect(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
+                SubmitSceneObject(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
 
                 // Each trunk independently rolls whether it stays standing (isFixed) or falls.
                 // Roughly 7 rolls in 11 or 12 give a falling trunk, depending on whether
@@ -1902,7 +1902,7 @@ namespace CrazyRideWithZombies
                 brokenTrack.body.ComponentType = ComponentType.Trap;
                 brokenTrack.inverseWorld = true;
                 brokenTrack.World = Matrix.CreateRotationY(brokenTrack.body.EulerRotation.Y) * Matrix.CreateRotationX(brokenTrack.body.EulerRotation.X) * Matrix.CreateRotationZ(brokenTrack.body.EulerRotation.Z) * Matrix.CreateScale(brokenTrack.body.Scale) * Matrix.CreateTranslation(brokenTrack.body.Position);
-                LoadEffect(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
+                SubmitSceneObject(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
 
                 lstBrokenTracks.Add(brokenTrack);
             }

@@ -376,7 +376,7 @@ namespace CrazyRideWithZombies
         /// This creates and submits a dynamic SceneObject and hands it back through sceneObject so
         /// its World can be updated later.
         /// </summary>
-        void LoadEffect(Model model, ref Matrix world, ref SceneObject sceneObject)
+        void SubmitSceneObject(Model model, ref Matrix world, ref SceneObject sceneObject)
         {
             sceneObject = new SceneObject(model);
             sceneObject.ObjectType = ObjectType.Dynamic;
@@ -432,7 +432,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(chair.body.EulerRotation.Z) *
                                               Matrix.CreateScale(chair.body.Scale) *
                                               Matrix.CreateTranslation(chair.body.Position);
-            LoadEffect(chair.body.Model, ref chair.World, ref chair.sceneObject);
+            SubmitSceneObject(chair.body.Model, ref chair.World, ref chair.sceneObject);
             //creating rollerCoaster object, which manages all the class
             rollerCoaster = new RollerCoaster();
 
@@ -554,7 +554,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(zombieStand.body.EulerRotation.Z) *
                                               Matrix.CreateScale(zombieStand.body.Scale) *
                                               Matrix.CreateTranslation(zombieStand.body.Position);
-            LoadEffect(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
+            SubmitSceneObject(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
 
             //snowBalls code
             Texture2D snowTexture = Engine.Content.Load<Texture2D>("Content/snow balls/snow2");
@@ -573,7 +573,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(snowBall.body.EulerRotation.Z) *
                                               Matrix.CreateScale(snowBall.body.Scale) *
                                               Matrix.CreateTranslation(snowBall.body.Position);
-            LoadEffect(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
+            SubmitSceneObject(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
             for (int i = 0; i < lstSnowPoints.Count; i++)
             {
                 // Scale each snow point from a curve-point number to an index into
@@ -598,7 +598,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(steadySnowBall.body.EulerRotation.Z) *
                                               Matrix.CreateScale(steadySnowBall.body.Scale) *
                                               Matrix.CreateTranslation(steadySnowBall.body.Position);
-            LoadEffect(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
+            SubmitSceneObject(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
             
             TreeTrunk treeTrunk;
 
@@ -633,14 +633,14 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(treeTrunk.body.EulerRotation.Z) *
                                               Matrix.CreateScale(treeTrunk.body.Scale) *
                                               Matrix.CreateTranslation(treeTrunk.body.Position);
-                LoadEffect(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
+                SubmitSceneObject(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
 
                 treeTrunk.rootObject.World = Matrix.CreateRotationY(treeTrunk.rootObject.body.EulerRotation.Y) *
                                               Matrix.CreateRotationX(treeTrunk.rootObject.body.EulerRotation.X) *
                                               Matrix.CreateRotationZ(treeTrunk.rootObject.body.EulerRotation.Z) *
                                               Matrix.CreateScale(treeTrunk.rootObject.body.Scale) *
                                               Matrix.CreateTranslation(treeTrunk.rootObject.body.Position);
-                LoadEffect(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
+                SubmitSceneObject(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
                 // Draws from 0 to 10, so values 7–10 give a fixed trunk (about 4 in 11) and a
                 // fixed trunk never falls. ResetMainScene rolls this again for each ride.
                 treeTrunk.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
@@ -1597,7 +1597,7 @@ namespace CrazyRideWithZombies
                                                   Matrix.CreateRotationZ(brokenTrack.body.EulerRotation.Z) *
                                                   Matrix.CreateScale(brokenTrack.body.Scale) *
                                                   Matrix.CreateTranslation(brokenTrack.body.Position);
-                LoadEffect(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
+                SubmitSceneObject(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
                 lstBrokenTracks.Add(brokenTrack);
             }
             #endregion
