@@ -246,7 +246,7 @@ namespace CrazyRideWithZombies
         #region [ Thread and Audio Variables ]
         Thread loadingContentThread = null;
         string threadMessage = string.Empty;
-        bool threadFlag = false;
+        bool isLoadingContent = false;
 
         GamepadDevice gamePadDevice1;
         GamepadDevice gamePadDevice2;
@@ -361,7 +361,7 @@ namespace CrazyRideWithZombies
         bool gameHasControl;
 
         float scale1 = 0, scale2 = 0, rotOffset = 0;
-        int startjumpIndex, endJumpIndex;
+        int jumpIndex, endJumpIndex;
         int startPoint;
         enum XbuttonState
         {
@@ -389,7 +389,7 @@ namespace CrazyRideWithZombies
         bool loaded = false;
 
         Vector2 helpWindowPosition = new Vector2(2, 260);
-        float details0;
+        float curveDetails;
         bool pressXActive = false;
         bool pressXDecisionTaken = false;
         int currentJunctionPoint = 0;
@@ -443,15 +443,15 @@ namespace CrazyRideWithZombies
 
         #region [ Variables related to Intro Screen ]
 
-        float bgLayerDepth = 0.0f;
+        float transitionAlpha = 0.0f;
         bool highestReached = false;
         Rectangle rectangle;
         Rectangle buttonTexRect = Rectangle.Empty;
         Color bgcolor;
         Color textColor;
         bool isDrawTrasitionTexture = false;
-        float color = 1.0f;
-        float scale = 0.15f;
+        float textColorTimer = 1.0f;
+        float endScreenInputDelay = 0.15f;
         float RotationAngle = 0.0f;
         bool highestScaleReached;
         Rectangle lanvaVikRectangle = Rectangle.Empty;
@@ -583,7 +583,7 @@ namespace CrazyRideWithZombies
         /// Registers a model with SunBurn as a static scene object. The sceneObject field is filled
         /// in through ref.
         /// </summary>
-        private void LoadEffect(Model model, ref Matrix world, ref SceneObject sceneObject)
+        private void SubmitSceneObject(Model model, ref Matrix world, ref SceneObject sceneObject)
         {
             sceneObject = new SceneObject(model);
             sceneObject.ObjectType = ObjectType.Static;
@@ -657,20 +657,20 @@ namespace CrazyRideWithZombies
             chair.inverseWorld = true;
             chair.World = Matrix.CreateRotationY(chair.body.EulerRotation.Y) * Matrix.CreateRotationX(chair.body.EulerRotation.X) * Matrix.CreateRotationZ(chair.body.EulerRotation.Z) * Matrix.CreateScale(chair.body.Scale) * Matrix.CreateTranslation(chair.body.Position);
 
-            LoadEffect(chair.body.Model, ref chair.World, ref chair.sceneObject);
+            SubmitSceneObject(chair.body.Model, ref chair.World, ref chair.sceneObject);
             rollerCoaster = new RollerCoaster();
 
             // Needs the camera created in LoadEngine, so LoadEngine must run before LoadMainScene.
             inverseWorld = Matrix.Invert(camera.World);
 
-            Vector3 vec = Vector3.Zero;
+            Vector3 trackPosition = Vector3.Zero;
 
 
             #region [ Load models ]
 
             Model trackModel = Engine.Content.Load<Model>("Content/Tracks/final_track_v002");
 
-            GameObject track = new GameObject(ref trackModel, vec, BoundingBoxTypes.SphereBox, mainScene.Screen);
+            GameObject track = new GameObject(ref trackModel, trackPosition, BoundingBoxTypes.SphereBox, mainScene.Screen);
             track.SetBoundaryPoints(minPos, maxPos);
             track.ComponentType = ComponentType.Trap;
             track.BoundingBoxSize = new Vector3(200, 200, 200);
@@ -723,7 +723,7 @@ namespace CrazyRideWithZombies
             skybox.IsDisposable = false;
 
             RollerCoaster.CurrentCoasterPart = new CoasterPart("Content/Tracks1/MasterCurve.xml", mainScene.Screen);
-            details0 = RollerCoaster.CurrentCoasterPart.Details;
+            curveDetails = RollerCoaster.CurrentCoasterPart.Details;
             // Details is forced to 20 before SetUP. Every list below that is multiplied by Details
             // depends on this value.
             RollerCoaster.CurrentCoasterPart.Details = 20;
@@ -737,17 +737,17 @@ namespace CrazyRideWithZombies
             // Steady rocks start after point 3000 and are spaced a random 400 to 600 apart. They
             // stop 1000 points before the end of the extended track.
             int steadySnowBallPos = 3000;
-            int j0 = 0;
+            int rockSpacing = 0;
             
             while (steadySnowBallPos < RollerCoaster.CurrentCoasterPart.extendedTrackPoints.Count - 1000)
             {
-                j0 = RandomVarClass.GetRandomInt(400, 600);
-                steadySnowBallPos += j0;
+                rockSpacing = RandomVarClass.GetRandomInt(400, 600);
+                steadySnowBallPos += rockSpacing;
 
                 // A steady rock is skipped when it would land within 300 track points of any
                 // zombie point, so the two hazards never overlap.
-                bool res = lstZombiePoints.Exists(j => Math.Abs(j - steadySnowBallPos) < 300);
-                if (!res)
+                bool nearZombie = lstZombiePoints.Exists(zombiePoint => Math.Abs(zombiePoint - steadySnowBallPos) < 300);
+                if (!nearZombie)
                 {
                     RollerCoaster.CurrentCoasterPart.lstSteadySnowBall.Add(steadySnowBallPos);
                 }
@@ -778,7 +778,7 @@ namespace CrazyRideWithZombies
             zombieStand.body.IsDisposable = false;
             zombieStand.body.Scale = new Vector3(0.8f);
             zombieStand.World = Matrix.CreateRotationY(zombieStand.body.EulerRotation.Y) * Matrix.CreateRotationX(zombieStand.body.EulerRotation.X) * Matrix.CreateRotationZ(zombieStand.body.EulerRotation.Z) * Matrix.CreateScale(zombieStand.body.Scale) * Matrix.CreateTranslation(zombieStand.body.Position);
-            LoadEffect(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
+            SubmitSceneObject(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
 
             Texture2D snow = Engine.Content.Load<Texture2D>("Content/snow balls/snow2");
 
@@ -793,7 +793,7 @@ namespace CrazyRideWithZombies
 
             snowBall.inverseWorld = true;
             snowBall.World = Matrix.CreateRotationY(snowBall.body.EulerRotation.Y) * Matrix.CreateRotationX(snowBall.body.EulerRotation.X) * Matrix.CreateRotationZ(snowBall.body.EulerRotation.Z) * Matrix.CreateScale(snowBall.body.Scale) * Matrix.CreateTranslation(snowBall.body.Position);
-            LoadEffect(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
+            SubmitSceneObject(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
 
             for (int j = 0; j < lstSnowPoints.Count; j++)
             {
@@ -814,15 +814,15 @@ namespace CrazyRideWithZombies
             steadySnowBall.body.Position += new Vector3(0, 0.5f, 0);
             steadySnowBall.body.Visible = false;
             steadySnowBall.World = Matrix.CreateRotationY(steadySnowBall.body.EulerRotation.Y) * Matrix.CreateRotationX(steadySnowBall.body.EulerRotation.X) * Matrix.CreateRotationZ(steadySnowBall.body.EulerRotation.Z) * Matrix.CreateScale(steadySnowBall.body.Scale) * Matrix.CreateTranslation(steadySnowBall.body.Position);
-            LoadEffect(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
+            SubmitSceneObject(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
 
             for (int j = 0; j < lstTrunkPoints.Count; j++)
             {
                 TreeTrunk treeTrunk = new TreeTrunk();
                 Model trunkModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_v005");
-                Vector3 v = lstTrunkPoints[j] + new Vector3(0, 0.7f, 0);
-                treeTrunk.body = new GameObject(ref trunkModel, v, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
-                treeTrunk.firstPosition = v;
+                Vector3 trunkPosition = lstTrunkPoints[j] + new Vector3(0, 0.7f, 0);
+                treeTrunk.body = new GameObject(ref trunkModel, trunkPosition, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
+                treeTrunk.firstPosition = trunkPosition;
                 treeTrunk.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.body.IsDisposable = false;
                 treeTrunk.body.ComponentType = ComponentType.Trap;
@@ -831,7 +831,7 @@ namespace CrazyRideWithZombies
                 Model trunkRootModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_rootv005");
 
                 treeTrunk.rootObject = new SunburnObject();
-                treeTrunk.rootObject.body = new GameObject(ref trunkRootModel, v, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
+                treeTrunk.rootObject.body = new GameObject(ref trunkRootModel, trunkPosition, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
                 treeTrunk.rootObject.body.Position = lstTrunkPoints[j];
                 treeTrunk.rootObject.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.rootObject.body.IsDisposable = false;
@@ -841,10 +841,10 @@ namespace CrazyRideWithZombies
                 treeTrunk.body.Scale = treeTrunk.rootObject.body.Scale = new Vector3(1.5f);
 
                 treeTrunk.World = Matrix.CreateRotationY(treeTrunk.body.EulerRotation.Y) * Matrix.CreateRotationX(treeTrunk.body.EulerRotation.X) * Matrix.CreateRotationZ(treeTrunk.body.EulerRotation.Z) * Matrix.CreateScale(treeTrunk.body.Scale) * Matrix.CreateTranslation(treeTrunk.body.Position);
-                LoadEffect(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
+                SubmitSceneObject(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
 
                 treeTrunk.rootObject.World = Matrix.CreateRotationY(treeTrunk.rootObject.body.EulerRotation.Y) * Matrix.CreateRotationX(treeTrunk.rootObject.body.EulerRotation.X) * Matrix.CreateRotationZ(treeTrunk.rootObject.body.EulerRotation.Z) * Matrix.CreateScale(treeTrunk.rootObject.body.Scale) * Matrix.CreateTranslation(treeTrunk.rootObject.body.Position);
-                LoadEffect(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
+                SubmitSceneObject(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
 
                 // Each trunk independently rolls whether it stays standing (isFixed) or falls.
                 // Roughly 7 rolls in 11 or 12 give a falling trunk, depending on whether
@@ -1179,10 +1179,10 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < 10; j++)
                         {
                             heading = Vector3.Normalize(RollerCoaster.CurrentCoasterPart.extendedTrackPoints[lstTrunks[i].firstPositionIndex] - chair.body.Position) * 2;
-                            Vector3 p = chair.body.Position + heading;
-                            p = new Vector3(p.X, lstTrunks[i].body.Position.Y, p.Z);
-                            TrunkBlast.AddParticle(p, Vector3.Zero);
-                            TrunkBlast1.AddParticle(p, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, lstTrunks[i].body.Position.Y, particlePosition.Z);
+                            TrunkBlast.AddParticle(particlePosition, Vector3.Zero);
+                            TrunkBlast1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
 
@@ -1347,7 +1347,7 @@ namespace CrazyRideWithZombies
         {
             // Like Engine.Update below, the scene is not updated while the loading thread submits
             // to it.
-            if (!threadFlag)
+            if (!isLoadingContent)
                 sceneInterface.Update(gameTime);
 
             if (levelManager.levelManagerState == LevelManagerState.Menu)
@@ -1409,18 +1409,18 @@ namespace CrazyRideWithZombies
                                 // Fade transition: alpha rises by 0.01 per frame up to 1.5, which
                                 // takes 150 frames. It then falls back to 0, and the ride runs.
                                 // ShowTransition swaps scenes at the peak.
-                                bgLayerDepth += 0.01f;
-                                bgcolor = new Color(new Vector4(1, 1, 1, bgLayerDepth));
-                                if (bgLayerDepth >= 1.5f)
+                                transitionAlpha += 0.01f;
+                                bgcolor = new Color(new Vector4(1, 1, 1, transitionAlpha));
+                                if (transitionAlpha >= 1.5f)
                                 {
                                     highestReached = true;
                                 }
                             }
                             else
                             {
-                                bgLayerDepth -= 0.01f;
-                                bgcolor = new Color(new Vector4(1, 1, 1, bgLayerDepth));
-                                if (bgLayerDepth <= 0.0f)
+                                transitionAlpha -= 0.01f;
+                                bgcolor = new Color(new Vector4(1, 1, 1, transitionAlpha));
+                                if (transitionAlpha <= 0.0f)
                                 {
                                     highestReached = false;
                                     isTransition = false;
@@ -1443,9 +1443,9 @@ namespace CrazyRideWithZombies
                         // cleared here.
                         if (loadingContentThread == null && !loaded)
                         {
-                            threadFlag = true;
+                            isLoadingContent = true;
 
-                            // Broken-track meshes load on a worker thread. While threadFlag is
+                            // Broken-track meshes load on a worker thread. While isLoadingContent is
                             // set, Engine.Update is skipped and Draw shows the loading screen
                             // instead of the scene.
                             loadingContentThread = new Thread(() =>
@@ -1461,7 +1461,7 @@ namespace CrazyRideWithZombies
                                         }
                                     );
                                     InitializeAssets();
-                                    threadFlag = false;
+                                    isLoadingContent = false;
                                     loadingContentThread = null;
                                 });
                             threadMessage = "Loading ....";
@@ -1594,9 +1594,10 @@ namespace CrazyRideWithZombies
                             rotOffset = 1.57f;
                         }
 
-                        // Input is ignored until scale grows from its start of 0.15 to 0.2, five
-                        // frames, so a button still held from the ride is not taken as a choice.
-                        if (scale >= 0.2f)
+                        // Input is ignored until endScreenInputDelay grows from its start of 0.15
+                        // to 0.2, five frames, so a button still held from the ride is not taken
+                        // as a choice.
+                        if (endScreenInputDelay >= 0.2f)
                         {
                             #region [ Try Again or Back To Menu ]
                             if (Engine.TriggerState == TriggerStates.AppPause)
@@ -1646,7 +1647,7 @@ namespace CrazyRideWithZombies
                         }
                         else
                         {
-                            scale += 0.01f;
+                            endScreenInputDelay += 0.01f;
                         }
 
                         player.PlayerAvatar.world = Matrix.CreateRotationX(0) * Matrix.CreateRotationY(1.57f + rotOffset) * Matrix.CreateRotationZ(0) * Matrix.CreateScale(4.0f) * Matrix.CreateTranslation(player.Position);
@@ -1770,7 +1771,7 @@ namespace CrazyRideWithZombies
 
             // The engine is not updated while the loading thread runs, so engine objects are not
             // updated during the load.
-            if(!threadFlag)
+            if(!isLoadingContent)
                 Engine.Update(gameTime);
             
             // Game sound is updated here only when the frame rate falls below 48.
@@ -1893,17 +1894,17 @@ namespace CrazyRideWithZombies
 
             for (int i = 0; i < 11 ; i++)
             {
-                SunburnObject obj = new SunburnObject();
+                SunburnObject brokenTrack = new SunburnObject();
                 Model runawayCoasterModel = Engine.Content.Load<Model>("Content/Tracks/mesh_" + (i + 1).ToString());
-                obj.body = new GameObject(ref runawayCoasterModel, Vector3.Zero, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
-                obj.body.SetBoundaryPoints(minPos, maxPos);
-                obj.body.IsDisposable = false;
-                obj.body.ComponentType = ComponentType.Trap;
-                obj.inverseWorld = true;
-                obj.World = Matrix.CreateRotationY(obj.body.EulerRotation.Y) * Matrix.CreateRotationX(obj.body.EulerRotation.X) * Matrix.CreateRotationZ(obj.body.EulerRotation.Z) * Matrix.CreateScale(obj.body.Scale) * Matrix.CreateTranslation(obj.body.Position);
-                LoadEffect(obj.body.Model, ref obj.World, ref obj.sceneObject);
+                brokenTrack.body = new GameObject(ref runawayCoasterModel, Vector3.Zero, BoundingBoxTypes.SimpleSphere, mainScene.Screen);
+                brokenTrack.body.SetBoundaryPoints(minPos, maxPos);
+                brokenTrack.body.IsDisposable = false;
+                brokenTrack.body.ComponentType = ComponentType.Trap;
+                brokenTrack.inverseWorld = true;
+                brokenTrack.World = Matrix.CreateRotationY(brokenTrack.body.EulerRotation.Y) * Matrix.CreateRotationX(brokenTrack.body.EulerRotation.X) * Matrix.CreateRotationZ(brokenTrack.body.EulerRotation.Z) * Matrix.CreateScale(brokenTrack.body.Scale) * Matrix.CreateTranslation(brokenTrack.body.Position);
+                SubmitSceneObject(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
 
-                lstBrokenTracks.Add(obj);
+                lstBrokenTracks.Add(brokenTrack);
             }
 
             mainScene.Screen.Visible = false;
@@ -2075,25 +2076,25 @@ namespace CrazyRideWithZombies
             if ((keyboardDevice.WasKeyReleased(Keys.J) || Engine.GamePadDevice.WasButtonPressed(Buttons.X)) && !chair.isJumping)
             {
                 chair.isJumping = true;
-                startjumpIndex = RollerCoaster.CurrentCoasterPart.index;
+                jumpIndex = RollerCoaster.CurrentCoasterPart.index;
                 startPoint = RollerCoaster.CurrentCoasterPart.index;
-                endJumpIndex = startjumpIndex + 100;
+                endJumpIndex = jumpIndex + 100;
             }
             if (chair.isJumping)
             {
                 // The jump lasts 100 track steps. For the first 50 the chair rises, and for the
                 // last 50 it sinks. Each step is Yincr * Speed * 20 = 0.015 * 0.05 * 20 = 0.015,
                 // so the peak is about 0.75 units.
-                if (!(startjumpIndex > endJumpIndex - 50))
+                if (!(jumpIndex > endJumpIndex - 50))
                 {
                     totalHeight += (Yincr * player.Speed * 20);
                 }
-                else if (startjumpIndex > (endJumpIndex - 50) && startjumpIndex <= endJumpIndex)
+                else if (jumpIndex > (endJumpIndex - 50) && jumpIndex <= endJumpIndex)
                 {
                     totalHeight -= (Yincr * player.Speed * 20);
                     // The jump ends when the height nearly returns to zero or the 100 steps run
                     // out. Landing inside the previous broken-track span kills the player.
-                    if (totalHeight <= 0.005 || startjumpIndex >= endJumpIndex)
+                    if (totalHeight <= 0.005 || jumpIndex >= endJumpIndex)
                     {
                         chair.isJumping = false;
                         totalHeight = 0;
@@ -2114,7 +2115,7 @@ namespace CrazyRideWithZombies
                         Engine.GameSound.PlaySound();
                     }
                 }
-                startjumpIndex++;
+                jumpIndex++;
                 if (player.health > 0)
                     chair.body.Position = new Vector3(RollerCoaster.CurrentPosition.X, RollerCoaster.CurrentPosition.Y + totalHeight, RollerCoaster.CurrentPosition.Z);
 
@@ -2220,9 +2221,7 @@ namespace CrazyRideWithZombies
             {
                 gameState = GamePlayState.Transition;
 
-                int i = RollerCoaster.CurrentCoasterPart.coasterPartIndex;
-
-                switch (i)
+                switch (RollerCoaster.CurrentCoasterPart.coasterPartIndex)
                 {
                     case 0:
                         NextScreen = mainScene;
@@ -2246,24 +2245,24 @@ namespace CrazyRideWithZombies
                     // is replaced only when the new medal is higher. For example, "143" after a
                     // Day ride with currentMedal 4 becomes "443", and that is saved as the integer
                     // 443.
-                    int i = int.Parse(medalsData.ToString()[0].ToString());
-                    if (i < currentMedal)
+                    int storedMedal = int.Parse(medalsData.ToString()[0].ToString());
+                    if (storedMedal < currentMedal)
                     {
                         medalsData = medalsData.ToString().Remove(0, 1);
                         medalsData = medalsData.Insert(0, currentMedal.ToString());
                     }
                     break;
                 case EnvironmentTheme.Night:
-                    i = int.Parse(medalsData.ToString()[1].ToString());
-                    if (i < currentMedal)
+                    storedMedal = int.Parse(medalsData.ToString()[1].ToString());
+                    if (storedMedal < currentMedal)
                     {
                         medalsData = medalsData.ToString().Remove(1, 1);
                         medalsData = medalsData.Insert(1, currentMedal.ToString());
                     }
                     break;
                 case EnvironmentTheme.Fog:
-                    i = int.Parse(medalsData.ToString()[2].ToString());
-                    if (i < currentMedal)
+                    storedMedal = int.Parse(medalsData.ToString()[2].ToString());
+                    if (storedMedal < currentMedal)
                     {
                         medalsData = medalsData.ToString().Remove(2, 1);
                         medalsData = medalsData.Insert(2, currentMedal.ToString());
@@ -2366,10 +2365,10 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < 20; j++)
                         {
                             heading = Vector3.Normalize(steadySnowBall.body.Position - chair.body.Position) * 2;
-                            Vector3 p = chair.body.Position + heading;
-                            p = new Vector3(p.X, steadySnowBall.body.Position.Y, p.Z);
-                            snowBlastParticle3.AddParticle(p, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, steadySnowBall.body.Position.Y, particlePosition.Z);
+                            snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                         // The rock index advances only when the rock hits the chair. A rock that
                         // is missed is cleared instead by a junction, through junctionTaken.
@@ -2452,10 +2451,10 @@ namespace CrazyRideWithZombies
                     for (int j = 0; j < numOfParticles; j++)
                     {
                         heading = Vector3.Normalize(snowBall.body.Position - chair.body.Position) * 4;
-                        Vector3 p = chair.body.Position + heading;
-                        p = new Vector3(p.X, snowBall.body.Position.Y, p.Z);
-                        snowBlastParticle3.AddParticle(p, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                        Vector3 particlePosition = chair.body.Position + heading;
+                        particlePosition = new Vector3(particlePosition.X, snowBall.body.Position.Y, particlePosition.Z);
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
 
                     CurrentSnowBallIndex++;
@@ -2471,9 +2470,9 @@ namespace CrazyRideWithZombies
                     snowBall.sceneObject.Visibility = ObjectVisibility.None;
                     for (int j = 0; j < 3; j++)
                     {
-                        Vector3 p = steadySnowBall.body.Position;
-                        snowBlastParticle3.AddParticle(p, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                        Vector3 particlePosition = steadySnowBall.body.Position;
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
                     CurrentSnowBallIndex++;
                 }
@@ -2574,11 +2573,11 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < numOfParticles; j++)
                         {
                             heading = Vector3.Normalize(zombie.body.position - chair.body.Position) * 2;
-                            Vector3 p = chair.body.Position + heading;
-                            p = new Vector3(p.X, zombie.body.position.Y, p.Z);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, zombie.body.position.Y, particlePosition.Z);
                             if (!isHitWithZombie)
-                                zombieBlood.AddParticle(p, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(p, Vector3.Zero);
+                                zombieBlood.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
                     else
@@ -2665,8 +2664,8 @@ namespace CrazyRideWithZombies
 
             snowBall.isActive = false;
             highestReached = false;
-            bgLayerDepth = 0.0f;
-            scale = 0.15f;
+            transitionAlpha = 0.0f;
+            endScreenInputDelay = 0.15f;
             
             steadySnowBall.isActive = false;
             
@@ -2790,7 +2789,7 @@ namespace CrazyRideWithZombies
             #endregion
 
             #region [ Loading Window is displayed ]
-            if (threadFlag)
+            if (isLoadingContent)
             {
                 Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                 Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.White);
@@ -2806,14 +2805,14 @@ namespace CrazyRideWithZombies
                 if (gameState == GamePlayState.IntroScreen)
                 {
                     #region [ Other Items ]
-                    color += 0.05f;
-                    if (color >= 1.0f)
+                    textColorTimer += 0.05f;
+                    if (textColorTimer >= 1.0f)
                     {
                         if (textColor == Color.Red)
                             textColor = Color.Yellow;
                         else
                             textColor = Color.Red;
-                        color = 0f;
+                        textColorTimer = 0f;
                     }
                     if (MoveInX < 30)
                     {
@@ -2850,14 +2849,14 @@ namespace CrazyRideWithZombies
 
                 else if (gameState == GamePlayState.End)
                 {
-                    color += 0.05f;
-                    if (color >= 1.0f)
+                    textColorTimer += 0.05f;
+                    if (textColorTimer >= 1.0f)
                     {
                         if (textColor == Color.Red)
                             textColor = Color.Yellow;
                         else
                             textColor = Color.Red;
-                        color = 0f;
+                        textColorTimer = 0f;
                     }
                     if (gameEnvironmentTheme == EnvironmentTheme.Day)
                     {
@@ -2918,7 +2917,7 @@ namespace CrazyRideWithZombies
             #endregion [ Game Screen Backgrounds are drawn ]
 
             #region [ Draw main Menu ]
-            if (!threadFlag && ((gameState == GamePlayState.Menu || gameState == GamePlayState.Run || gameState == GamePlayState.StartScreen || gameState == GamePlayState.IntroScreen) &&
+            if (!isLoadingContent && ((gameState == GamePlayState.Menu || gameState == GamePlayState.Run || gameState == GamePlayState.StartScreen || gameState == GamePlayState.IntroScreen) &&
                 levelManager.levelManagerState == LevelManagerState.Menu))
             {
                 levelManager.MenuSystem.Draw();

@@ -140,7 +140,7 @@ namespace CrazyRideWithZombies
         HelpWindow helpWindow;
         Thread loadingContentThread;
         string threadMessage = string.Empty;
-        bool threadFlag = false;
+        bool isLoadingContent = false;
 
         GamepadDevice gamePadDevice1, gamePadDevice2, gamePadDevice3, gamePadDevice4;
 
@@ -376,7 +376,7 @@ namespace CrazyRideWithZombies
         /// This creates and submits a dynamic SceneObject and hands it back through sceneObject so
         /// its World can be updated later.
         /// </summary>
-        void LoadEffect(Model model, ref Matrix world, ref SceneObject sceneObject)
+        void SubmitSceneObject(Model model, ref Matrix world, ref SceneObject sceneObject)
         {
             sceneObject = new SceneObject(model);
             sceneObject.ObjectType = ObjectType.Dynamic;
@@ -432,7 +432,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(chair.body.EulerRotation.Z) *
                                               Matrix.CreateScale(chair.body.Scale) *
                                               Matrix.CreateTranslation(chair.body.Position);
-            LoadEffect(chair.body.Model, ref chair.World, ref chair.sceneObject);
+            SubmitSceneObject(chair.body.Model, ref chair.World, ref chair.sceneObject);
             //creating rollerCoaster object, which manages all the class
             rollerCoaster = new RollerCoaster();
 
@@ -489,9 +489,9 @@ namespace CrazyRideWithZombies
             TextureCube skyboxTexture = Engine.Content.Load<TextureCube>("Content/SkyBox/sky_box_v003");
 
              RollerCoaster.CurrentCoasterPart = new CoasterPart("Content/Tracks1/MasterCurve.xml", mainScene.Screen);
-             details0 = RollerCoaster.CurrentCoasterPart.Details;
+             curveDetails = RollerCoaster.CurrentCoasterPart.Details;
             // Details is set before SetUP and before the snow and trunk lists are scaled, because
-            // both use it as a multiplier. details0 keeps the value the curve file gave.
+            // both use it as a multiplier. curveDetails keeps the value the curve file gave.
             RollerCoaster.CurrentCoasterPart.Details = 20; // this can be changed if desired.
             RollerCoaster.CurrentCoasterPart.speed = 5;
             RollerCoaster.CurrentCoasterPart.scene = mainScene;
@@ -505,20 +505,20 @@ namespace CrazyRideWithZombies
             // skipped when it would land within 300 points of a zombie point. For example, 3000 +
             // 500 = 3500 is 1260 away from 2240, so it is added.
             int steadySnowBallPos = 3000;
-            int randPos = 0;
+            int rockSpacing = 0;
             // Placement stops 1000 points before the end of the track. That keeps the look-ahead
             // reads at index + 200 and later within the list.
             while (steadySnowBallPos < RollerCoaster.CurrentCoasterPart.extendedTrackPoints.Count - 1000)
             {
-                randPos = RandomVarClass.GetRandomInt(400, 600);
-                steadySnowBallPos += randPos;
+                rockSpacing = RandomVarClass.GetRandomInt(400, 600);
+                steadySnowBallPos += rockSpacing;
                 // The zombie points are compared unscaled, because lstZombiePoints is already in
                 // extendedTrackPoints index units.
-                bool isSnowBallThere = lstZombiePoints.Exists(delegate(int j)
+                bool nearZombie = lstZombiePoints.Exists(delegate(int zombiePoint)
                     {
-                        return Math.Abs(j - steadySnowBallPos) < 300;
+                        return Math.Abs(zombiePoint - steadySnowBallPos) < 300;
                     });
-                if (!isSnowBallThere)
+                if (!nearZombie)
                 {
                     RollerCoaster.CurrentCoasterPart.lstSteadySnowBall.Add(steadySnowBallPos);
                 }
@@ -543,8 +543,8 @@ namespace CrazyRideWithZombies
             sceneInterface.ObjectManager.Submit(zombie.body.AnimationSceneObject);
             //zombieStand
             zombieStand = new SunburnObject();
-            Model zombieModel = Engine.Content.Load<Model>("Content/ZombieModel/stand");
-            zombieStand.body = new GameObject(ref zombieModel, Vector3.Zero, BoundingBoxTypes.Sphere);
+            Model standModel = Engine.Content.Load<Model>("Content/ZombieModel/stand");
+            zombieStand.body = new GameObject(ref standModel, Vector3.Zero, BoundingBoxTypes.Sphere);
             zombieStand.body.SetBoundaryPoints(minPos, maxPos);
             zombieStand.body.ComponentType = ComponentType.Dynamic;
             zombieStand.body.IsDisposable=false;
@@ -554,7 +554,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(zombieStand.body.EulerRotation.Z) *
                                               Matrix.CreateScale(zombieStand.body.Scale) *
                                               Matrix.CreateTranslation(zombieStand.body.Position);
-            LoadEffect(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
+            SubmitSceneObject(zombieStand.body.Model, ref zombieStand.World, ref zombieStand.sceneObject);
 
             //snowBalls code
             Texture2D snowTexture = Engine.Content.Load<Texture2D>("Content/snow balls/snow2");
@@ -573,7 +573,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(snowBall.body.EulerRotation.Z) *
                                               Matrix.CreateScale(snowBall.body.Scale) *
                                               Matrix.CreateTranslation(snowBall.body.Position);
-            LoadEffect(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
+            SubmitSceneObject(snowBall.body.Model, ref snowBall.World, ref snowBall.sceneObject);
             for (int i = 0; i < lstSnowPoints.Count; i++)
             {
                 // Scale each snow point from a curve-point number to an index into
@@ -598,7 +598,7 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(steadySnowBall.body.EulerRotation.Z) *
                                               Matrix.CreateScale(steadySnowBall.body.Scale) *
                                               Matrix.CreateTranslation(steadySnowBall.body.Position);
-            LoadEffect(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
+            SubmitSceneObject(steadySnowBall.body.Model, ref steadySnowBall.World, ref steadySnowBall.sceneObject);
             
             TreeTrunk treeTrunk;
 
@@ -606,10 +606,10 @@ namespace CrazyRideWithZombies
             {
                 treeTrunk = new TreeTrunk();
                 Model trunkModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_v005");
-                Vector3 temp = lstTrunkPoints[i] + new Vector3(0f, .7f, 0f);
-                treeTrunk.body = new GameObject(ref trunkModel, temp,
+                Vector3 trunkPosition = lstTrunkPoints[i] + new Vector3(0f, .7f, 0f);
+                treeTrunk.body = new GameObject(ref trunkModel, trunkPosition,
                         BoundingBoxTypes.None, mainScene.Screen);
-                treeTrunk.firstPosition = temp;
+                treeTrunk.firstPosition = trunkPosition;
                 treeTrunk.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.body.IsDisposable = false;
                 treeTrunk.body.ComponentType = ComponentType.Dynamic;
@@ -617,7 +617,7 @@ namespace CrazyRideWithZombies
 
                 Model roottrunkModel = Engine.Content.Load<Model>("Content/TreeTrunk/trunk_rootv005");
                 treeTrunk.rootObject = new SunburnObject();
-                treeTrunk.rootObject.body = new GameObject(ref roottrunkModel, temp, BoundingBoxTypes.None, mainScene.Screen);
+                treeTrunk.rootObject.body = new GameObject(ref roottrunkModel, trunkPosition, BoundingBoxTypes.None, mainScene.Screen);
                 treeTrunk.rootObject.body.Position = lstTrunkPoints[i];
                 treeTrunk.rootObject.body.SetBoundaryPoints(minPos, maxPos);
                 treeTrunk.rootObject.body.IsDisposable = false;
@@ -633,14 +633,14 @@ namespace CrazyRideWithZombies
                                               Matrix.CreateRotationZ(treeTrunk.body.EulerRotation.Z) *
                                               Matrix.CreateScale(treeTrunk.body.Scale) *
                                               Matrix.CreateTranslation(treeTrunk.body.Position);
-                LoadEffect(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
+                SubmitSceneObject(treeTrunk.body.Model, ref treeTrunk.World, ref treeTrunk.sceneObject);
 
                 treeTrunk.rootObject.World = Matrix.CreateRotationY(treeTrunk.rootObject.body.EulerRotation.Y) *
                                               Matrix.CreateRotationX(treeTrunk.rootObject.body.EulerRotation.X) *
                                               Matrix.CreateRotationZ(treeTrunk.rootObject.body.EulerRotation.Z) *
                                               Matrix.CreateScale(treeTrunk.rootObject.body.Scale) *
                                               Matrix.CreateTranslation(treeTrunk.rootObject.body.Position);
-                LoadEffect(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
+                SubmitSceneObject(treeTrunk.rootObject.body.Model, ref treeTrunk.rootObject.World, ref treeTrunk.rootObject.sceneObject);
                 // Draws from 0 to 10, so values 7–10 give a fixed trunk (about 4 in 11) and a
                 // fixed trunk never falls. ResetMainScene rolls this again for each ride.
                 treeTrunk.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
@@ -657,19 +657,19 @@ namespace CrazyRideWithZombies
 
             #region Models
 
-            Model startEscapeModel = Engine.Content.Load<Model>("Content/Models/StartEndBoard/startboard");
-            GameObject startEscape = new GameObject(ref startEscapeModel, new Vector3(4.6f, 41.91f, -12.75f),
+            Model boardModel = Engine.Content.Load<Model>("Content/Models/StartEndBoard/startboard");
+            GameObject startBoard = new GameObject(ref boardModel, new Vector3(4.6f, 41.91f, -12.75f),
                                                 BoundingBoxTypes.Sphere, mainScene.Screen);
-            startEscape.SetBoundaryPoints(minPos, maxPos);
-            startEscape.IsDisposable = false;
-            startEscape.ComponentType = ComponentType.Dynamic;
-            startEscape.EulerRotation = new Vector3(0f, 1.57f, 0f);
-            Matrix startEscapeWorld = Matrix.CreateRotationY(startEscape.EulerRotation.Y) *
-                        Matrix.CreateRotationX(startEscape.EulerRotation.X) *
-                        Matrix.CreateRotationZ(startEscape.EulerRotation.Z) *
-                        Matrix.CreateScale(startEscape.Scale) *
-                        Matrix.CreateTranslation(startEscape.Position);
-            sceneInterface.ObjectManager.SubmitStaticSceneObject(startEscape.Model, startEscapeWorld, ObjectVisibility.RenderedAndCastShadows);
+            startBoard.SetBoundaryPoints(minPos, maxPos);
+            startBoard.IsDisposable = false;
+            startBoard.ComponentType = ComponentType.Dynamic;
+            startBoard.EulerRotation = new Vector3(0f, 1.57f, 0f);
+            Matrix boardWorld = Matrix.CreateRotationY(startBoard.EulerRotation.Y) *
+                        Matrix.CreateRotationX(startBoard.EulerRotation.X) *
+                        Matrix.CreateRotationZ(startBoard.EulerRotation.Z) *
+                        Matrix.CreateScale(startBoard.Scale) *
+                        Matrix.CreateTranslation(startBoard.Position);
+            sceneInterface.ObjectManager.SubmitStaticSceneObject(startBoard.Model, boardWorld, ObjectVisibility.RenderedAndCastShadows);
 
             //Station Code
             Model stationModel = Engine.Content.Load<Model>("Content/Models/StartEndBoard/coaster_station");
@@ -1057,10 +1057,10 @@ namespace CrazyRideWithZombies
         SunburnObject zombieStand;
         float scale1, scale2;
         float rotOffset;
-        int startjumpIndex, endJumpIndex;
+        int jumpIndex, endJumpIndex;
         bool loaded;
         Vector2 helpWindowPosition = new Vector2(2, 260);
-        float details0;
+        float curveDetails;
         int startPoint;
         bool pressXActive, pressXDecisionTaken;
         int currentJunctionPoint;
@@ -1143,8 +1143,8 @@ namespace CrazyRideWithZombies
                 #endregion
                 #region BackGround Music Starting
                 // Music restarts only on the frame when control of MediaPlayer comes back to the
-                // game, for example after the user's own music stops. Line 1095 then copies the
-                // current state, so a later loss of control re-arms this.
+                // game, for example after the user's own music stops. The assignment after
+                // the block then copies the current state, so a later loss of control re-arms this.
                 if ((Engine.GameSound != null)
                    && !gameHasControl
                    && MediaPlayer.GameHasControl)
@@ -1170,11 +1170,11 @@ namespace CrazyRideWithZombies
                             isDrawTrasitionTexture = true;
                             if (!highestReached)
                             {
-                                bgLayerDepth += 0.01f;
+                                transitionAlpha += 0.01f;
 
-                                bgcolor = new Color(new Vector4(1f, 1f, 1f, bgLayerDepth));
+                                bgcolor = new Color(new Vector4(1f, 1f, 1f, transitionAlpha));
 
-                                if (bgLayerDepth >= 1.5f)
+                                if (transitionAlpha >= 1.5f)
                                 {
                                     // While highestReached is true, ShowTransition swaps scenes
                                     // under the fully opaque overlay.
@@ -1183,9 +1183,9 @@ namespace CrazyRideWithZombies
                             }
                             else
                             {
-                                bgLayerDepth -= 0.01f;
-                                bgcolor = new Color(new Vector4(1f, 1f, 1f, bgLayerDepth));
-                                if (bgLayerDepth <= 0f)
+                                transitionAlpha -= 0.01f;
+                                bgcolor = new Color(new Vector4(1f, 1f, 1f, transitionAlpha));
+                                if (transitionAlpha <= 0f)
                                 {
                                     // Leaving the transition clears highestReached. ShowTransition
                                     // must not see it still set on the next transition.
@@ -1208,10 +1208,10 @@ namespace CrazyRideWithZombies
                         // finishes.
                         if (loadingContentThread == null && !loaded)
                         {
-                            // threadFlag is raised before the thread starts. Engine.Update is
+                            // isLoadingContent is raised before the thread starts. Engine.Update is
                             // skipped and the loading screen is drawn until InitializeAssets
                             // returns.
-                            threadFlag = true;
+                            isLoadingContent = true;
                             Game2 Game = this;
                             loadingContentThread = new Thread(() =>
                             {
@@ -1229,7 +1229,7 @@ namespace CrazyRideWithZombies
                                     }
                                 };
                                 InitializeAssets();
-                                threadFlag = false;
+                                isLoadingContent = false;
                                 loadingContentThread = null;
                             });
                             threadMessage = "Loading ....";
@@ -1270,7 +1270,7 @@ namespace CrazyRideWithZombies
                              
                             level1.Initialized = false;
                             // The avatar starts on the left of the intro screen. The walk ends at
-                            // X = 7 (line 1319), which is 160 steps of 0.1.
+                            // X = 7 (in the IntroScreen case), which is 160 steps of 0.1.
                             player.Position = new Vector3(-9f, -7f, 0f);
 
                         }
@@ -1336,10 +1336,10 @@ namespace CrazyRideWithZombies
                                 player.PlayerAvatar.CurrentAnimationType = AnimationType.standingUpVictoryDance;
                             }
                             rotOffset = 1.57f;
-                            // scale grows from 0.15 by 0.01 per frame. Continue is accepted only
-                            // once it reaches 0.2, about 5 frames after the walk ends, so a held
-                            // button does not skip the screen at once.
-                            if (scale >= 0.2f)
+                            // endScreenInputDelay grows from 0.15 by 0.01 per frame. Continue is
+                            // accepted only once it reaches 0.2, about 5 frames after the walk
+                            // ends, so a held button does not skip the screen at once.
+                            if (endScreenInputDelay >= 0.2f)
                             {
                                 if (Engine.TriggerState == TriggerStates.SelectMenu)
                                 {
@@ -1353,7 +1353,7 @@ namespace CrazyRideWithZombies
                             }
                             else
                             {
-                                scale += 0.01f;
+                                endScreenInputDelay += 0.01f;
                             }
                         }
                         player.PlayerAvatar.world = Matrix.CreateRotationX(0.0f)
@@ -1519,7 +1519,7 @@ namespace CrazyRideWithZombies
                 }
                 // Engine updates are skipped while the loader thread is running, so the engine
                 // does not touch content that is still being loaded.
-                if (!threadFlag)
+                if (!isLoadingContent)
                     Engine.Update(gameTime);
 
             }
@@ -1539,7 +1539,7 @@ namespace CrazyRideWithZombies
             camera.Position = new Vector3(0f, 0f, 20f);
             camera.LookAt = Vector3.Zero;
             // The avatar is placed at (-9, -7, 0) in front of a camera 20 units back, the same
-            // start position used on line 1191.
+            // start position that Update gives the avatar once loading is done.
             if (gameState == GamePlayState.IntroScreen)
                 player.PlayerAvatar.world = Matrix.CreateRotationX(0.0f)
                                                           * Matrix.CreateRotationY(-1.57f)
@@ -1597,7 +1597,7 @@ namespace CrazyRideWithZombies
                                                   Matrix.CreateRotationZ(brokenTrack.body.EulerRotation.Z) *
                                                   Matrix.CreateScale(brokenTrack.body.Scale) *
                                                   Matrix.CreateTranslation(brokenTrack.body.Position);
-                LoadEffect(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
+                SubmitSceneObject(brokenTrack.body.Model, ref brokenTrack.World, ref brokenTrack.sceneObject);
                 lstBrokenTracks.Add(brokenTrack);
             }
             #endregion
@@ -1656,7 +1656,7 @@ namespace CrazyRideWithZombies
                     camera.LookAt = Vector3.Zero;
 
                     gameState = GamePlayState.End;
-                    scale = 0.15f;
+                    endScreenInputDelay = 0.15f;
                     ResetVibrationConditions();
                     if (player.health > 0f)
                     {
@@ -1708,7 +1708,7 @@ namespace CrazyRideWithZombies
             }
            
         }
-        float bgLayerDepth = 0;
+        float transitionAlpha = 0;
 
         int MoveInX = 0;
         
@@ -1741,28 +1741,28 @@ namespace CrazyRideWithZombies
             }
             #endregion
             #region JumpRope
-            // A jump lasts 100 track indices. startjumpIndex counts frames from the jump index up
+            // A jump lasts 100 track indices. jumpIndex counts frames from the jump index up
             // to endJumpIndex.
             if (( keyboardDevice.WasKeyReleased(Keys.J) || Engine.GamePadDevice.WasButtonPressed(Buttons.X)) && !chair.isJumping)
             {
                 chair.isJumping = true;
-                startjumpIndex = RollerCoaster.CurrentCoasterPart.index;
+                jumpIndex = RollerCoaster.CurrentCoasterPart.index;
                 startPoint = RollerCoaster.CurrentCoasterPart.index;
-                endJumpIndex = startjumpIndex + 100;
+                endJumpIndex = jumpIndex + 100;
             }
             if (chair.isJumping)
             {
                 // For the first 50 frames the chair rises by Yincr * Speed * 20, which is 0.01 *
                 // 0.05 * 20 = 0.01 per frame, to about 0.5. For the next 50 frames it falls back
                 // by the same amount.
-                if (startjumpIndex <= endJumpIndex - 50)
+                if (jumpIndex <= endJumpIndex - 50)
                 {
                     totalHeight += Yincr * player.Speed * 20;
                 }
-                else if (startjumpIndex > endJumpIndex - 50 && startjumpIndex <= endJumpIndex)
+                else if (jumpIndex > endJumpIndex - 50 && jumpIndex <= endJumpIndex)
                 {
                     totalHeight -= Yincr * player.Speed * 20;
-                    if (totalHeight <= .005f || startjumpIndex >= endJumpIndex)
+                    if (totalHeight <= .005f || jumpIndex >= endJumpIndex)
                     {
                         chair.isJumping = false;
                         totalHeight = 0;
@@ -1783,7 +1783,7 @@ namespace CrazyRideWithZombies
                         }
                     }
                 }
-                startjumpIndex++;
+                jumpIndex++;
                 if (player.health > 0)
                     chair.body.Position = new Vector3(
                                                             RollerCoaster.CurrentPosition.X,
@@ -1883,8 +1883,7 @@ namespace CrazyRideWithZombies
             if (RollerCoaster.CurrentCoasterPart.index >= RollerCoaster.CurrentCoasterPart.extendedTrackPoints.Count - RollerCoaster.CurrentCoasterPart.speed)
             {
                 gameState = GamePlayState.Transition;
-                int temp = RollerCoaster.CurrentCoasterPart.coasterPartIndex;
-                switch (temp)
+                switch (RollerCoaster.CurrentCoasterPart.coasterPartIndex)
                 {
                     case 0: NextScreen = mainScene;
                         break;
@@ -2026,10 +2025,10 @@ namespace CrazyRideWithZombies
                         for (int i = 0; i < 20; i++)
                         {
                             heading = Vector3.Normalize(steadySnowBall.body.Position - chair.body.Position) * 2;
-                            Vector3 temp = chair.body.Position + heading;
-                            temp = new Vector3(temp.X, steadySnowBall.body.Position.Y, temp.Z);
-                            snowBlastParticle3.AddParticle(temp, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, steadySnowBall.body.Position.Y, particlePosition.Z);
+                            snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                         RollerCoaster.CurrentCoasterPart.currentSteadySnowBallIndex++;
                     }
@@ -2061,11 +2060,11 @@ namespace CrazyRideWithZombies
 
         private void ResetMainScene()
         {
-            foreach (SunburnObject so in lstBrokenTracks)
+            foreach (SunburnObject brokenTrack in lstBrokenTracks)
             {
-                so.body.Position = Vector3.Zero;
-                so.body.EulerRotation = Vector3.Zero;
-                so.UpdateWorld();
+                brokenTrack.body.Position = Vector3.Zero;
+                brokenTrack.body.EulerRotation = Vector3.Zero;
+                brokenTrack.UpdateWorld();
             }
 
             helpWindow.Visible = true;
@@ -2096,21 +2095,21 @@ namespace CrazyRideWithZombies
             player.UpdatePlayerAvatarWorld();
             player.Reset();
             mainScene.Reset();
-            foreach (TreeTrunk tt in lstTrunks)
+            foreach (TreeTrunk trunk in lstTrunks)
             {
-                tt.body.Position = tt.firstPosition;
-                tt.body.EulerRotation = tt.firstEulerRotation;
-                tt.body.Visible = true;
-                tt.sceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;
-                tt.isActive = false;
-                tt.isHited = false;
-                tt.speed = 0.005f;
-                tt.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
+                trunk.body.Position = trunk.firstPosition;
+                trunk.body.EulerRotation = trunk.firstEulerRotation;
+                trunk.body.Visible = true;
+                trunk.sceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;
+                trunk.isActive = false;
+                trunk.isHited = false;
+                trunk.speed = 0.005f;
+                trunk.isFixed = RandomVarClass.GetRandomInt(0, 11) < 7 ? false : true;
             }
 
             snowBall.isActive = false;
             highestReached = false;
-            bgLayerDepth = 0;
+            transitionAlpha = 0;
 
             steadySnowBall.isActive = false;
 
@@ -2209,10 +2208,10 @@ namespace CrazyRideWithZombies
                         for (int j = 0; j < 10; j++)
                         {
                             heading = Vector3.Normalize(RollerCoaster.CurrentCoasterPart.extendedTrackPoints[lstTrunks[i].firstPositionIndex] - chair.body.Position) * 2;
-                            Vector3 temp = chair.body.Position + heading;
-                            temp = new Vector3(temp.X, lstTrunks[i].body.Position.Y, temp.Z);
-                            TrunkBlast.AddParticle(temp, Vector3.Zero);
-                            TrunkBlast1.AddParticle(temp, Vector3.Zero);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, lstTrunks[i].body.Position.Y, particlePosition.Z);
+                            TrunkBlast.AddParticle(particlePosition, Vector3.Zero);
+                            TrunkBlast1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
                 }
@@ -2297,10 +2296,10 @@ namespace CrazyRideWithZombies
                     for (int i = 0; i < numOfParticles; i++)
                     {
                         heading = Vector3.Normalize(snowBall.body.Position - chair.body.Position) * 2;
-                        Vector3 temp = chair.body.Position + heading;
-                        temp = new Vector3(temp.X, snowBall.body.Position.Y, temp.Z);
-                        snowBlastParticle3.AddParticle(temp, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                        Vector3 particlePosition = chair.body.Position + heading;
+                        particlePosition = new Vector3(particlePosition.X, snowBall.body.Position.Y, particlePosition.Z);
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
                     CurrentSnowBallIndex++;
                 }
@@ -2313,9 +2312,9 @@ namespace CrazyRideWithZombies
                     snowBall.sceneObject.Visibility = ObjectVisibility.None;
                     for (int i = 0; i < 3; i++)
                     {
-                        Vector3 temp = steadySnowBall.body.Position;
-                        snowBlastParticle3.AddParticle(temp, Vector3.Zero);
-                        snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                        Vector3 particlePosition = steadySnowBall.body.Position;
+                        snowBlastParticle3.AddParticle(particlePosition, Vector3.Zero);
+                        snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                     }
                     CurrentSnowBallIndex++;
                 }
@@ -2392,11 +2391,11 @@ namespace CrazyRideWithZombies
                         for (int i = 0; i < numOfParticles; i++)
                         {
                             heading = Vector3.Normalize(zombie.body.position - chair.body.Position) * 2;
-                            Vector3 temp = chair.body.Position + heading;
-                            temp = new Vector3(temp.X, zombie.body.position.Y, temp.Z);
+                            Vector3 particlePosition = chair.body.Position + heading;
+                            particlePosition = new Vector3(particlePosition.X, zombie.body.position.Y, particlePosition.Z);
                             if (!isHitWithZombie)
-                                zombieBlood.AddParticle(temp, Vector3.Zero);
-                            snowBlastParticle1.AddParticle(temp, Vector3.Zero);
+                                zombieBlood.AddParticle(particlePosition, Vector3.Zero);
+                            snowBlastParticle1.AddParticle(particlePosition, Vector3.Zero);
                         }
                     }
                     else
@@ -2457,8 +2456,8 @@ namespace CrazyRideWithZombies
         Color bgcolor;
         Color textColor;
         bool isDrawTrasitionTexture;
-        float color = 1.0f;
-        float scale = 0.15f;
+        float textColorTimer = 1.0f;
+        float endScreenInputDelay = 0.15f;
         float RotationAngle = 0;
         bool highestScaleReached;
         Rectangle oldSpiceRectangle = Rectangle.Empty;
@@ -2508,19 +2507,18 @@ namespace CrazyRideWithZombies
                 {
                     if (videoPlayer.State == MediaState.Playing)
                     {
-                        Texture2D videoTexture = videoPlayer.GetTexture();
-                        Engine.SpriteBatch.Draw(videoTexture, rectangle, Color.White);
+                        Engine.SpriteBatch.Draw(videoPlayer.GetTexture(), rectangle, Color.White);
                     }
                 }
                 // The menu is hidden while loading, so the loading screen is not covered.
-                if (!threadFlag && ((gameState == GamePlayState.Menu && levelManager.levelManagerState == LevelManagerState.Menu)
+                if (!isLoadingContent && ((gameState == GamePlayState.Menu && levelManager.levelManagerState == LevelManagerState.Menu)
                     || ((gameState == GamePlayState.Run || gameState == GamePlayState.IntroScreen) && levelManager.levelManagerState == LevelManagerState.Menu)))
                 {
                     levelManager.MenuSystem.Draw();
                 }
                 #endregion
                
-                if (threadFlag)
+                if (isLoadingContent)
                 {
                     Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                     Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.Black);
@@ -2536,15 +2534,15 @@ namespace CrazyRideWithZombies
                     if (gameState == GamePlayState.IntroScreen)
                     {
                         #region Intro Screen
-                        color += 0.05f;
+                        textColorTimer += 0.05f;
 
-                        if (color >= 1.0f)
+                        if (textColorTimer >= 1.0f)
                         {
                             if (textColor == Color.Red)
                                 textColor = Color.Yellow;
                             else
                                 textColor = Color.Red;
-                            color = 0.0f;
+                            textColorTimer = 0.0f;
                         }
 
                         // The arrow slides 30 pixels right and then jumps back.
@@ -2558,7 +2556,7 @@ namespace CrazyRideWithZombies
                         }
                            Engine.SpriteBatch.Draw(introBackgroundTex, Vector2.Zero, rectangle, Color.AliceBlue);
                            Engine.SpriteBatch.Draw(introTextTexture, new Vector2(687f, 41f), rectangle, textColor, 0.0f, Vector2.Zero, 1f, SpriteEffects.None, 1f);
-                           Engine.SpriteBatch.Draw(ArrowTexture, new Vector2((float)(850 + MoveInX), 400f), rectangle, Color.Green, 0.0f, Vector2.Zero, 0.5f, SpriteEffects.None, 1f);
+                           Engine.SpriteBatch.Draw(ArrowTexture, new Vector2(850 + MoveInX, 400f), rectangle, Color.Green, 0.0f, Vector2.Zero, 0.5f, SpriteEffects.None, 1f);
                            Engine.SpriteBatch.DrawString(screenFont, "", new Vector2(440f, 180f), Color.White);
                            player.PlayerAvatar.Draw();
                         #endregion
@@ -2566,15 +2564,15 @@ namespace CrazyRideWithZombies
                     if (gameState == GamePlayState.End)
                     {
                         #region End screen
-                        color += 0.05f;
+                        textColorTimer += 0.05f;
 
-                        if (color >= 1.0f)
+                        if (textColorTimer >= 1.0f)
                         {
                             if (textColor == Color.Red)
                                 textColor = Color.Yellow;
                             else
                                 textColor = Color.Red;
-                            color = 0.0f;
+                            textColorTimer = 0.0f;
                         }
 
                         Engine.SpriteBatch.Draw(introBackgroundTex, Vector2.Zero, rectangle, Color.AliceBlue);
