@@ -833,18 +833,18 @@ namespace BraraDor
                                 // to 0. Color clamps alpha at 1, so the screen stays fully covered
                                 // for about 50 frames on each side of the peak. That is when
                                 // ShowTransition swaps scenes.
-                                bgLayerDepth += .01f;
-                                bgcolor = new Color(new Vector4(1, 1, 1, bgLayerDepth));
-                                if (bgLayerDepth >= 1.5f)
+                                transitionAlpha += .01f;
+                                bgcolor = new Color(new Vector4(1, 1, 1, transitionAlpha));
+                                if (transitionAlpha >= 1.5f)
                                 {
                                     highestReached = true;
                                 }
                             }
                             else
                             {
-                                bgLayerDepth -= .01f;
-                                bgcolor = new Color(new Vector4(1, 1, 1, bgLayerDepth));
-                                if (bgLayerDepth <= 0f)
+                                transitionAlpha -= .01f;
+                                bgcolor = new Color(new Vector4(1, 1, 1, transitionAlpha));
+                                if (transitionAlpha <= 0f)
                                 {
                                     highestReached = false;
                                     isTransition = false;
@@ -864,12 +864,12 @@ namespace BraraDor
                     if (level1.Initialized && level1[1].Visible)
                     {
                         // Assets load on a worker thread while Draw shows the loading screen.
-                        // isLoadingAssets stops Engine.Update and Engine.Draw so the engine does not
+                        // isLoadingContent stops Engine.Update and Engine.Draw so the engine does not
                         // touch half-built objects. loaded is set at the end of InitializeAssets,
                         // so this runs once per process.
                         if (loadingContentThread == null && !loaded)
                         {
-                            isLoadingAssets = true;
+                            isLoadingContent = true;
                             this.loadingContentThread = new Thread(() =>
                             {
                                 // SetProcessorAffinity exists only on Xbox 360. It pins the loader
@@ -887,7 +887,7 @@ namespace BraraDor
                                 InitializeAssets();
                                 // Clearing the flag re-enables engine update and draw. loaded, set
                                 // inside InitializeAssets, lets the next frame start the intro.
-                                isLoadingAssets = false;
+                                isLoadingContent = false;
                                 this.loadingContentThread = null;
                             });
                             threadMessage = "Loading ....";
@@ -1074,7 +1074,7 @@ namespace BraraDor
                 }
                 // The engine is not updated while the loader thread is building objects it would
                 // otherwise walk.
-                if (!isLoadingAssets)
+                if (!isLoadingContent)
                     Engine.Update(gameTime);
             }
             else
@@ -3051,7 +3051,7 @@ namespace BraraDor
             }
             snowBall.isActive = false;
             highestReached = false;
-            bgLayerDepth = 0.0f;
+            transitionAlpha = 0.0f;
             steadySnowBall.isActive = false;
             checkMessageTime.Reset();
             checkPaticleTime.Reset();
@@ -3167,12 +3167,12 @@ namespace BraraDor
         {
             // While the loader runs, only the 2D loading screen is drawn, because the engine's
             // scene objects may be incomplete.
-            if (!isLoadingAssets)
+            if (!isLoadingContent)
                 Engine.Draw(gameTime, ComponentOfType.ThirdPass);
 
             base.Draw(gameTime);
             Engine.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            if (isLoadingAssets)
+            if (isLoadingContent)
             {
                 Engine.SpriteBatch.Draw(backGroundTexture, rectangle, Color.White);
                 Engine.SpriteBatch.DrawString(menuFont, threadMessage, loadingTextPos, Color.Black);
@@ -3213,15 +3213,15 @@ namespace BraraDor
                     }
                     if (gameState == GamePlayState.IntroScreen)
                     {
-                        // The title alternates red and yellow every 20 frames (color climbs by
-                        // 0.05 to 1).
-                        color += 0.05f;
-                        if (color >= 1)
+                        // The title alternates red and yellow every 20 frames (textColorTimer
+                        // climbs by 0.05 to 1).
+                        textColorTimer += 0.05f;
+                        if (textColorTimer >= 1)
                         {
                             if (textColor == Color.Red)
                                 textColor = Color.Yellow;
                             else textColor = Color.Red;
-                            color = 0.0f;
+                            textColorTimer = 0.0f;
                         }
                         // The arrow slides right 30 pixels and jumps back.
                         if (MoveInX >= 30)
@@ -3239,13 +3239,13 @@ namespace BraraDor
                 
                 if (gameState == GamePlayState.End)
                 {
-                    color += 0.05f;
-                    if (color >= 1)
+                    textColorTimer += 0.05f;
+                    if (textColorTimer >= 1)
                     {
                         if (textColor == Color.Red)
                             textColor = Color.Yellow;
                         else textColor = Color.Red;
-                        color = 0.0f;
+                        textColorTimer = 0.0f;
                     }
                         Engine.SpriteBatch.Draw(introBackgroundTex, new Vector2(), rectangle, Color.AliceBlue);
                         Engine.SpriteBatch.Draw(introTextTexture, new Vector2(687, 41), rectangle, textColor, 0, Vector2.Zero, 1, SpriteEffects.None, 1);
@@ -3346,7 +3346,7 @@ namespace BraraDor
         SnowBall snowBall;
         SnowBall steadySnowBall;
         Tree tree;
-        float bgLayerDepth = 0f;
+        float transitionAlpha = 0f;
         bool highestReached;
         bool pressXActive;
         bool pressXDecisionTaken;
@@ -3357,7 +3357,7 @@ namespace BraraDor
         bool isTransition;
         Color bgcolor, textColor;
         bool isDrawTrasitionTexture;
-        float color = 1f;
+        float textColorTimer = 1f;
         float scale = 0.15f;
         float RotationAngle;
         bool highestScaleReached;
@@ -3381,7 +3381,7 @@ namespace BraraDor
         HelpWindow helpWindow;
         Thread loadingContentThread;
         string threadMessage = String.Empty;
-        bool isLoadingAssets;
+        bool isLoadingContent;
 
         /// <summary>
         /// Shared state for homing hazards. isAttacking means flying at the player, IsEvading means
